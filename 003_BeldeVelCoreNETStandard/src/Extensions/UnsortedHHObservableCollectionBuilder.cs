@@ -1,0 +1,22 @@
+/*
+ * Copies the span's items, in order, into a new HHObservableCollection and returns it typed as
+ * IUnsortedHHObservableCollection.
+ */
+using System;
+
+namespace BeldeVel.Core.NETStandard.Extensions;
+
+public static class UnsortedHHObservableCollectionBuilder
+{
+   public static IUnsortedHHObservableCollection<T> Create<T>(ReadOnlySpan<T> items)
+   {
+      HHObservableCollection<T> collection = [];
+
+      foreach (var item in items)
+      {
+         collection.Add(item);
+      }
+
+      return collection;
+   }
+}

@@ -1,0 +1,7 @@
+namespace BeldeVel.Core.NETStandard.Scanning
+{
+  public class RFIDTagReadEventArgs : EventArgs
+  {
+    public TagReadResult TagReadResult { get; set; }
+  }
+}

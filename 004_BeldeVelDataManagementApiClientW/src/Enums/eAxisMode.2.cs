@@ -1,0 +1,10 @@
+namespace BeldeVel.DataManagement.ApiClientWrapper.Enums
+{
+    public enum eAxisMode
+    {
+        Auto,
+        Manual,
+        WithinXOfMin,
+        WithinXOfMax
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace BeldeVel.DataManagement.ApiClientWrapper.Enums
+{
+    public enum eViewCustomColumnDisplayNameMode
+    {
+        Bound,
+        Constant
+    }
+}

@@ -1,0 +1,7 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiAssemblyIterationHistoryModel : ApiEntityModel
+    {
+        public ApiAssemblyIterationModel? AssemblyIteration { get; set; }
+    }
+}

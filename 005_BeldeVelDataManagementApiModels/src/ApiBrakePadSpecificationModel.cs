@@ -1,0 +1,17 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiBrakePadSpecificationModel : ApiEntityModel
+    {
+        public string? Name
+        {
+            get
+            {
+                if (Parameters.ContainsKey("Name"))
+                {
+                    return Parameters["Name"].ToString();
+                }
+                return "Name value not available";
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiCarAssemblyIterationModel : ApiEntityModel
+    {
+        public ApiAssemblyIterationModel? AssemblyIteration { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiCarBrakePadCollectionItemModel : ApiEntityModel
+    {
+        public ApiCarBrakePadCollectionItemModel()
+        {
+        }
+    }
+}

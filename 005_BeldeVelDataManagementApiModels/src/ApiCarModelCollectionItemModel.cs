@@ -1,0 +1,9 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiCarModelCollectionItemModel : ApiEntityModel
+    {
+        public ApiCarModelCollectionItemModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiChangeFormatterGroupingModel : ApiEntityModel
+    {
+        public string? Name
+        {
+            get
+            {
+                if (Parameters.ContainsKey("Name"))
+                {
+                    return Parameters["Name"].ToString();
+                }
+                return "Name value not available";
+            }
+        }
+        public ApiChangeFormatterProfileModel? ChangeFormatterProfile { get; set; }
+        public List<ApiChangeFormatterGroupingItemModel>? ChangeFormatterGroupingItems { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiColumnItemDisplayBlocksViewsModel : ApiEntityModel
+    {
+        public ApiColumnItemDisplayBlockDefinitionModel? ColumnItemDisplayBlockDefinition { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+using NodaTime;
+using System.Collections.Generic;
+using BeldeVel.Common.BusinessEntityManagement;
+using BeldeVel.DataManagement.Api.ViewModels;
+
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiColumnItemDisplayLineDefinitionModel : ApiEntityModel
+    {
+        public string Name
+        {
+            get
+            {
+                if (this.Parameters.ContainsKey("Name"))
+                {
+                    return this.Parameters["Name"].ToString();
+                }
+
+                return "Name value not available";
+            }
+        }
+        public ApiColumnItemDisplayBlockDefinitionModel ColumnItemDisplayBlockDefinition { get; set; }
+        public List<ApiColumnItemDisplayCellDefinitionModel> ColumnItemDisplayCellDefinitions { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using NodaTime;
+using BeldeVel.Common.BusinessEntityManagement;
+using BeldeVel.DataManagement.Api.ViewModels;
+
+namespace BeldeVel.DataManagement.Api.Models
+
+{
+    public class ApiCustomPropertyAssemblyDescriptionsParameterDefinitionGroupingsModel : ApiEntityModel
+    {
+        public ApiCustomPropertyAssemblyDescriptionModel CustomPropertyAssemblyDescription { get; set; }
+    }
+}

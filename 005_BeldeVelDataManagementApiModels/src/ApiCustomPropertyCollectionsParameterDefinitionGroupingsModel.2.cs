@@ -1,0 +1,12 @@
+using NodaTime;
+using BeldeVel.Common.BusinessEntityManagement;
+using BeldeVel.DataManagement.Api.ViewModels;
+
+namespace BeldeVel.DataManagement.Api.Models
+
+{
+    public class ApiCustomPropertyCollectionsParameterDefinitionGroupingsModel : ApiEntityModel
+    {
+        public ApiCustomPropertyCollectionModel CustomPropertyCollection { get; set; }
+    }
+}

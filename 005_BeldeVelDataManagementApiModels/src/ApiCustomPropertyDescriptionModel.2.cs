@@ -1,0 +1,13 @@
+using NodaTime;
+using System.Collections.Generic;
+using BeldeVel.Common.BusinessEntityManagement;
+using BeldeVel.DataManagement.Api.ViewModels;
+
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiCustomPropertyDescriptionModel : ApiEntityModel
+    {
+        public ApiCustomPropertyDefinitionModel CustomPropertyDefinition { get; set; }
+        public List<ApiCustomPropertyDescriptionsParameterDefinitionGroupingsModel> CustomPropertyDescriptionsParameterDefinitionGroupings { get; set; }
+    }
+}

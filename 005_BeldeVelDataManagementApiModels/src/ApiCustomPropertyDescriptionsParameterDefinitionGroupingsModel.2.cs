@@ -1,0 +1,13 @@
+using NodaTime;
+using BeldeVel.Common.BusinessEntityManagement;
+using BeldeVel.DataManagement.Api.ViewModels;
+
+namespace BeldeVel.DataManagement.Api.Models
+
+
+{
+    public class ApiCustomPropertyDescriptionsParameterDefinitionGroupingsModel : ApiEntityModel
+    {
+        public ApiCustomPropertyDescriptionModel CustomPropertyDescription { get; set; }
+    }
+}

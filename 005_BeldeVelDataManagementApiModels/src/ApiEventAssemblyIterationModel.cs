@@ -1,0 +1,7 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiEventAssemblyIterationModel : ApiEntityModel
+    {
+        public ApiAssemblyIterationModel? AssemblyIteration { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiEventBrakePadCollectionItemModel : ApiEntityModel
+    {
+        public ApiEventBrakePadCollectionItemModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiEventBrakeSetModel : ApiEntityModel
+    {
+        public ApiBrakeSetModel? BrakeSet { get; set; }
+    }
+}

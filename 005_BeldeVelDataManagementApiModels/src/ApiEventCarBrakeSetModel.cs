@@ -1,0 +1,7 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiEventCarBrakeSetModel : ApiEntityModel
+    {
+        public ApiBrakeSetModel? BrakeSet { get; set; }
+    }
+}

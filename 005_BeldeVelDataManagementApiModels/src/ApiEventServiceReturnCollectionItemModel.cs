@@ -1,0 +1,9 @@
+/*
+ * Listing entry for an event service return, with base members only.
+ */
+namespace BeldeVel.DataManagement.Api.Models;
+
+public class ApiEventServiceReturnCollectionItemModel : ApiEntityModel
+{
+  
+}

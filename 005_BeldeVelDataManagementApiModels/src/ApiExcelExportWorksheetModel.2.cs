@@ -1,0 +1,26 @@
+using NodaTime;
+using System.Collections.Generic;
+using BeldeVel.Common.BusinessEntityManagement;
+using BeldeVel.DataManagement.Api.ViewModels;
+
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiExcelExportWorksheetModel : ApiEntityModel
+    {
+        
+        public string Name
+        {
+            get
+            {
+                if (this.Parameters.ContainsKey("Name"))
+                {
+                    return this.Parameters["Name"].ToString();
+                }
+
+                return "Name value not available";
+            }
+        }
+        public ApiExcelExportFileModel ExcelExportFile { get; set; }
+        public List<ApiExcelExportCellModel> ExcelExportCells { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using NodaTime;
+using BeldeVel.Common.BusinessEntityManagement;
+using BeldeVel.DataManagement.Api.ViewModels;
+
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiJobListTemplateItemCollectionItemModel : ApiEntityModel
+    {
+        
+    }
+}

@@ -1,0 +1,24 @@
+using NodaTime;
+using BeldeVel.Common.BusinessEntityManagement;
+using BeldeVel.DataManagement.Api.ViewModels;
+
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiJsonExportNodeModel : ApiEntityModel
+    {
+        
+        public string Name
+        {
+            get
+            {
+                if (this.Parameters.ContainsKey("Name"))
+                {
+                    return this.Parameters["Name"].ToString();
+                }
+
+                return "Name value not available";
+            }
+        }
+        public ApiJsonExportFileModel JsonExportFile { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+using NodaTime;
+using BeldeVel.Domain;
+
+namespace BeldeVel.DataManagement.Api.Models
+{
+}

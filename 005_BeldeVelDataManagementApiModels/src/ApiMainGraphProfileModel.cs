@@ -1,0 +1,27 @@
+using NodaTime;
+using System.Collections.Generic;
+using BeldeVel.Common.BusinessEntityManagement;
+using BeldeVel.DataManagement.Api.ViewModels;
+
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class ApiMainGraphProfileModel : ApiEntityModel
+    {
+        
+        public string Name
+        {
+            get
+            {
+                if (this.Parameters.ContainsKey("Name"))
+                {
+                    return this.Parameters["Name"].ToString();
+                }
+
+                return "Name value not available";
+            }
+        }
+        public List<ApiMainGraphPanelTemplateModel> MainGraphPanelTemplates { get; set; }
+        public List<ApiMainGraphSeriesAppearanceProfileModel> MainGraphSeriesAppearanceProfiles { get; set; }
+        public List<ApiMainGraphPanelScopeProfileModel> MainGraphPanelScopeProfiles { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    /* Generated File */
+    public class ApiPivotChartFieldModel : ApiEntityModel
+    {
+        public string Name
+        {
+            get
+            {
+                if (Parameters.ContainsKey("Name"))
+                {
+                    return Parameters["Name"].ToString();
+                }
+                else return "Name value not available";
+            }
+        }
+        public ApiPivotChartProfileModel PivotChartProfile { get; set; }
+    }
+}

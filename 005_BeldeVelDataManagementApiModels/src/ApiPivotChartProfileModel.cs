@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace BeldeVel.DataManagement.Api.Models
+{
+    /* Generated File */
+    public class ApiPivotChartProfileModel : ApiEntityModel
+    {
+        public string Name
+        {
+            get
+            {
+                if (Parameters.ContainsKey("Name"))
+                {
+                    return Parameters["Name"].ToString();
+                }
+                else return "Name value not available";
+            }
+        }
+        public List<ApiPivotChartFieldModel> PivotChartFields { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    /* Generated File */
+    public class ApiTyreSpecificationCollectionItemModel : ApiEntityModel
+    {
+    }
+}

@@ -1,0 +1,19 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    /* Generated File */
+    public class ApiViewCustomColumnOrderItemModel : ApiEntityModel
+    {
+        public string Name
+        {
+            get
+            {
+                if (Parameters.ContainsKey("Name"))
+                {
+                    return Parameters["Name"].ToString();
+                }
+                else return "Name value not available";
+            }
+        }
+        public ApiViewCustomColumnProfileModel ViewCustomColumnProfile { get; set; }
+    }
+}

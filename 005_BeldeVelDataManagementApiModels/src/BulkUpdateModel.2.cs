@@ -1,0 +1,7 @@
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class BulkUpdateModel
+    {
+        public List<EntityUpdateModel>? EntityUpdateModels { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BeldeVel.DataManagement.Api.Models;
+
+public class CarAssociationUpdateModel : UpdateModel
+{
+	public string CarId { get; set; }
+}

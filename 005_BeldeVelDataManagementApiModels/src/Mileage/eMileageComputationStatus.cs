@@ -1,0 +1,10 @@
+namespace BeldeVel.DataManagement.Api.Models.Mileage;
+
+public enum eMileageComputationStatus
+{
+	InQueue,
+	Completed,
+	NotFound,
+	Corrupted,
+	Errored
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace BeldeVel.DataManagement.Api.Models
+{
+    public class UpdateItemOrderModel
+    {
+        public List<string> Ids { get; set; } = new List<string>();
+    }
+}

@@ -1,0 +1,9 @@
+namespace BeldeVel.DataManagement.Api.Models;
+
+public enum eAddAttachmentStatus
+{
+	Success,
+	FailedToAdd,
+	FailedToUpload,
+	FailedToUpdateServerStatus,
+}

@@ -1,0 +1,10 @@
+namespace BeldeVel.DataManagement.Api.Models;
+
+public enum eAssociatedModelSearchMode
+{
+	Account,
+	Championship,
+	Event,
+	Car,
+	EventCar
+}

@@ -1,0 +1,8 @@
+namespace BeldeVel.DataManagement.DMI.Definitions.Messages;
+
+public abstract class BaseHhtMessage
+{
+    protected BaseHhtMessage()
+    {
+    }
+}

@@ -30,10 +30,14 @@ public static class NetworkFunctions
     static NetworkFunctions()
     {
         GlobalHttpClient = new HttpClient(
+#if NET
             new SocketsHttpHandler
             {
                 PooledConnectionLifetime = TimeSpan.FromMinutes(2),
             });
+#else
+            new HttpClientHandler());
+#endif
 
         GlobalHttpClient.Timeout = new TimeSpan(0, 1, 0); ;
         GlobalHttpClient.DefaultRequestHeaders.Add("accept", "*/*");
@@ -305,7 +309,11 @@ public static class NetworkFunctions
         public async Task<bool> StartUploadAsync(string filePath)
         {
             var networkStream = await OpenWriteTaskAsync(_address, "PUT");
+#if NET
             await using var sourceStream = File.OpenRead(filePath);
+#else
+            using var sourceStream = File.OpenRead(filePath);
+#endif
 
             return WriteToNetworkStream(networkStream, sourceStream, false, false);
         }

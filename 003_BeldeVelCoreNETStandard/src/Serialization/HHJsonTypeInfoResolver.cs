@@ -4,7 +4,6 @@
  * DerivedTypeInfo pairs a CLR type with its string.
  */
 using BeldeVel.Core.NETStandard.Logging;
-using BeldeVel.Core.NETStandard.Serialization.LZ4BinarySerialization;
 using NLog;
 using NLog.LayoutRenderers;
 using System;

@@ -16,7 +16,6 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Text;
 
-using BeldeVel.Core.Extensions;
 using BeldeVel.Core.NETStandard.Logging;
 
 namespace BeldeVel.Core.NETStandard.Communication

@@ -12,7 +12,6 @@ using AsyncAwaitBestPractices;
 using BeldeVel.Core.NETStandard.Async;
 using BeldeVel.Core.NETStandard.Extensions;
 
-using NLogHelper;
 
 using System;
 using System.Threading;

@@ -126,6 +126,7 @@ namespace BeldeVel.Core.NETStandard.Communication
                     // The handshake is cancelled after 30000 ms, and that cancellation lands in
                     // the catch below, which closes the connection.
                     using var cts = new CancellationTokenSource(30000); // 30 second timeout
+#if NET
                     await ((SslStream)_stream).AuthenticateAsServerAsync(new SslServerAuthenticationOptions
                     {
                         ServerCertificate = _options.Certificate,
@@ -133,6 +134,9 @@ namespace BeldeVel.Core.NETStandard.Communication
                         EnabledSslProtocols = SslProtocols.None, //.None means the OS chooses the protocol (usually TLS 1.2 or 1.3)
                         CertificateRevocationCheckMode = X509RevocationMode.NoCheck
                     }, cts.Token);
+#else
+                    await ((SslStream)_stream).AuthenticateAsServerAsync(_options.Certificate, false, SslProtocols.None, false).WaitAsync(cts.Token);
+#endif
                     _logger.DebugExt("{6F16C2B6-7FCC-41AD-9E5F-CD461FF5D383}", "After AuthenticateAsServerAsync: {IpAddress} {Guid}", IpAddress, Id);
                     // Set before the writer loop starts, which refuses to run on a TLS connection
                     // without it.

@@ -204,9 +204,9 @@ public class ServerSocket : IDisposable
             var results = connection.GetSendReceiveCounters();
             sendBytesPerMinute += results.sendCounter;
             receiveBytesPerMinute += results.receiveCounter;
-            if (results.sendQueueSize > maxQueueSizePerClient)
+            if (results.maxRecordedSendQueueSizeInBytes > maxQueueSizePerClient)
             {
-                 maxQueueSizePerClient = results.sendQueueSize;
+                 maxQueueSizePerClient = results.maxRecordedSendQueueSizeInBytes;
                  idWitMaxQueueSize = connection.Id.ToString();
             }
         }

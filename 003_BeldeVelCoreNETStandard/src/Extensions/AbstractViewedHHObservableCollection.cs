@@ -8,7 +8,6 @@
  * rebuild every view. The view dictionary is guarded by one lock, which the same thread may enter
  * again through nested calls.
  */
-using BeldeVel.Core.NETStandard.Abstract;
 using System.Collections.Specialized;
 
 namespace BeldeVel.Core.NETStandard.Extensions

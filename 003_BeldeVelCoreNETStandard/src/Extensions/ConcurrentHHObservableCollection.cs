@@ -1012,11 +1012,11 @@ public class ConcurrentSortedHHObservableCollection<TKey, TValue>
     }
 
     /// <summary>
-    /// Returns the item's new and old positions, and equal values mean the key changed but the item
+    /// Returns the item's old and new positions, and equal values mean the key changed but the item
     /// stayed put. Passing false suppresses this collection's change event, so the caller can raise
     /// its own.
     /// </summary>
-    public (int newItemPosition, int oldItemPosition) HandleKeyUpdated(TValue updatedItem, bool raiseCollectionChanged)
+    public (int OriginalIndex, int NewIndex) HandleKeyUpdated(TValue updatedItem, bool raiseCollectionChanged)
     {
         EnterWriteLock();
         try

@@ -8,5 +8,5 @@ public interface ISortedHHObservableCollection<TKey, TValue> : IHHObservableColl
 {
     void HandleKeyUpdated(TValue updatedItem);
 
-    (int,int) HandleKeyUpdated(TValue updatedItem, bool raiseCollectionChanged);
+    (int OriginalIndex, int NewIndex) HandleKeyUpdated(TValue updatedItem, bool raiseCollectionChanged);
 }

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Diagnostics;
 using System.Linq;
-using BeldeVel.Core.Utilities;
 
 namespace BeldeVel.Core.NETStandard.Extensions;
 

@@ -6,6 +6,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using BeldeVel.Core.NETStandard.Helpers;
 
 namespace BeldeVel.Core.NETStandard.Extensions;
 
@@ -102,5 +103,13 @@ public static class ObjectExtensions
          value = default;
          return false;
       }
+   }
+
+   /// <summary>
+   /// The object as JSON, through JsonHelpers.Serialize.
+   /// </summary>
+   public static string Serialize(this object obj)
+   {
+      return JsonHelpers.Serialize(obj);
    }
 }

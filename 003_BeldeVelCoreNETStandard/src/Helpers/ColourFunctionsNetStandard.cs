@@ -15,8 +15,13 @@ public static partial class ColourFunctionsNetStandard
     /// Matches "#" followed by exactly 3, 4, 6 or 8 hex digits in either case, with nothing else in
     /// the string.
     /// </summary>
+#if NET
     [GeneratedRegex(@"^#(?:(?:[\da-f]{3}){1,2}|(?:[\da-f]{4}){1,2})$", RegexOptions.IgnoreCase)]
     private static partial Regex HtmlColourStringValidationRegex();
+#else
+    private static readonly Regex _htmlColourStringValidationRegex = new(@"^#(?:(?:[\da-f]{3}){1,2}|(?:[\da-f]{4}){1,2})$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+    private static Regex HtmlColourStringValidationRegex() => _htmlColourStringValidationRegex;
+#endif
     
     public static bool IsStringValidColour(string colour)
     {

@@ -27,7 +27,7 @@ public static class NDInterpolation
         ReadOnlySpan<double> v = values;
         ReadOnlySpan<bool> i = [true];
         bool e = extrapolate;
-        return Interpolate(p, a, v, i, new ReadOnlySpan<bool>(in e));
+        return Interpolate(p, a, v, i, new ReadOnlySpan<bool>(new[] { e }));
     }
 #endregion
 
@@ -42,9 +42,9 @@ public static class NDInterpolation
         ReadOnlySpan<double[]> a = axes;
         ReadOnlySpan<double> v = values;
         bool i = interpolate;
-        ReadOnlySpan<bool> ii = new ReadOnlySpan<bool>(in i);
+        ReadOnlySpan<bool> ii = new ReadOnlySpan<bool>(new[] { i });
         bool e = extrapolate;
-        return Interpolate(p, a, v, ii, new ReadOnlySpan<bool>(in e));
+        return Interpolate(p, a, v, ii, new ReadOnlySpan<bool>(new[] { e }));
     }
 #endregion
 

@@ -50,7 +50,7 @@ public class TimerMonitor : IDisposable
         }
    
         _lastEarlyReturnReason = reason.ToString();
-        _logger.DebugExt("{A4B2C3D4-E5F6-7A8B-9C0D-E1F2A3B4C5D6}", $"{_name} returned early: {reason}");
+        _logger.DebugExt("{A4B2C3D4-E5F6-7A8B-9C0D-E1F2A3B4C5D6}", $"{_name} returned early: {reason.ToString()}");
     }
 
     public void ClearLastEarlyReturnReason()

@@ -87,11 +87,24 @@ public class GzippedJsonSerializer<T> : GzippedJsonSerializerBase, ISocketMessag
         // which then emits its final padded block. The delimiter is appended only after that, so
         // it follows the complete base64 text.
         using (ICryptoTransform base64 = new ToBase64Transform())
+#if NET
         using (var base64Stream = new CryptoStream(stream, base64, CryptoStreamMode.Write, leaveOpen: true))
         using (var zipStream = new GZipStream(base64Stream, CompressionLevel.Optimal, leaveOpen: true))
         {
             zipStream.Write(json);
         }
+#else
+        {
+            // No leaveOpen here: the final block is flushed by hand and the CryptoStream is not
+            // disposed, since that would close the stream.
+            var base64Stream = new CryptoStream(stream, base64, CryptoStreamMode.Write);
+            using (var zipStream = new GZipStream(base64Stream, CompressionLevel.Optimal, leaveOpen: true))
+            {
+                zipStream.Write(json);
+            }
+            base64Stream.FlushFinalBlock();
+        }
+#endif
 
         stream.Write(delimiter);
         return stream.ToPooledMemoryOwner();

@@ -6,7 +6,6 @@
  * DeserializeCompressedMessage reads that format back.
  */
 using BeldeVel.Core.NETStandard.Logging;
-using BeldeVel.Core.NETStandard.Serialization.LZ4BinarySerialization;
 using NLog;
 using System;
 using System.Collections.Generic;
@@ -18,6 +17,7 @@ using System.Text.Json;
 
 namespace BeldeVel.Core.NETStandard.Serialization;
 
+#if REPEATED_INTERFACES // repeats of IMessageSerializerOptions.cs and IMessageSerializer.cs, which are built
 public interface IMessageSerializerOptions<T>
 {
     public JsonSerializerOptions JsonSerializerOptions { get; }
@@ -37,6 +37,7 @@ public interface IMessageSerializer<T>
     /// </summary>
     public T DeserializeMessage(string json);
 }
+#endif
 
 public class SystemTextJsonMessageSerializer<T> : IMessageSerializer<T>
     where T : class

@@ -3,7 +3,6 @@
  * stopping. It also exposes volume, position, state and the current file, and fires built-in beep
  * effects.
  */
-using BeldeVel.Core.NETStandard.Models;
 using System.Threading.Tasks;
 
 namespace BeldeVel.Core.NETStandard.Services

@@ -259,7 +259,11 @@ namespace BeldeVel.Core.NETStandard.Communication
                 using CancellationTokenSource? cts = new CancellationTokenSource(GetTimeoutSeconds());
                 // The certificate is checked against _targetHost, the real target rather than the
                 // proxy, and the handshake is cancelled after the timeout.
+#if NET
                 await sllStream.AuthenticateAsClientAsync(new SslClientAuthenticationOptions { TargetHost = _targetHost }, cts.Token).ConfigureAwait(false);
+#else
+                await sllStream.AuthenticateAsClientAsync(_targetHost).WaitAsync(cts.Token).ConfigureAwait(false);
+#endif
 
                 _logger.TraceExt("{657D4950-4AEE-4FB0-ADD5-348A8775D0E3}", "TLS handshake completed");
             }

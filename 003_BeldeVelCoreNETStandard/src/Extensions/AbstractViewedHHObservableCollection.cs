@@ -24,11 +24,12 @@ namespace BeldeVel.Core.NETStandard.Extensions
         #region Fields
 
         /// <summary>
+        /// Private protected: on netstandard2.0 the Lock type is internal to this library.
         /// Guards _filteredLists. System.Threading.Lock lets the owning thread enter it again,
         /// which nested calls here depend on, for example RemoveViews calling RemoveView or
         /// TryAddView calling AddView while already holding it.
         /// </summary>
-        protected readonly System.Threading.Lock _lockObject = new();
+        private protected readonly System.Threading.Lock _lockObject = new();
         /// <summary>
         /// Maps each caller-chosen key to its view; each value pairs a filter with the collection
         /// handed back to callers.

@@ -166,11 +166,7 @@ public class OAuthAuthenticationManagerV2
             }
 
             // Opens the authorization URL in the default browser through the shell.
-            Process.Start(new ProcessStartInfo
-            {
-                FileName = state.StartUrl,
-                UseShellExecute = true
-            });
+            OpenInBrowser(state.StartUrl);
 
             HttpListenerContext? context = null;
             try
@@ -370,16 +366,32 @@ public class OAuthAuthenticationManagerV2
         {
             var client = new OidcClient(options);
             var logoutUrl = await client.PrepareLogoutAsync(new LogoutRequest()).ConfigureAwait(false);
-            Process.Start(new ProcessStartInfo
-            {
-                FileName = logoutUrl,
-                UseShellExecute = true
-            });
+            OpenInBrowser(logoutUrl);
             ClearApiAuthenticationSettings();
         }
         catch (Exception ex)
         {
             _logger.Error(ex,"{DA1F2FEC-F547-4699-9EF6-F5F78CE6E57E}", "Error logging out.");
+        }
+    }
+
+    /// <summary>
+    /// Opens the URL through the shell. Mono on Linux finds xdg-open for a URL but does not start it,
+    /// so there xdg-open is started directly.
+    /// </summary>
+    private static void OpenInBrowser(string url)
+    {
+        try
+        {
+            Process.Start(new ProcessStartInfo
+            {
+                FileName = url,
+                UseShellExecute = true
+            });
+        }
+        catch (System.ComponentModel.Win32Exception) when (Environment.OSVersion.Platform == PlatformID.Unix)
+        {
+            Process.Start(new ProcessStartInfo("xdg-open", $"\"{url}\"") { UseShellExecute = false });
         }
     }
 

@@ -58,8 +58,13 @@ public sealed class SignInServerFixture : IDisposable
                 http.GetStringAsync($"http://127.0.0.1:{port}/.well-known/openid-configuration").Wait();
                 break;
             }
-            catch (AggregateException) when (ready.Elapsed < TimeSpan.FromSeconds(30))
+            catch (AggregateException)
             {
+                if (ready.Elapsed > TimeSpan.FromSeconds(30))
+                {
+                    Dispose();
+                    throw;
+                }
                 Thread.Sleep(100);
             }
         }

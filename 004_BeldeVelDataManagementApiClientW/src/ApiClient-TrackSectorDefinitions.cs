@@ -72,7 +72,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Turns the confirm call's bool into a status. Success gives Completed with nothing else
-        /// attached. Failure gives UnconfirmedUpload, which keeps the response and definition id so
+        /// attached. Failure gives FailedToUpdateServerStatus, which keeps the response and definition id so
         /// a retry can repeat just this PUT without uploading again.
         /// </summary>
         private async Task<AddAttachmentResult> SetTrackSectorDefinitionAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string trackSectorDefinitionId)
@@ -87,16 +87,16 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // confirm runs under the account returned by the prepare step.
             if (updateServerStateResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.Completed);
+                return new AddAttachmentResult(eAddAttachmentStatus.Success);
             }
             else
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.UnconfirmedUpload, apiAddAttachedFileResponse, trackSectorDefinitionId);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, trackSectorDefinitionId);
             }
         }
 
         /// <summary>
-        /// Works like the definition version, but the UnconfirmedUpload result also keeps the
+        /// Works like the definition version, but the FailedToUpdateServerStatus result also keeps the
         /// collection name and item id, which the collection-item retry reads back.
         /// </summary>
         private async Task<AddCollectionItemAttachmentResult> SetTrackSectorDefinitionCollectionItemAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string trackSectorDefinitionId, string collectionName, string collectionItemId)
@@ -109,17 +109,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (updateServerStateResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Completed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UnconfirmedUpload, apiAddAttachedFileResponse, trackSectorDefinitionId, collectionName, collectionItemId);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, trackSectorDefinitionId, collectionName, collectionItemId);
             }
         }
 
         /// <summary>
         /// Uploads the file to the URL the server returned and, only if that succeeds, goes on to
-        /// the confirm step. Both the first attempt and an UploadFailed retry come through here.
+        /// the confirm step. Both the first attempt and an FailedToUpload retry come through here.
         /// </summary>
         private async Task<AddAttachmentResult> UploadTrackSectorDefinitionAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string trackSectorDefinitionId, string filePath)
         {
@@ -134,15 +134,15 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             bool uploadResult = await BeldeVel.Core.Helpers.NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
 
             // A false return means the upload did not finish, so no confirm PUT is sent. The
-            // UploadFailed result keeps filePath as well as the response, because a retry must
+            // FailedToUpload result keeps filePath as well as the response, because a retry must
             // read the file again.
             if (!uploadResult)
             {
                 // Upload failed part way thorugh, we could retry this upload or abort it.
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, trackSectorDefinitionId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, trackSectorDefinitionId, filePath);
             }
 
-            // The confirm step's result, either Completed or UnconfirmedUpload, becomes this
+            // The confirm step's result, either Completed or FailedToUpdateServerStatus, becomes this
             // method's result.
             return await SetTrackSectorDefinitionAttachmentServerStateToCompleted(apiAddAttachedFileResponse, trackSectorDefinitionId).ConfigureAwait(false);
         }
@@ -163,7 +163,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!uploadResult)
             {
                 // Upload failed part way thorugh, we could retry this upload or abort it.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, trackSectorDefinitionId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, trackSectorDefinitionId, collectionName, collectionItemId, filePath);
             }
 
             return await SetTrackSectorDefinitionCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, trackSectorDefinitionId, collectionName, collectionItemId).ConfigureAwait(false);
@@ -194,11 +194,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             HttpResponseMessage response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model).ConfigureAwait(false);
 
-            // A failed prepare returns AddFailed with no response attached. This is why that
+            // A failed prepare returns FailedToAdd with no response attached. This is why that
             // status can't be retried: there is no upload URL or attached file id to resume with.
             if (!response.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.AddFailed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -245,7 +245,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.AddFailed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -269,26 +269,26 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Resumes a definition attachment from the step its status records. Completed and
-        /// AddFailed throw InvalidOperationException because there is nothing to resume. EntityId
+        /// FailedToAdd throw InvalidOperationException because there is nothing to resume. EntityId
         /// is read back as the definition id stored when the result was built.
         /// </summary>
         public async Task<AddAttachmentResult> RetryTrackSectorDefinitionAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.Completed:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.AddFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
                 // Repeats the upload to the URL from the original response and, if it succeeds,
                 // confirms it. The file at FilePath is read again, so it must still be there.
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     // The upload failed part way through so retry the upload.
                     return await UploadTrackSectorDefinitionAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath).ConfigureAwait(false);
 
-                case eAddAttachmentStatus.UnconfirmedUpload:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // The upload succeeded but the server state hasn't been updated.
                     // Retry updating the server state only.
                     return await SetTrackSectorDefinitionAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId).ConfigureAwait(false);
@@ -306,19 +306,19 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.Completed:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.AddFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
                 // CollectionName and CollectionItemId come from the stored result, so the retry
                 // targets the same item as the first attempt.
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     // The upload failed part way through so retry the upload.
                     return await UploadTrackSectorDefinitionCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath).ConfigureAwait(false);
 
-                case eAddAttachmentStatus.UnconfirmedUpload:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // The upload succeeded but the server state hasn't been updated.
                     // Retry updating the server state only.
                     return await SetTrackSectorDefinitionCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId).ConfigureAwait(false);

@@ -203,13 +203,13 @@ public partial class ApiClient
         {
             ParameterUpdates = new List<ParameterUpdateModel>()
             {
-                new ParameterUpdateModel(nameof(ApiPrepareUploadModel.ServerAttachedFileState), "2")
+                new ParameterUpdateModel(nameof(ApiAttachmentModel.ServerAttachedFileState), "2")
             }
         });
 
         if (!updateServerStateResult)
         {
-            return new AddAttachmentResult(eAddAttachmentStatus.AwsUploadSuccessApiUpdateStateFailure, apiAddAttachedFileResponse, tyreSetId, null);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, tyreSetId, null);
         }
 
         return new AddAttachmentResult(eAddAttachmentStatus.Success);
@@ -226,7 +226,7 @@ public partial class ApiClient
         var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
         if (!uploadResult)
         {
-            return new AddAttachmentResult(eAddAttachmentStatus.AwsUploadFailure, apiAddAttachedFileResponse, tyreSetId, filePath);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, tyreSetId, filePath);
         }
 
         return await SetTyreSetAttachmentServerStateToCompleted(apiAddAttachedFileResponse, tyreSetId);
@@ -242,7 +242,7 @@ public partial class ApiClient
         var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
         if (!response.IsSuccessStatusCode)
         {
-            return new AddAttachmentResult(eAddAttachmentStatus.ApiPrepareTyreSetAttachmentUploadFailure);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
         }
 
         string responseString = await response.Content.ReadAsStringAsync();
@@ -257,11 +257,11 @@ public partial class ApiClient
         {
             case eAddAttachmentStatus.Success:
                 throw new InvalidOperationException("Cannot retry a successful file attachment");
-            case eAddAttachmentStatus.ApiPrepareTyreSetAttachmentUploadFailure:
+            case eAddAttachmentStatus.FailedToAdd:
                 throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-            case eAddAttachmentStatus.AwsUploadFailure:
+            case eAddAttachmentStatus.FailedToUpload:
                 return await UploadTyreSetAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-            case eAddAttachmentStatus.AwsUploadSuccessApiUpdateStateFailure:
+            case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 return await SetTyreSetAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
         }
 

@@ -236,7 +236,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // FilePath is null because the bytes are already uploaded. A retry from this
                 // status calls only this method again and never reopens the file.
-                return new AddAttachmentResult(eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, categoryId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, categoryId, null);
             }
         }
 
@@ -254,7 +254,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, categoryId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, categoryId, collectionName, collectionItemId, null);
             }
         }
 
@@ -282,7 +282,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // The full server response and the file path are kept so that
                 // RetryCategoryAttachment can upload the same file to the same Url without asking
                 // for a new link.
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, categoryId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, categoryId, filePath);
             }
 
             // The state update is sent only after the upload reports success, so this path never
@@ -306,7 +306,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, categoryId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, categoryId, collectionName, collectionItemId, filePath);
             }
 
             return await SetCategoryCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, categoryId, collectionName, collectionItemId);
@@ -340,7 +340,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // No response object exists yet, so this result holds nothing to resume from, and
                 // RetryCategoryAttachment throws for this status.
-                return new AddAttachmentResult(eAddAttachmentStatus.ErrorFetchingPresignedLink);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -384,7 +384,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ErrorFetchingPresignedLink);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -405,9 +405,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         }
 
         /// <summary>
-        /// Resumes from the step that the status records. UploadFailed repeats the upload and then
-        /// the completion step; ServerStateUpdateFailed repeats only the completion step. Success
-        /// and ErrorFetchingPresignedLink throw InvalidOperationException, because there is nothing
+        /// Resumes from the step that the status records. FailedToUpload repeats the upload and then
+        /// the completion step; FailedToUpdateServerStatus repeats only the completion step. Success
+        /// and FailedToAdd throw InvalidOperationException, because there is nothing
         /// to resume, and any other status throws NotImplementedException.
         /// </summary>
         public async Task<AddAttachmentResult> RetryCategoryAttachment(string accountId, AddAttachmentResult addAttachmentResult)
@@ -416,14 +416,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ErrorFetchingPresignedLink:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     // EntityId holds the category id that was stored when the failure result was
                     // built, so the retry targets the same category.
                     return await UploadCategoryAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ServerStateUpdateFailed:
-                    // The returned result can fail again with ServerStateUpdateFailed, which
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
+                    // The returned result can fail again with FailedToUpdateServerStatus, which
                     // allows the caller to retry repeatedly.
                     return await SetCategoryAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 default:
@@ -441,11 +441,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ErrorFetchingPresignedLink:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadCategoryCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ServerStateUpdateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetCategoryCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

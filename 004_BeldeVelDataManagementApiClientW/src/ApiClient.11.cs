@@ -179,14 +179,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // metadata update and not the upload.
             if (updateServerStateResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.Complete);
+                return new AddAttachmentResult(eAddAttachmentStatus.Success);
             }
             else
             {
                 // The prepare response and category id are stored in the result so
                 // RetryIssueListCategoryAttachment can call this method again without re-preparing
                 // or re-uploading.
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToSetServerStateToComplete, apiAddAttachedFileResponse, issueListCategoryId);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListCategoryId);
             }
         }
         /// <summary>
@@ -206,17 +206,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (updateServerStateResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Complete);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToSetServerStateToComplete, apiAddAttachedFileResponse, issueListCategoryId, collectionName, collectionItemId);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListCategoryId, collectionName, collectionItemId);
             }
         }
         /// <summary>
         /// Second step of the add chain: it uploads the file to the URL returned by the prepare
         /// call and then moves on to the completion step. Both the first attempt and the
-        /// FailedUpload retry enter here.
+        /// FailedToUpload retry enter here.
         /// </summary>
         private async Task<AddAttachmentResult> UploadIssueListCategoryAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string issueListCategoryId, string filePath)
         {
@@ -233,7 +233,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The file path is kept in addition to the prepare response and category id,
                 // because retrying this step has to read and upload the file again.
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedUpload, apiAddAttachedFileResponse, issueListCategoryId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListCategoryId, filePath);
             }
 
             // The completion step runs only after a successful upload, so the server state is
@@ -255,7 +255,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedUpload, apiAddAttachedFileResponse, issueListCategoryId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListCategoryId, collectionName, collectionItemId, filePath);
             }
 
             return await SetIssueListCategoryCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, issueListCategoryId, collectionName, collectionItemId);
@@ -292,7 +292,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Nothing has been created yet that could be resumed, so this result holds only
                 // the status; retrying it throws InvalidOperationException.
-                return new AddAttachmentResult(eAddAttachmentStatus.Failure);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -337,7 +337,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Failure);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -356,9 +356,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             return await WaitForUpload(addAttachmentResult, x => RetryIssueListCategoryCollectionItemAttachment(accountId, x));
         }
         /// <summary>
-        /// Resumes an add at the step that failed instead of starting again. A FailedUpload result
+        /// Resumes an add at the step that failed instead of starting again. A FailedToUpload result
         /// repeats the upload and then the completion step, while a
-        /// FailedToSetServerStateToComplete result repeats only the completion step. The returned
+        /// FailedToUpdateServerStatus result repeats only the completion step. The returned
         /// result can be passed in again if it fails once more.
         /// </summary>
         public async Task<AddAttachmentResult> RetryIssueListCategoryAttachment(string accountId, AddAttachmentResult addAttachmentResult)
@@ -367,15 +367,15 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Complete and Failure cannot be resumed: one has nothing left to do, and the
                 // other holds no prepare response to continue from, so both throw.
-                case eAddAttachmentStatus.Complete:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.Failure:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 // EntityId holds the issue list category id that was stored in the result when the
                 // upload failed.
-                case eAddAttachmentStatus.FailedUpload:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadIssueListCategoryAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailedToSetServerStateToComplete:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetIssueListCategoryAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 // Any status added to eAddAttachmentStatus later reaches this branch and throws
                 // until a case is written for it.
@@ -391,13 +391,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.Complete:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.Failure:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.FailedUpload:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadIssueListCategoryCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailedToSetServerStateToComplete:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetIssueListCategoryCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

@@ -143,7 +143,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.SetFileStatusFailure, apiAddAttachedFileResponse, jobListTemplateId);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, jobListTemplateId);
             }
         }
 
@@ -169,7 +169,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.SetFileStatusFailure, apiAddAttachedFileResponse, jobListTemplateId, collectionName, collectionItemId);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, jobListTemplateId, collectionName, collectionItemId);
             }
         }
 
@@ -192,7 +192,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadFailure, apiAddAttachedFileResponse, jobListTemplateId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, jobListTemplateId, filePath);
             }
             // The state update's own result is returned, so Success here means both the upload and
             // the PUT succeeded.
@@ -213,7 +213,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailure, apiAddAttachedFileResponse, jobListTemplateId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, jobListTemplateId, collectionName, collectionItemId, filePath);
             }
             return await SetJobListTemplateCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, jobListTemplateId, collectionName, collectionItemId);
         }
@@ -221,7 +221,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// Entry point for attaching a file to a template. It POSTs the prepare-upload model,
         /// deserializes the returned ApiAddAttachedFileResponse and hands it to the upload stage,
-        /// which chains on to the state update. A failed POST returns AddAttachmentFailure with no
+        /// which chains on to the state update. A failed POST returns FailedToAdd with no
         /// stored response; the retry method refuses that status, so the caller must call this
         /// method again.
         /// </summary>
@@ -244,7 +244,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // This result keeps neither the status code nor the reason phrase, only the stage that
             // failed.
             if (!response.IsSuccessStatusCode)
-                return new AddAttachmentResult(eAddAttachmentStatus.AddAttachmentFailure);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -284,7 +284,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // A failed POST stores nothing to resume from, so only a fresh call can recover.
             if (!response.IsSuccessStatusCode)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.AddAttachmentFailure);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -304,8 +304,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         }
 
         /// <summary>
-        /// Resumes a failed template add from its recorded stage. UploadFailure uploads the stored
-        /// file again and then sets the state, while SetFileStatusFailure only repeats the state
+        /// Resumes a failed template add from its recorded stage. FailedToUpload uploads the stored
+        /// file again and then sets the state, while FailedToUpdateServerStatus only repeats the state
         /// PUT. EntityId on the result supplies the template id. The returned result can itself be
         /// a failure, and it can be passed back in again.
         /// </summary>
@@ -313,15 +313,15 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // Success has nothing left to do, and AddAttachmentFailure has no stored upload
+                // Success has nothing left to do, and FailedToAdd has no stored upload
                 // response, so both throw instead of returning a result.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.AddAttachmentFailure:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailure:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadJobListTemplateAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.SetFileStatusFailure:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetJobListTemplateAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 // Any other status value throws NotImplementedException rather than being ignored.
                 default:
@@ -342,11 +342,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // template-level retry.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.AddAttachmentFailure:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailure:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadJobListTemplateCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.SetFileStatusFailure:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetJobListTemplateCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

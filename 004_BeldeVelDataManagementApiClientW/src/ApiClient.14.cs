@@ -95,7 +95,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         }
 
         /// <summary>
-        /// Last step of a team add and the resume point for FailedToSetServerStateToCompleted. It
+        /// Last step of a team add and the resume point for FailedToUpdateServerStatus. It
         /// writes the value "2" to the record's ServerAttachedFileState through
         /// UpdateTeamAttachment.
         /// </summary>
@@ -115,7 +115,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // Keeps the reply and teamId but no file path, because a retry from here repeats only
             // this update and not the upload.
-            return new AddAttachmentResult(eAddAttachmentStatus.FailedToSetServerStateToCompleted, apiAddAttachedFileResponse, teamId);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, teamId);
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             }
 
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToSetServerStateToCompleted, apiAddAttachedFileResponse, teamId, collectionName, collectionItemId);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, teamId, collectionName, collectionItemId);
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // No server reply exists yet, so this result holds nothing to resume from and both
                 // Retry methods throw for this status.
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToCreateServerData);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -265,7 +265,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToCreateServerData);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -292,17 +292,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // Success and FailedToCreateServerData throw InvalidOperationException. The first
+                // Success and FailedToAdd throw InvalidOperationException. The first
                 // has nothing left to do, and the second stored no server reply.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailedToCreateServerData:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 case eAddAttachmentStatus.FailedToUpload:
                     // EntityId is passed where teamId is expected. A repeated upload that succeeds
                     // runs the state step again afterwards.
                     return await UploadTeamAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailedToSetServerStateToCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetTeamAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 default:
                     // Any other status throws NotImplementedException instead of returning
@@ -321,11 +321,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailedToCreateServerData:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 case eAddAttachmentStatus.FailedToUpload:
                     return await UploadTeamCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailedToSetServerStateToCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetTeamCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

@@ -186,7 +186,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // The failure keeps the add response and issue id but passes null for the file
                 // path. The file has already been uploaded at this point, so a retry of this
                 // status only repeats the PUT and does not need the file.
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToIndicateServerProcessingCompleted, apiAddAttachedFileResponse, sessionObjectIssueId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, sessionObjectIssueId, null);
             }
         }
 
@@ -219,7 +219,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Keeps the response, issue id, collection name and item id, with a null file
                 // path, because a retry of this status only repeats the completion PUT.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToIndicateServerProcessingCompleted, apiAddAttachedFileResponse, sessionObjectIssueId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, sessionObjectIssueId, collectionName, collectionItemId, null);
             }
         }
 
@@ -254,7 +254,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // The result keeps the add response, issue id and file path so
                 // RetrySessionObjectIssueAttachment can call this method again with the same three
                 // arguments.
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUploadToServer, apiAddAttachedFileResponse, sessionObjectIssueId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, sessionObjectIssueId, filePath);
             }
 
             // The completed flag is set only after a successful upload. Whatever the completion
@@ -289,7 +289,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Keeps everything a retry needs to rebuild the collection item path and upload
                 // the same file again.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUploadToServer, apiAddAttachedFileResponse, sessionObjectIssueId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, sessionObjectIssueId, collectionName, collectionItemId, filePath);
             }
 
             // Runs only after a successful upload and returns the completion step's own result.
@@ -334,7 +334,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // Creation failed, so the result holds no response, issue id or path.
                 // RetrySessionObjectIssueAttachment throws for this status, and the caller has to
                 // start the whole add again.
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToCreateOnServer);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -402,7 +402,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // No add response is kept, so RetrySessionObjectIssueCollectionItemAttachment
                 // throws for this result.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToCreateOnServer);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -454,16 +454,16 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
                 // A creation failure carries no add response to resume from, so it also throws
                 // InvalidOperationException.
-                case eAddAttachmentStatus.FailedToCreateOnServer:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.FailedToUploadToServer:
+                case eAddAttachmentStatus.FailedToUpload:
                     // Repeats the upload with the stored response, EntityId as the session object
                     // issue id and the stored file path; on success it then sets the completed
                     // flag.
                     return await this.UploadSessionObjectIssueAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
 
-                case eAddAttachmentStatus.FailedToIndicateServerProcessingCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // Only the completion PUT failed, so the file is not uploaded again.
                     return await SetSessionObjectIssueAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
 
@@ -486,19 +486,19 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             switch (addAttachmentResult.AddAttachmentStatus)
             {
                 case eAddAttachmentStatus.Success:
-                    // Success and FailedToCreateOnServer cannot be resumed and throw
+                    // Success and FailedToAdd cannot be resumed and throw
                     // InvalidOperationException.
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.FailedToCreateOnServer:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.FailedToUploadToServer:
+                case eAddAttachmentStatus.FailedToUpload:
                     // Re-uploads the stored file and, on success, sets the completed flag on the
                     // collection item attachment.
                     return await this.UploadSessionObjectIssueCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
 
-                case eAddAttachmentStatus.FailedToIndicateServerProcessingCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // Repeats only the completion PUT, since the file was already uploaded.
                     return await SetSessionObjectIssueCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 

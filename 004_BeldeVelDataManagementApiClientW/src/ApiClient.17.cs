@@ -208,7 +208,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FailSetServerStateToCompleted, apiAddAttachedFileResponse, brakeDiscId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, brakeDiscId, null);
             }
         }
 
@@ -233,7 +233,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailSetServerStateToCompleted, apiAddAttachedFileResponse, brakeDiscId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, brakeDiscId, collectionName, collectionItemId, null);
             }
         }
 
@@ -258,7 +258,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // needs to repeat the upload without a new prepare call.
             if (!uploadResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FailUpload, apiAddAttachedFileResponse, brakeDiscId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, brakeDiscId, filePath);
             }
             return await SetBrakeDiscAttachmentServerStateToCompleted(apiAddAttachedFileResponse, brakeDiscId);
         }
@@ -281,7 +281,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The failure result records the collection name and item id next to the file
                 // path, so a retry can repeat this upload without preparing again.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailUpload, apiAddAttachedFileResponse, brakeDiscId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, brakeDiscId, collectionName, collectionItemId, filePath);
             }
             return await SetBrakeDiscCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, brakeDiscId, collectionName, collectionItemId);
         }
@@ -310,8 +310,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!response.IsSuccessStatusCode)
             {
                 // A failed prepare returns a result with only a status and no prepare response or
-                // file path. That is why both Retry methods refuse FailPrepareUpload.
-                return new AddAttachmentResult(eAddAttachmentStatus.FailPrepareUpload);
+                // file path. That is why both Retry methods refuse FailedToAdd.
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
             var responseString = await response.Content.ReadAsStringAsync();
             // The prepare response supplies the upload URL, the account and user ids for the
@@ -351,7 +351,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailPrepareUpload);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -370,9 +370,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 
         /// <summary>
-        /// Resumes the chain at the step recorded in the result. FailUpload repeats the upload and
-        /// then the PUT, while FailSetServerStateToCompleted repeats only the PUT. Success and
-        /// FailPrepareUpload throw InvalidOperationException, and any other status throws
+        /// Resumes the chain at the step recorded in the result. FailedToUpload repeats the upload and
+        /// then the PUT, while FailedToUpdateServerStatus repeats only the PUT. Success and
+        /// FailedToAdd throw InvalidOperationException, and any other status throws
         /// NotImplementedException. The account used comes from the stored prepare response.
         /// </summary>
         public async Task<AddAttachmentResult> RetryBrakeDiscAttachment(string accountId, AddAttachmentResult addAttachmentResult)
@@ -381,12 +381,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailPrepareUpload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 
-                case eAddAttachmentStatus.FailUpload:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadBrakeDiscAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailSetServerStateToCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetBrakeDiscAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -404,12 +404,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailPrepareUpload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.FailUpload:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadBrakeDiscCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailSetServerStateToCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetBrakeDiscCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

@@ -313,14 +313,14 @@ public partial class ApiClient
 		// PUT. The file path is null because no re-upload is needed.
 		if (!updateServerStateResult)
 		{
-			return new AddAttachmentResult(eAddAttachmentStatus.UpdateServerStateFailed,
+			return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus,
 				apiAddAttachedFileResponse,
 				brakePadId, null);
 		}
 		
 		// The Successful result carries no response data, so RetryBrakePadAttachment throws if it
 		// is given this result.
-		return new AddAttachmentResult(eAddAttachmentStatus.Successful);
+		return new AddAttachmentResult(eAddAttachmentStatus.Success);
 	}
 	
 	/// <summary>
@@ -345,11 +345,11 @@ public partial class ApiClient
 		{
 			// The file path is null here as well, because this failure is retried only by
 			// repeating the state update.
-			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UpdateServerStateFailed,
+			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus,
 				apiAddAttachedFileResponse, brakePadId, collectionName, collectionItemId, null);
 		}
 
-		return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Successful);
+		return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 	}
 	
 	/// <summary>
@@ -379,12 +379,12 @@ public partial class ApiClient
 		// Together these are all RetryBrakePadAttachment needs to upload again without a new POST.
 		if (!uploadResult)
 		{
-			return new AddAttachmentResult(eAddAttachmentStatus.UploadToS3Failed, apiAddAttachedFileResponse, brakePadId,
+			return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, brakePadId,
 				filePath);
 		}
 
 		// The state update is chained only after a successful upload. Its result, whether
-		// Successful or UpdateServerStateFailed, is returned unchanged.
+		// Successful or FailedToUpdateServerStatus, is returned unchanged.
 		return await this.SetBrakePadAttachmentServerStateToCompleted(apiAddAttachedFileResponse, brakePadId);
 	}
 	
@@ -410,7 +410,7 @@ public partial class ApiClient
 		{
 			// The collection name and item id are stored beside the file path, so a retry
 			// re-uploads to the same Url and then marks the same item.
-			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadToS3Failed,
+			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload,
 				apiAddAttachedFileResponse, brakePadId, collectionName, collectionItemId, filePath);
 		}
 
@@ -451,10 +451,10 @@ public partial class ApiClient
 
 		var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
 
-		// An ApiCallFailed result is built with only the status, because there is no add response
+		// An FailedToAdd result is built with only the status, because there is no add response
 		// yet. The retry methods therefore refuse it and the whole add must be called again.
 		if (!response.IsSuccessStatusCode)
-			return new AddAttachmentResult(eAddAttachmentStatus.ApiCallFailed);
+			return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
 		var responseString = await response.Content.ReadAsStringAsync();
 		// The deserialized response supplies the Url, AccountId, UserId and AttachedFileId that
@@ -521,12 +521,12 @@ public partial class ApiClient
 			model.FileName = Path.GetFileName(filePath);
 		}
 
-		// The prepare POST goes to the collection item. A failure below returns ApiCallFailed with
+		// The prepare POST goes to the collection item. A failure below returns FailedToAdd with
 		// no context, which cannot be retried.
 		var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
 
 		if (!response.IsSuccessStatusCode)
-			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ApiCallFailed);
+			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
 		var responseString = await response.Content.ReadAsStringAsync();
 		var responseObject =
@@ -574,20 +574,20 @@ public partial class ApiClient
 		{
 			// A successful result holds no add response, and a retry would duplicate completed
 			// work, so both of the first two cases throw InvalidOperationException.
-			case eAddAttachmentStatus.Successful:
+			case eAddAttachmentStatus.Success:
 				throw new InvalidOperationException("Cannot retry a successful file attachment");
-			case eAddAttachmentStatus.ApiCallFailed:
+			case eAddAttachmentStatus.FailedToAdd:
 				throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 			// Retrying a failed upload repeats the upload to the same Url and then the state
 			// update. For a pad with id "p1" that failed upload, the upload runs again and, if it
 			// succeeds, is followed by the PUT.
-			case eAddAttachmentStatus.UploadToS3Failed:
+			case eAddAttachmentStatus.FailedToUpload:
 				return await this.UploadBrakePadAttachment(addAttachmentResult.ApiAddAttachedFileResponse,
 					addAttachmentResult.EntityId,
 					addAttachmentResult.FilePath);
 			// Only the PUT is repeated here, because the file is already in storage. This is why
 			// no file path is stored for this status.
-			case eAddAttachmentStatus.UpdateServerStateFailed:
+			case eAddAttachmentStatus.FailedToUpdateServerStatus:
 				return await this.SetBrakePadAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
 			// Any other status value throws NotImplementedException.
 			default:
@@ -605,17 +605,17 @@ public partial class ApiClient
 	{
 		switch (addAttachmentResult.AddAttachmentStatus)
 		{
-			case eAddAttachmentStatus.Successful:
+			case eAddAttachmentStatus.Success:
 				throw new InvalidOperationException("Cannot retry a successful file attachment");
-			case eAddAttachmentStatus.ApiCallFailed:
+			case eAddAttachmentStatus.FailedToAdd:
 				throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 			// A re-upload uses the stored entity id as the brake pad id, together with the stored
 			// collection name, item id and file path.
-			case eAddAttachmentStatus.UploadToS3Failed:
+			case eAddAttachmentStatus.FailedToUpload:
 				return await this.UploadBrakePadCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse,
 					addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId,
 					addAttachmentResult.FilePath);
-			case eAddAttachmentStatus.UpdateServerStateFailed:
+			case eAddAttachmentStatus.FailedToUpdateServerStatus:
 				return await this.SetBrakePadCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 			default:
 				throw new NotImplementedException(

@@ -329,7 +329,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // state update and never needs the file again. The prepare response and brake set
                 // id are kept so RetryBrakeSetAttachment can repeat that update.
                 return new AddAttachmentResult(
-                    eAddAttachmentStatus.UploadSucceeded_SetServerStateToCompleted_Failed,
+                    eAddAttachmentStatus.FailedToUpdateServerStatus,
                     apiAddAttachedFileResponse,
                     brakeSetId,
                     null);
@@ -374,7 +374,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // As with brake set attachments, the file path is null here; the collection name
                 // and item id are stored so the retry reaches the same collection item.
                 return new AddCollectionItemAttachmentResult(
-                    eAddAttachmentStatus.UploadSucceeded_SetServerStateToCompleted_Failed,
+                    eAddAttachmentStatus.FailedToUpdateServerStatus,
                     apiAddAttachedFileResponse,
                     brakeSetId,
                     collectionName,
@@ -386,7 +386,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// Uploads the local file to the URL from the prepare response and, only if the upload
         /// succeeds, runs the completion step. It is used both on the first attempt and when an
-        /// UploadFailed result is retried.
+        /// FailedToUpload result is retried.
         /// </summary>
         private async Task<AddAttachmentResult> UploadBrakeSetAttachment(
             ApiAddAttachedFileResponse apiAddAttachedFileResponse,
@@ -413,12 +413,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 filePath,
                 headers);
 
-            // A failed upload keeps the file path in the result, because the UploadFailed retry
+            // A failed upload keeps the file path in the result, because the FailedToUpload retry
             // path uploads the same file again with the same prepare response.
             if (!uploadResult)
             {
                 return new AddAttachmentResult(
-                    eAddAttachmentStatus.UploadFailed,
+                    eAddAttachmentStatus.FailedToUpload,
                     apiAddAttachedFileResponse,
                     brakeSetId,
                     filePath);
@@ -466,7 +466,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!uploadResult)
             {
                 return new AddCollectionItemAttachmentResult(
-                    eAddAttachmentStatus.UploadFailed,
+                    eAddAttachmentStatus.FailedToUpload,
                     apiAddAttachedFileResponse,
                     brakeSetId,
                     collectionName,
@@ -519,12 +519,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 url,
                 model);
 
-            // PrepareFailed carries no prepare response or path, and both Retry methods refuse
+            // FailedToAdd carries no prepare response or path, and both Retry methods refuse
             // this status, so the caller has to start the whole add again.
             if (!response.IsSuccessStatusCode)
             {
                 return new AddAttachmentResult(
-                    eAddAttachmentStatus.PrepareFailed);
+                    eAddAttachmentStatus.FailedToAdd);
             }
 
             //Get string
@@ -604,10 +604,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                // The collection-item PrepareFailed result also holds only the status, so it
+                // The collection-item FailedToAdd result also holds only the status, so it
                 // cannot be retried.
                 return new AddCollectionItemAttachmentResult(
-                    eAddAttachmentStatus.PrepareFailed);
+                    eAddAttachmentStatus.FailedToAdd);
             }
 
             //Get string
@@ -666,23 +666,23 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // Success and PrepareFailed both throw, so callers must check the status before
+                // Success and FailedToAdd both throw, so callers must check the status before
                 // calling; only the two post-prepare failure statuses can be retried.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.PrepareFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 // Repeats the upload with the stored prepare response and file path; EntityId
                 // holds the brake set id given when the result was built. A successful upload then
                 // runs the completion step again.
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadBrakeSetAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
                         addAttachmentResult.FilePath);
                 // The file is already uploaded at this status, so only the state update is
                 // repeated, and the null file path stored with this status is never read.
-                case eAddAttachmentStatus.UploadSucceeded_SetServerStateToCompleted_Failed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await this.SetBrakeSetAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId);
@@ -705,11 +705,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.PrepareFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 // Re-uploads the stored file to the same collection item, which is identified by
                 // the EntityId, CollectionName and CollectionItemId saved in the result.
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadBrakeSetCollectionItemAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
@@ -717,7 +717,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                         addAttachmentResult.CollectionItemId,
                         addAttachmentResult.FilePath);
                 // Only the state update is repeated for the stored collection item.
-                case eAddAttachmentStatus.UploadSucceeded_SetServerStateToCompleted_Failed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await this.SetBrakeSetCollectionItemAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,

@@ -413,14 +413,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // SUCCESS carries no context, because nothing is left to retry.
             if (updateServerStateResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.SUCCESS);
+                return new AddAttachmentResult(eAddAttachmentStatus.Success);
             }
             else
             {
                 // On failure the prepare response and run id are kept, so a retry can resend only
                 // this update. The null leaves no file path in the result, since this stage needs
                 // none.
-                return new AddAttachmentResult(eAddAttachmentStatus.UPLOADED_AWAITING_SERVER_UPDATE, apiAddAttachedFileResponse, referencePressureRunId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, referencePressureRunId, null);
             }
         }
 
@@ -444,14 +444,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (updateServerStateResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.SUCCESS);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             }
             else
             {
                 // The collection name and item id are stored with the failed state, so a retry
                 // updates the same item. The file path is null because the file is already
                 // uploaded.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UPLOADED_AWAITING_SERVER_UPDATE, apiAddAttachedFileResponse, referencePressureRunId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, referencePressureRunId, collectionName, collectionItemId, null);
             }
         }        
     }

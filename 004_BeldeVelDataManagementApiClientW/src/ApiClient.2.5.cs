@@ -347,7 +347,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.UpdateServerStateFailed, apiAddAttachedFileResponse, issueListTransitionId);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListTransitionId);
             }
         }
 
@@ -375,7 +375,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UpdateServerStateFailed, apiAddAttachedFileResponse, issueListTransitionId, collectionName, collectionItemId);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListTransitionId, collectionName, collectionItemId);
             }
         }
 
@@ -401,10 +401,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The failure result keeps the file path as well, because resuming from this stage
                 // needs the file again.
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, issueListTransitionId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListTransitionId, filePath);
             }
             // The upload succeeded, so the outcome now comes from the state update: Success or
-            // UpdateServerStateFailed.
+            // FailedToUpdateServerStatus.
             return await SetIssueListTransitionAttachmentServerStateToCompleted(apiAddAttachedFileResponse, issueListTransitionId);
         }
 
@@ -423,7 +423,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, issueListTransitionId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListTransitionId, collectionName, collectionItemId, filePath);
             }
             return await SetIssueListTransitionCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, issueListTransitionId, collectionName, collectionItemId);
         }
@@ -445,8 +445,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                // AddFailed holds no response, so there is nothing stored to resume from.
-                return new AddAttachmentResult(eAddAttachmentStatus.AddFailed);
+                // FailedToAdd holds no response, so there is nothing stored to resume from.
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
             string responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);

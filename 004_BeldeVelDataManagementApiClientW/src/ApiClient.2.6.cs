@@ -293,7 +293,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, issueListIssueTypeId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListIssueTypeId, null);
             }
         }
 
@@ -312,7 +312,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, issueListIssueTypeId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListIssueTypeId, collectionName, collectionItemId, null);
             }
         }
 
@@ -336,7 +336,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.CloudFileUploadFailed, apiAddAttachedFileResponse, issueListIssueTypeId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListIssueTypeId, filePath);
             }
 
             return await SetIssueListIssueTypeAttachmentServerStateToCompleted(apiAddAttachedFileResponse, issueListIssueTypeId);
@@ -356,7 +356,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.CloudFileUploadFailed, apiAddAttachedFileResponse, issueListIssueTypeId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListIssueTypeId, collectionName, collectionItemId, filePath);
             }
 
             var result = await SetIssueListIssueTypeCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, issueListIssueTypeId, collectionName, collectionItemId); return result;
@@ -385,7 +385,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.Failed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();

@@ -264,7 +264,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.ServerAttachedFileStateUpdateError, apiAddAttachedFileResponse, ambientMeasurementId);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, ambientMeasurementId);
             }
         }
 
@@ -288,7 +288,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ServerAttachedFileStateUpdateError, apiAddAttachedFileResponse, ambientMeasurementId, collectionName, collectionItemId);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, ambientMeasurementId, collectionName, collectionItemId);
             }
         }
 
@@ -316,7 +316,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // which is everything a retry needs to upload again to the same Url.
             if (!uploadResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.AttachmentUploadError, apiAddAttachedFileResponse, ambientMeasurementId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, ambientMeasurementId, filePath);
             }
 
             return await SetAmbientMeasurementAttachmentServerStateToCompleted(apiAddAttachedFileResponse, ambientMeasurementId);
@@ -341,7 +341,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Keeps the collection name and item id as well as the file path, so the retry can
                 // rebuild the nested completion route.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.AttachmentUploadError, apiAddAttachedFileResponse, ambientMeasurementId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, ambientMeasurementId, collectionName, collectionItemId, filePath);
             }
 
             return await SetAmbientMeasurementCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, ambientMeasurementId, collectionName, collectionItemId);
@@ -373,7 +373,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.AttachmentPrepareUploadError);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -420,7 +420,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.AttachmentPrepareUploadError);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -452,11 +452,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // has nothing to resume, and the second has no stored response to resume from.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.AttachmentPrepareUploadError:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.AttachmentUploadError:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadAmbientMeasurementAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ServerAttachedFileStateUpdateError:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetAmbientMeasurementAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 // Any other status value throws NotImplementedException instead of returning a
                 // result.
@@ -475,11 +475,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.AttachmentPrepareUploadError:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.AttachmentUploadError:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadAmbientMeasurementCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ServerAttachedFileStateUpdateError:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetAmbientMeasurementCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

@@ -132,11 +132,11 @@ public partial class ApiClient : IDisposable, IApiClient
         // and is not repeated.
         if (updateServerStateResult)
         {
-            return new AddAttachmentResult(eAddAttachmentStatus.Successful);
+            return new AddAttachmentResult(eAddAttachmentStatus.Success);
         }
         else
         {
-            return new AddAttachmentResult(eAddAttachmentStatus.FailedUpdateServerFileState, apiAddAttachedFileResponse, partItemId, null);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, partItemId, null);
         }
     }
 
@@ -163,11 +163,11 @@ public partial class ApiClient : IDisposable, IApiClient
 
         if (updateServerStateResult)
         {
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Successful);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
         }
         else
         {
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedUpdateServerFileState, apiAddAttachedFileResponse, partItemId, collectionName, collectionItemId, null);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, partItemId, collectionName, collectionItemId, null);
         }
     }
 
@@ -195,7 +195,7 @@ public partial class ApiClient : IDisposable, IApiClient
         // this status must upload the same file again before the state update.
         if (!uploadResult)
         {
-            return new AddAttachmentResult(eAddAttachmentStatus.FailedUploadToS3, apiAddAttachedFileResponse,
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse,
                 partItemId, filePath);
         }
 
@@ -221,7 +221,7 @@ public partial class ApiClient : IDisposable, IApiClient
         var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
         if (!uploadResult)
         {
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedUploadToS3, apiAddAttachedFileResponse,
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse,
                 partItemId, collectionName, collectionItemId, filePath);
         }
 
@@ -229,7 +229,7 @@ public partial class ApiClient : IDisposable, IApiClient
     }
 
     /// <summary>
-    /// Entry point of the add chain. A failed POST returns FailedCreateAttachedFileRecord with no
+    /// Entry point of the add chain. A failed POST returns FailedToAdd with no
     /// add response, which is why that status cannot be retried; the other failure statuses come
     /// from the upload or state-update steps.
     /// </summary>
@@ -259,7 +259,7 @@ public partial class ApiClient : IDisposable, IApiClient
         // A failed POST ends the chain here, and no upload or state update is attempted.
         if (!response.IsSuccessStatusCode)
         {
-            return new AddAttachmentResult(eAddAttachmentStatus.FailedCreateAttachedFileRecord);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
         }
 
         string responseString = await response.Content.ReadAsStringAsync();
@@ -323,7 +323,7 @@ public partial class ApiClient : IDisposable, IApiClient
 
         if (!response.IsSuccessStatusCode)
         {
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedCreateAttachedFileRecord);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
         }
 
         string responseString = await response.Content.ReadAsStringAsync();
@@ -377,20 +377,20 @@ public partial class ApiClient : IDisposable, IApiClient
     {
         // The status decides where the chain resumes. An upload failure uploads again and then
         // updates the server state, while a state failure repeats only the PUT. Successful and
-        // FailedCreateAttachedFileRecord throw because there is nothing to resume, the latter
+        // FailedToAdd throw because there is nothing to resume, the latter
         // having no add response. Any other status value throws NotImplementedException.
         switch (addAttachmentResult.AddAttachmentStatus)
         {
-            case eAddAttachmentStatus.Successful:
+            case eAddAttachmentStatus.Success:
                 throw new InvalidOperationException("Cannot retry a successful file attachment");
-            case eAddAttachmentStatus.FailedCreateAttachedFileRecord:
+            case eAddAttachmentStatus.FailedToAdd:
                 throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-            case eAddAttachmentStatus.FailedUploadToS3:
+            case eAddAttachmentStatus.FailedToUpload:
                 // EntityId holds the part item id stored when the failure result was built, and
                 // the file must still exist at FilePath for the new upload.
                 return await UploadPartItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId,
                         addAttachmentResult.FilePath);
-            case eAddAttachmentStatus.FailedUpdateServerFileState:
+            case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 // Only the stored add response and part item id are needed here, because the file
                 // has already reached storage.
                 return await SetPartItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
@@ -412,14 +412,14 @@ public partial class ApiClient : IDisposable, IApiClient
         // collection item id on to the upload or state-update step.
         switch (addAttachmentResult.AddAttachmentStatus)
         {
-            case eAddAttachmentStatus.Successful:
+            case eAddAttachmentStatus.Success:
                 throw new InvalidOperationException("Cannot retry a successful file attachment");
-            case eAddAttachmentStatus.FailedCreateAttachedFileRecord:
+            case eAddAttachmentStatus.FailedToAdd:
                 throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-            case eAddAttachmentStatus.FailedUploadToS3:
+            case eAddAttachmentStatus.FailedToUpload:
                 return await UploadPartItemCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId,
                         addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-            case eAddAttachmentStatus.FailedUpdateServerFileState:
+            case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 return await SetPartItemCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId,
                         addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
             default:

@@ -12,7 +12,7 @@
 using System.Reflection;
 using BeldeVel.Core.Helpers;
 using NodaTime.Text;
-using ILogger = BeldeVel.Core.Logging.ILogger;
+using ILogger = BeldeVel.Core.Logging.ExtendedLogger;
 using ApiAttachment = BeldeVel.DataManagement.Api.Models.ApiAttachmentModel;
 using Newtonsoft.Json;
 using BeldeVel.DataManagement.Client.Authentication.Interfaces;
@@ -223,7 +223,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// Last step of the add chain, reached after a successful upload or from a retry. On
         /// failure the result keeps the prepare response and configuration id but a null file path,
-        /// because a retry from ServerStatusUpdateFailed only repeats this call and never
+        /// because a retry from FailedToUpdateServerStatus only repeats this call and never
         /// re-uploads.
         /// </summary>
         private async Task<AddAttachmentResult> SetLapMarkersTrackConfigurationAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string lapMarkersTrackConfigurationId)
@@ -246,7 +246,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 return new AddAttachmentResult(eAddAttachmentStatus.Success);
             }
-            return new AddAttachmentResult(eAddAttachmentStatus.ServerStatusUpdateFailed, apiAddAttachedFileResponse, lapMarkersTrackConfigurationId, null);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapMarkersTrackConfigurationId, null);
         }
 
         /// <summary>
@@ -268,7 +268,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             }
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ServerStatusUpdateFailed, apiAddAttachedFileResponse, lapMarkersTrackConfigurationId, collectionName, collectionItemId, null);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapMarkersTrackConfigurationId, collectionName, collectionItemId, null);
         }
 
         /// <summary>
@@ -289,11 +289,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // The headers tag the upload with AccountId and UserId in key=value&key=value form,
             // for example "AccountId=A1&UserId=U1". The User-Agent holds the version of the
             // assembly running this code and the user id. The helper returns only a bool, so every
-            // failure becomes UploadFailed with no reason attached.
+            // failure becomes FailedToUpload with no reason attached.
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, lapMarkersTrackConfigurationId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapMarkersTrackConfigurationId, filePath);
             }
 
             // successful upload, change attachment state to completed
@@ -319,7 +319,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, lapMarkersTrackConfigurationId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapMarkersTrackConfigurationId, collectionName, collectionItemId, filePath);
             }
 
             // successful upload, change attachment state to completed
@@ -329,7 +329,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// Entry point for adding an attachment. An uncompressed request throws
         /// NotSupportedException before any network call. A prepare failure returns
-        /// PrepareUploadFailed with no prepare response, which the retry method refuses to resume.
+        /// FailedToAdd with no prepare response, which the retry method refuses to resume.
         /// </summary>
         public async Task<AddAttachmentResult> AddAttachmentToLapMarkersTrackConfiguration(string accountId, string lapMarkersTrackConfigurationId, ApiPrepareUploadModel model, string filePath)
         {
@@ -348,7 +348,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.PrepareUploadFailed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
             var responseString = await response.Content.ReadAsStringAsync();
             // The prepare reply supplies the upload Url plus the AccountId, UserId and
@@ -387,7 +387,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.PrepareUploadFailed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -404,9 +404,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         }
 
         /// <summary>
-        /// Resumes at the step that failed. UploadFailed re-runs the upload and then the state
-        /// update, while ServerStatusUpdateFailed repeats only the state update. Success and
-        /// PrepareUploadFailed throw InvalidOperationException: the first has nothing left to do,
+        /// Resumes at the step that failed. FailedToUpload re-runs the upload and then the state
+        /// update, while FailedToUpdateServerStatus repeats only the state update. Success and
+        /// FailedToAdd throw InvalidOperationException: the first has nothing left to do,
         /// and the second has no prepare response to resume from. Any other status throws
         /// NotImplementedException.
         /// </summary>
@@ -416,13 +416,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException($"Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.PrepareUploadFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException($"Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     // EntityId is read as the configuration id because the failing step stored the
                     // configuration id there.
                     return await UploadLapMarkersTrackConfigurationAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ServerStatusUpdateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetLapMarkersTrackConfigurationAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -439,11 +439,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException($"Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.PrepareUploadFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException($"Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadLapMarkersTrackConfigurationCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ServerStatusUpdateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetLapMarkersTrackConfigurationCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

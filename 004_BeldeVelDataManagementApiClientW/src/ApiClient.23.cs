@@ -29,16 +29,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 {
     public partial class ApiClient : IDisposable, IApiClient
     {
-        /// <summary>
-        /// Every response body in this class is deserialized with these settings, so changing them
-        /// changes every typed result this class returns.
-        /// </summary>
-        protected JsonSerializerSettings _jsonDeserializerSettings;
 
         #region LapTrackStatusMarkersEventObjectAttachments
         /// <summary>
         /// Uploads the file for a collection item to the URL returned by the prepare call, then
-        /// marks it completed. An UploadFailed result keeps the prepare response, ids, collection
+        /// marks it completed. An FailedToUpload result keeps the prepare response, ids, collection
         /// name and file path, so a retry can upload again without another prepare call.
         /// </summary>
         private async Task<AddCollectionItemAttachmentResult> UploadLapTrackStatusMarkersEventObjectCollectionItemAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string lapTrackStatusMarkersEventObjectId, string collectionName, string collectionItemId, string filePath)
@@ -58,7 +53,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, lapTrackStatusMarkersEventObjectId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapTrackStatusMarkersEventObjectId, collectionName, collectionItemId, filePath);
             }
 
             // The state update runs only after the upload succeeds, so a completed state is never
@@ -96,7 +91,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // This result carries only the status, with no prepare response or file path, and
                 // that is why the Retry methods refuse this status.
-                return new AddAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.PrepareUploadRequestFailed);
+                return new AddAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -143,7 +138,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!response.IsSuccessStatusCode)
             {
                 // Only the status is stored, so this result cannot be retried.
-                return new AddCollectionItemAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.PrepareUploadRequestFailed);
+                return new AddCollectionItemAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -174,20 +169,20 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // A Success result has nothing left to do, and a PrepareUploadRequestFailed result
+                // A Success result has nothing left to do, and a FailedToAdd result
                 // holds no prepare response to resume from, so both statuses throw instead of
                 // sending a request.
                 case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.PrepareUploadRequestFailed:
+                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 // After a failed upload, the file is uploaded again to the URL from the original
                 // prepare response, and the state update then runs as well.
-                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.UploadFailed:
+                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpload:
                     return await UploadLapTrackStatusMarkersEventObjectAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
                 // Here the upload has already succeeded, so only the state update is sent again.
                 // This is why a result with this status does not need a file path.
-                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.UpdateServerStateRequestFailed:
+                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetLapTrackStatusMarkersEventObjectAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 // Any status not listed above throws, so a new status value also needs its own
                 // case here.
@@ -206,14 +201,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.PrepareUploadRequestFailed:
+                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                // UploadFailed repeats the upload to the stored URL, and then the state update.
-                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.UploadFailed:
+                // FailedToUpload repeats the upload to the stored URL, and then the state update.
+                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpload:
                     return await UploadLapTrackStatusMarkersEventObjectCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                // UpdateServerStateRequestFailed repeats only the state update for the stored
+                // FailedToUpdateServerStatus repeats only the state update for the stored
                 // collection item.
-                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.UpdateServerStateRequestFailed:
+                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetLapTrackStatusMarkersEventObjectCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -621,7 +616,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // The file path is stored as null because a retry of this status only sends the state
             // update again.
-            return new AddAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.UpdateServerStateRequestFailed, apiAddAttachedFileResponse, plannedLapId, null);
+            return new AddAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, plannedLapId, null);
         }
 
         /// <summary>
@@ -647,7 +642,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // The collection name and item id are kept so that a retry can send the item-level
             // update again, and the file path is null because no second upload is needed.
-            return new AddCollectionItemAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.UpdateServerStateRequestFailed, apiAddAttachedFileResponse, plannedLapId, collectionName, collectionItemId, null);
+            return new AddCollectionItemAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, plannedLapId, collectionName, collectionItemId, null);
         }
 
         /// <summary>
@@ -670,11 +665,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The failure result stores the prepare response, the lap id and the file path,
                 // which is everything a later upload retry needs.
-                return new AddAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, plannedLapId, filePath);
+                return new AddAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, plannedLapId, filePath);
             }
 
             // The state update runs only after a successful upload. Its result, Success or
-            // UpdateServerStateRequestFailed, becomes the result of this method.
+            // FailedToUpdateServerStatus, becomes the result of this method.
             return await SetPlannedLapAttachmentServerStateToCompleted(apiAddAttachedFileResponse, plannedLapId);
         }
         #endregion

@@ -31,12 +31,6 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 	{
 #region Protected Variables
 
-		/// <summary>
-		/// Used by every JsonConvert.DeserializeObject call in these methods, so how every response
-		/// model here is read depends on these settings.
-		/// </summary>
-		protected JsonSerializerSettings _jsonDeserializerSettings;
-
 #endregion // Protected Variables
 
 #region Private Methods
@@ -65,7 +59,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			{
 				// Keeps the prepare response, ids and file path so a retry can repeat the upload
 				// without a new prepare call.
-				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailure, apiAddAttachedFileResponse, plannedLapId, collectionName, collectionItemId, filePath);
+				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, plannedLapId, collectionName, collectionItemId, filePath);
 			}
 
 			// Reached only after a successful upload, so the server state is never changed for a
@@ -117,7 +111,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			{
 				// Built with the status only, so it holds no response or ids. This is why the
 				// retry methods refuse the Failure status.
-				return new AddAttachmentResult(eAddAttachmentStatus.Failure);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 			}
 			
 			var responseString = await response.Content.ReadAsStringAsync();
@@ -178,14 +172,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			if (!response.IsSuccessStatusCode)
 			{
 				// Status-only result: it cannot be retried because it has no prepare response.
-				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Failure);
+				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 			}
 			
 			var responseString = await response.Content.ReadAsStringAsync();
 			var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
 
-			// Passes on the collection name and item id so that a later UploadFailure or
-			// ServerStateFailure result can rebuild the same route.
+			// Passes on the collection name and item id so that a later FailedToUpload or
+			// FailedToUpdateServerStatus result can rebuild the same route.
 			return await UploadPlannedLapCollectionItemAttachment(responseObject, plannedLapId, collectionName, collectionItemId, filePath);
 		}
 
@@ -215,24 +209,24 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 		/// </summary>
 		public async Task<AddAttachmentResult> RetryPlannedLapAttachment(string accountId, AddAttachmentResult addAttachmentResult)
 		{
-			// Resumes from the failed step. UploadFailure repeats upload and then completion,
-			// ServerStateFailure repeats only completion, and statuses without a stored prepare
+			// Resumes from the failed step. FailedToUpload repeats upload and then completion,
+			// FailedToUpdateServerStatus repeats only completion, and statuses without a stored prepare
 			// response throw.
 			switch (addAttachmentResult.AddAttachmentStatus)
 			{
 				case eAddAttachmentStatus.Success:
 					throw new InvalidOperationException("Cannot retry a successful file attachment");
-				case eAddAttachmentStatus.Failure:
+				case eAddAttachmentStatus.FailedToAdd:
 					// A Failure result comes from a rejected prepare call and carries no upload
 					// URL, so the caller must start over with AddAttachmentToPlannedLap.
 					throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-				case eAddAttachmentStatus.UploadFailure:
+				case eAddAttachmentStatus.FailedToUpload:
 				{
 					// EntityId holds the planned lap id stored when the result was built, and the
 					// stored upload URL is used again.
 					return await UploadPlannedLapAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
 				}
-				case eAddAttachmentStatus.ServerStateFailure:
+				case eAddAttachmentStatus.FailedToUpdateServerStatus:
 				{
 					// The file is already in storage, so only the server-state update is repeated
 					// and FilePath is not needed.
@@ -257,13 +251,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			{
 				case eAddAttachmentStatus.Success:
 					throw new InvalidOperationException("Cannot retry a successful file attachment");
-				case eAddAttachmentStatus.Failure:
+				case eAddAttachmentStatus.FailedToAdd:
 					throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-				case eAddAttachmentStatus.UploadFailure:
+				case eAddAttachmentStatus.FailedToUpload:
 				{
 					return await UploadPlannedLapCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
 				}
-				case eAddAttachmentStatus.ServerStateFailure:
+				case eAddAttachmentStatus.FailedToUpdateServerStatus:
 				{
 					return await SetPlannedLapCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 				}
@@ -663,7 +657,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 				{
 					// Keeps the response and id so a retry can repeat just this update. No file
 					// path is stored because the upload is already finished.
-					return new AddAttachmentResult(eAddAttachmentStatus.ServerStateFailure, apiAddAttachedFileResponse, issueListStateId);
+					return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListStateId);
 				}
 		}
 
@@ -693,7 +687,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 				{
 					// Stores the collection name and item id next to the response so the update
 					// route can be rebuilt on retry.
-					return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ServerStateFailure, apiAddAttachedFileResponse, issueListStateId, collectionName, collectionItemId);
+					return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListStateId, collectionName, collectionItemId);
 				}
 		}
 
@@ -713,9 +707,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			bool uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
 			if (!uploadResult)
 			{
-				// The UploadFailure result keeps the response, id and file path, which is
+				// The FailedToUpload result keeps the response, id and file path, which is
 				// everything needed to upload again without a new prepare request.
-				return new AddAttachmentResult(eAddAttachmentStatus.UploadFailure, apiAddAttachedFileResponse, issueListStateId, filePath);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListStateId, filePath);
 			}
 
 			return await SetIssueListStateAttachmentServerStateToCompleted(apiAddAttachedFileResponse, issueListStateId);
@@ -736,7 +730,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			bool uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
 			if (!uploadResult)
 			{
-				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailure, apiAddAttachedFileResponse, issueListStateId, collectionName, collectionItemId, filePath);
+				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListStateId, collectionName, collectionItemId, filePath);
 			}
 
 			return await SetIssueListStateCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, issueListStateId, collectionName, collectionItemId);

@@ -20,7 +20,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         #region IssueListState
 
         /// <summary>
-        /// Returns AddFailed with no server data when the prepare request fails. Otherwise the
+        /// Returns FailedToAdd with no server data when the prepare request fails. Otherwise the
         /// upload step decides the outcome, using the deserialized response so that later retries
         /// can reuse its URL and ids.
         /// </summary>
@@ -44,7 +44,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.AddFailed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
             string responseString = await response.Content.ReadAsStringAsync();
             // The response body supplies the upload target and ids, and it is kept in any later
@@ -82,7 +82,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.AddFailed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
             string responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -111,20 +111,20 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 {
                     throw new System.InvalidOperationException("Cannot retry a successful file attachment");
                 }
-                // An AddFailed result is built with the status only, so there is no server
+                // An FailedToAdd result is built with the status only, so there is no server
                 // response to resume from and the whole add must be called again.
-                case eAddAttachmentStatus.AddFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                 {
                     throw new System.InvalidOperationException("Cannot retry a file attachment that failed to add");
                 }
                 // The upload is repeated against the URL in the stored response, for the same
                 // entity and file path.
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                 {
                     return await UploadIssueListStateAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
                 }
                 // The file is already uploaded, so only the server state update is sent again.
-                case eAddAttachmentStatus.UpdateServerStateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 {
                     return await SetIssueListStateAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 }
@@ -144,11 +144,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 {
                     throw new System.InvalidOperationException("Cannot retry a successful file attachment");
                 }
-                case eAddAttachmentStatus.AddFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                 {
                     throw new System.InvalidOperationException("Cannot retry a file attachment that failed to add");
                 }
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                 {
                     return await UploadIssueListStateCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse,
                                                                                addAttachmentResult.EntityId,
@@ -156,7 +156,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                                                                                addAttachmentResult.CollectionItemId,
                                                                                addAttachmentResult.FilePath);
                 }
-                case eAddAttachmentStatus.UpdateServerStateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 {
                     // Collection name and item id come from the result, so the update targets the
                     // same item as the original add.

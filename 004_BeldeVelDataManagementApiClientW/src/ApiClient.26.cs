@@ -47,7 +47,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Failed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -71,8 +71,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Resumes a failed workflow-level attachment from the step that failed, using the
-        /// response, entity id and file path kept in the result. CloudFileUploadFailed repeats the
-        /// upload from the kept path, while ServerStateUpdateFailed repeats only the server state
+        /// response, entity id and file path kept in the result. FailedToUpload repeats the
+        /// upload from the kept path, while FailedToUpdateServerStatus repeats only the server state
         /// update.
         /// </summary>
         public async Task<AddAttachmentResult> RetryIssueListWorkflowAttachment(string accountId, AddAttachmentResult addAttachmentResult)
@@ -84,13 +84,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.Failed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.CloudFileUploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadIssueListWorkflowAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
 
-                case eAddAttachmentStatus.ServerStateUpdateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetIssueListWorkflowAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
 
                 // Any other status value throws, so a new status needs its own case here before it
@@ -111,10 +111,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.Failed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.CloudFileUploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadIssueListWorkflowCollectionItemAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
@@ -123,7 +123,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                         addAttachmentResult.FilePath
                     );
 
-                case eAddAttachmentStatus.ServerStateUpdateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetIssueListWorkflowCollectionItemAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,

@@ -80,9 +80,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             bool hasSucceeded = response.IsSuccessStatusCode;
             // When preparation fails, the result carries only the status and no
             // ApiAddAttachedFileResponse. That is why both Retry methods throw for
-            // FailedToPrepareUpload: there is nothing they can resume from.
+            // FailedToAdd: there is nothing they can resume from.
             if (!hasSucceeded)
-                return new BeldeVel.DataManagement.Api.Models.AddCollectionItemAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToPrepareUpload);
+                return new BeldeVel.DataManagement.Api.Models.AddCollectionItemAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToAdd);
 
             var responseString = await response.Content.ReadAsStringAsync();
             // The deserialized response holds the ids the later stages need, such as AccountId and
@@ -101,7 +101,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         public async Task<BeldeVel.DataManagement.Api.Models.AddCollectionItemAttachmentResult> AddAttachmentToIssueListIssueTypeCollectionItemAndWaitForUpload(string accountId, string issueListIssueTypeId, string collectionName, string collectionItemId, BeldeVel.DataManagement.Api.Models.ApiPrepareUploadModel model, string filePath)
         {
             // Prepare and upload run once here. Any failure status, including
-            // FailedToPrepareUpload, is passed to WaitForUpload as it is.
+            // FailedToAdd, is passed to WaitForUpload as it is.
             var addAttachmentResult = await this.AddAttachmentToIssueListIssueTypeCollectionItem(accountId, issueListIssueTypeId, collectionName, collectionItemId, model, filePath);
 
             // Same pattern as the issue type variant. The callback routes failed collection item
@@ -128,17 +128,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
                 // There is no ApiAddAttachedFileResponse for this status, so the upload cannot be
                 // repeated. The caller has to start over with AddAttachmentToIssueListIssueType.
-                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToPrepareUpload:
+                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 // This repeats only the upload. It reuses the response, entity id and file path
                 // stored on the failed result, so the file at FilePath must still exist and no new
                 // preparation request is sent.
-                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUploadFile:
+                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpload:
                     var uploadResult = await this.UploadIssueListIssueTypeAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
                     return uploadResult;
                 // The file is already uploaded, so only the state update is sent again, using the
                 // stored response and entity id.
-                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToSetServerStateToCompleted:
+                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpdateServerStatus:
                     var updateServerStateResult = await this.SetIssueListIssueTypeAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                     return updateServerStateResult;
                 // Any status added to eAddAttachmentStatus later falls through to this branch
@@ -163,16 +163,16 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToPrepareUpload:
+                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 // This repeats the collection item upload with the stored response, entity id,
                 // collection name, item id and file path. The local file must still be readable.
-                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUploadFile:
+                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpload:
                     var uploadResult = await this.UploadIssueListIssueTypeCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
                     return uploadResult;
                 // This resends only the state update for the collection item attachment. The
                 // upload stage is skipped because it has already succeeded.
-                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToSetServerStateToCompleted:
+                case BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpdateServerStatus:
                     var updateServerStateResult = await this.SetIssueListIssueTypeCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                     return updateServerStateResult;
                 // Any status not listed above throws, so callers such as WaitForUpload see an
@@ -685,7 +685,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // The failure result keeps the response and entity id so that the state update can
                 // be sent again, but it sets filePath to null because the file does not need to be
                 // uploaded again.
-                return new BeldeVel.DataManagement.Api.Models.AddAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToSetServerStateToCompleted, apiAddAttachedFileResponse, entityId: issueListIssueId, filePath: default(string));
+                return new BeldeVel.DataManagement.Api.Models.AddAttachmentResult(BeldeVel.DataManagement.Api.Models.eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, entityId: issueListIssueId, filePath: default(string));
             }
         }
         #endregion IssueListIssues Attachment Methods

@@ -16,11 +16,6 @@ using System.Reflection;
 namespace BeldeVel.DataManagement.ApiClientWrapper {
 	public partial class ApiClient : IDisposable, IApiClient {
 		/// <summary>
-		/// Settings passed to every JsonConvert.DeserializeObject call below, so all responses
-		/// handled in this part of the class are read with the same options.
-		/// </summary>
-		protected JsonSerializerSettings _jsonDeserializerSettings;
-		/// <summary>
 		/// Final step of a collection item upload: sends an update that sets
 		/// ServerAttachedFileState to "2" on the attachment. The account id comes from the server's
 		/// add response, not from the caller, so a retry needs only the stored response. On failure
@@ -43,13 +38,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper {
 
 			// The file is already in storage at this point, so this status lets a retry skip the
 			// upload and repeat only the state update.
-			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToSetServerAttachedFileState, apiAddAttachedFileResponse, issueListIssueId, collectionName, collectionItemId);
+			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListIssueId, collectionName, collectionItemId);
 		}
 
 		/// <summary>
 		/// Second step for an issue attachment: uploads the local file to the URL the server
 		/// returned, then chains into the state update. A failed upload returns
-		/// FailedToUploadFileToServer with the response, the issue id and the file path, which is
+		/// FailedToUpload with the response, the issue id and the file path, which is
 		/// everything a retry needs to upload again without registering a new attachment.
 		/// </summary>
 		private async Task<AddAttachmentResult> UploadIssueListIssueAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string issueListIssueId, string filePath) {
@@ -66,7 +61,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper {
 			// The state update is never attempted after a failed upload; it runs only once the
 			// helper reports success.
 			if (!uploadResult) {
-				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUploadFileToServer, apiAddAttachedFileResponse, issueListIssueId, filePath);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListIssueId, filePath);
 			}
 
 			return await SetIssueListIssueAttachmentServerStateToCompleted(apiAddAttachedFileResponse, issueListIssueId);
@@ -85,7 +80,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper {
 			var uploadResult = await BeldeVel.Core.Helpers.NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
 
 			if (!uploadResult) {
-				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUploadFileToServer, apiAddAttachedFileResponse, issueListIssueId, collectionName, collectionItemId, filePath);
+				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListIssueId, collectionName, collectionItemId, filePath);
 			}
 
 			return await SetIssueListIssueCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, issueListIssueId, collectionName, collectionItemId);
@@ -115,7 +110,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper {
 			// Nothing exists to resume yet, so this result carries no response; the Retry methods
 			// throw for this status, and the caller must add again.
 			if (!response.IsSuccessStatusCode) {
-				return new AddAttachmentResult(eAddAttachmentStatus.FailedToAddAttachmentToServer);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 			}
 
 			var responseString = await response.Content.ReadAsStringAsync();
@@ -158,7 +153,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper {
 			var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
 
 			if (!response.IsSuccessStatusCode) {
-				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAddAttachmentToServer);
+				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 			}
 
 			var responseString = await response.Content.ReadAsStringAsync();
@@ -191,13 +186,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper {
 			switch (addAttachmentResult.AddAttachmentStatus) {
 				case eAddAttachmentStatus.Success:
 					throw new InvalidOperationException("Cannot retry a successful file attachment");
-				case eAddAttachmentStatus.FailedToAddAttachmentToServer:
+				case eAddAttachmentStatus.FailedToAdd:
 					throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-				case eAddAttachmentStatus.FailedToUploadFileToServer:
+				case eAddAttachmentStatus.FailedToUpload:
 					// EntityId holds the issue id that was given when the failure result was
 					// built.
 					return await UploadIssueListIssueAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-				case eAddAttachmentStatus.FailedToSetServerAttachedFileState:
+				case eAddAttachmentStatus.FailedToUpdateServerStatus:
 					return await SetIssueListIssueAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
 				default:
 					throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -213,12 +208,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper {
 			switch (addAttachmentResult.AddAttachmentStatus) {
 				case eAddAttachmentStatus.Success:
 					throw new InvalidOperationException("Cannot retry a successful file attachment");
-				case eAddAttachmentStatus.FailedToAddAttachmentToServer:
+				case eAddAttachmentStatus.FailedToAdd:
 					throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-				case eAddAttachmentStatus.FailedToUploadFileToServer:
+				case eAddAttachmentStatus.FailedToUpload:
 					return await UploadIssueListIssueCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId,
 						addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-				case eAddAttachmentStatus.FailedToSetServerAttachedFileState:
+				case eAddAttachmentStatus.FailedToUpdateServerStatus:
 					return await SetIssueListIssueCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId,
 						addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 				default:
@@ -521,7 +516,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper {
 
 			// Keeps the response and eventDataId so that only the state update needs repeating
 			// later.
-			return new AddAttachmentResult(eAddAttachmentStatus.FailedToSetServerAttachedFileState, apiAddAttachedFileResponse, eventDataId);
+			return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, eventDataId);
 		}
 
 		/// <summary>
@@ -542,7 +537,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper {
 				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 			}
 
-			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToSetServerAttachedFileState, apiAddAttachedFileResponse, eventDataId, collectionName, collectionItemId);
+			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, eventDataId, collectionName, collectionItemId);
 		}
 
 		/// <summary>
@@ -559,7 +554,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper {
 
 			if (!uploadResult) {
 				// The file path is stored so that a later attempt can upload the same file again.
-				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUploadFileToServer, apiAddAttachedFileResponse, eventDataId, filePath);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, eventDataId, filePath);
 			}
 
 			return await SetEventDataAttachmentServerStateToCompleted(apiAddAttachedFileResponse, eventDataId);

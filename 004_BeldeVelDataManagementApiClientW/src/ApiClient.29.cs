@@ -31,7 +31,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// Second step of the event data collection item chain: sends the local file to the Url
         /// from the registration response, then hands off to the step that updates the attachment
-        /// record. Both AddAttachmentToEventDataCollectionItem and the FailedToUploadFile branch of
+        /// record. Both AddAttachmentToEventDataCollectionItem and the FailedToUpload branch of
         /// RetryEventDataCollectionItemAttachment call it, so first attempts and retries follow the
         /// same path.
         /// </summary>
@@ -60,7 +60,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!uploadResult)
             {
                 return new AddCollectionItemAttachmentResult(
-                    eAddAttachmentStatus.FailedToUploadFile,
+                    eAddAttachmentStatus.FailedToUpload,
                     apiAddAttachedFileResponse,
                     eventDataId,
                     collectionName,
@@ -105,7 +105,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // A rejected registration returns a result holding only the status, with no response
             // or path to resume from. The Retry methods throw for this status.
             if (!response.IsSuccessStatusCode)
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAddFileToApiObject);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             var responseString = await response.Content.ReadAsStringAsync();
             // The response supplies the upload Url, AccountId, UserId and AttachedFileId that
@@ -160,7 +160,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // As with event data, a failed registration carries no response or file path, so this
             // result cannot be passed to a retry.
             if (!response.IsSuccessStatusCode)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAddFileToApiObject);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -198,22 +198,22 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // that step and reuses the stored registration response instead of posting a new one.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // Success and FailedToAddFileToApiObject both throw. The first has nothing left to
+                // Success and FailedToAdd both throw. The first has nothing left to
                 // do; the second has no registration response to resume from.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailedToAddFileToApiObject:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 // EntityId holds the event data id recorded when the failure result was built. The
                 // upload goes to the stored Url again and, if it succeeds, the state update
                 // follows as on the first attempt.
-                case eAddAttachmentStatus.FailedToUploadFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadEventDataAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
                         addAttachmentResult.FilePath);
                 // Only the state update is sent again; the file is not uploaded a second time.
-                case eAddAttachmentStatus.FailedToSetServerStateToCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetEventDataAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId);
@@ -241,16 +241,16 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailedToAddFileToApiObject:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.FailedToUploadFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadEventDataCollectionItemAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
                         addAttachmentResult.CollectionName,
                         addAttachmentResult.CollectionItemId,
                         addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailedToSetServerStateToCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetEventDataCollectionItemAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
@@ -641,7 +641,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // The file path is null because a retry for this status only repeats the state update
             // and never reads the file.
             return new AddAttachmentResult(
-                eAddAttachmentStatus.FailedToSetServerStateToCompleted,
+                eAddAttachmentStatus.FailedToUpdateServerStatus,
                 apiAddAttachedFileResponse,
                 sessionDataId,
                 null);
@@ -672,7 +672,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 
             return new AddCollectionItemAttachmentResult(
-                eAddAttachmentStatus.FailedToSetServerStateToCompleted,
+                eAddAttachmentStatus.FailedToUpdateServerStatus,
                 apiAddAttachedFileResponse,
                 sessionDataId,
                 collectionName,
@@ -704,7 +704,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // Keeps the response, session data id and file path so a retry can repeat the
                 // upload to the same Url without a new registration.
                 return new AddAttachmentResult(
-                    eAddAttachmentStatus.FailedToUploadFile,
+                    eAddAttachmentStatus.FailedToUpload,
                     apiAddAttachedFileResponse,
                     sessionDataId,
                     filePath);
@@ -738,7 +738,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // The failure result holds everything needed to upload to the same item again: the
                 // response, the three ids and the file path.
                 return new AddCollectionItemAttachmentResult(
-                    eAddAttachmentStatus.FailedToUploadFile,
+                    eAddAttachmentStatus.FailedToUpload,
                     apiAddAttachedFileResponse,
                     sessionDataId,
                     collectionName,
@@ -779,7 +779,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // A failed registration gives a status-only result, which the retry path cannot
             // resume.
             if (!response.IsSuccessStatusCode)
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAddFileToApiObject);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             var responseString = await response.Content.ReadAsStringAsync();
             // The registration response supplies the Url and ids that the upload and state update

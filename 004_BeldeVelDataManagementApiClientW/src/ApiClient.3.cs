@@ -232,8 +232,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // On failure the file is already uploaded, so the result keeps the prepare
                 // response and championship id but a null file path. A retry of
-                // UpdateServerStateFailed then repeats only this step.
-                return new AddAttachmentResult(eAddAttachmentStatus.UpdateServerStateFailed, apiAddAttachedFileResponse, championshipId, null);
+                // FailedToUpdateServerStatus then repeats only this step.
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, championshipId, null);
             }
         }
 
@@ -258,7 +258,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UpdateServerStateFailed, apiAddAttachedFileResponse, championshipId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, championshipId, collectionName, collectionItemId, null);
             }
         }
 
@@ -285,8 +285,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!uploadResult)
             {
                 // Keeps filePath along with the prepare response, because a retry from
-                // UploadFileFailed has to read the file again.
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadFileFailed, apiAddAttachedFileResponse, championshipId, filePath);
+                // FailedToUpload has to read the file again.
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, championshipId, filePath);
             }
 
             return await SetChampionshipAttachmentServerStateToCompleted(apiAddAttachedFileResponse, championshipId);
@@ -308,7 +308,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Besides the file path, the result carries the collection name and item id that a
                 // retry needs.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFileFailed, apiAddAttachedFileResponse, championshipId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, championshipId, collectionName, collectionItemId, filePath);
             }
 
             return await SetChampionshipCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, championshipId, collectionName, collectionItemId);
@@ -342,7 +342,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // Only the status is stored, because there is no prepare response to resume from.
                 // Retry throws for this status, so the caller has to call
                 // AddAttachmentToChampionship again.
-                return new AddAttachmentResult(eAddAttachmentStatus.PrepareUploadFailed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -381,7 +381,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!response.IsSuccessStatusCode)
             {
                 // As with championships, only the status is stored, and Retry refuses this status.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.PrepareUploadFailed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -409,17 +409,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // Success and PrepareUploadFailed cannot be resumed. The first has nothing left to
+                // Success and FailedToAdd cannot be resumed. The first has nothing left to
                 // do, and the second holds no prepare response.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.PrepareUploadFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFileFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     // Re-uploads the file and, if that works, runs the state update too, because
                     // UploadChampionshipAttachment chains the two steps.
                     return await UploadChampionshipAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.UpdateServerStateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // Skips the upload, since the file is already there, and repeats only the
                     // state update.
                     return await SetChampionshipAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
@@ -439,11 +439,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.PrepareUploadFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFileFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadChampionshipCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.UpdateServerStateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetChampionshipCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

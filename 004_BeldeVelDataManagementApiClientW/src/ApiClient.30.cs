@@ -50,12 +50,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             HttpResponseMessage response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
 
-            // Any non-success response is reported as FileDoesNotExistAtFilePath, whatever the
+            // Any non-success response is reported as FailedToAdd, whatever the
             // cause. The retry method rejects that status, so this outcome needs a fresh add
             // rather than a retry.
             if(!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FileDoesNotExistAtFilePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -73,7 +73,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         }
 
         /// <summary>
-        /// Success and FileDoesNotExistAtFilePath throw InvalidOperationException, and any other
+        /// Success and FailedToAdd throw InvalidOperationException, and any other
         /// unlisted status throws NotImplementedException, so only a result stopped at Started or
         /// Uploaded can be passed in.
         /// </summary>
@@ -85,15 +85,15 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     {
                         throw new InvalidOperationException("Cannot retry a successful file attachment");
                     }
-                case eAddAttachmentStatus.FileDoesNotExistAtFilePath:
+                case eAddAttachmentStatus.FailedToAdd:
                     {
                         throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                     }
-                case eAddAttachmentStatus.Started:
+                case eAddAttachmentStatus.FailedToUpload:
                     {
                         return await UploadAssemblyIterationAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
                     }
-                case eAddAttachmentStatus.Uploaded:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     {
                         return await SetAssemblyIterationAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                     }
@@ -116,17 +116,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     {
                         throw new InvalidOperationException("Cannot retry a successful file attachment");
                     }
-                case eAddAttachmentStatus.FileDoesNotExistAtFilePath:
+                case eAddAttachmentStatus.FailedToAdd:
                     {
                         throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                     }
-                case eAddAttachmentStatus.Started:
+                case eAddAttachmentStatus.FailedToUpload:
                     {
                         // EntityId sits where assemblyIterationId sat in the first upload call, so
                         // the retried upload targets the same iteration, collection and item.
                         return await UploadAssemblyIterationCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
                     }
-                case eAddAttachmentStatus.Uploaded:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     {
                         return await SetAssemblyIterationCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                     }

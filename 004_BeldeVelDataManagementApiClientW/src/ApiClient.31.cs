@@ -21,7 +21,7 @@ public partial class ApiClient : IDisposable, IApiClient
 {
 	/// <summary>
 	/// Runs only after a successful upload. On a failed update the result is
-	/// ServerStateUpdateRequired with a null file path, so a retry repeats only this update and
+	/// FailedToUpdateServerStatus with a null file path, so a retry repeats only this update and
 	/// never uploads the file again.
 	/// </summary>
 	private async Task<AddAttachmentResult> SetSessionTypeAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string sessionTypeId)
@@ -36,12 +36,12 @@ public partial class ApiClient : IDisposable, IApiClient
 
 		if (updateServerStateResult)
 		{
-			return new AddAttachmentResult(eAddAttachmentStatus.Completed);
+			return new AddAttachmentResult(eAddAttachmentStatus.Success);
 		}
 
 		// The sessionTypeId is stored here and later read back as EntityId by
 		// RetrySessionTypeAttachment. Keep this argument order in step with that method.
-		return new AddAttachmentResult(eAddAttachmentStatus.ServerStateUpdateRequired, apiAddAttachedFileResponse, sessionTypeId, null);
+		return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, sessionTypeId, null);
 	}
 
 	/// <summary>
@@ -59,16 +59,16 @@ public partial class ApiClient : IDisposable, IApiClient
 
 		if (updateServerStateResult)
 		{
-			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Completed);
+			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 		}
 
-		return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ServerStateUpdateRequired, apiAddAttachedFileResponse, sessionTypeId, collectionName, collectionItemId, null);
+		return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, sessionTypeId, collectionName, collectionItemId, null);
 	}
 
 	/// <summary>
 	/// Uploads to the URL that the prepare call returned, then chains straight into the
-	/// server-state update. The result is therefore Completed, UploadRequired or
-	/// ServerStateUpdateRequired, never Failed.
+	/// server-state update. The result is therefore Completed, FailedToUpload or
+	/// FailedToUpdateServerStatus, never Failed.
 	/// </summary>
 	private async Task<AddAttachmentResult> UploadSessionTypeAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string sessionTypeId, string filePath)
 	{
@@ -89,7 +89,7 @@ public partial class ApiClient : IDisposable, IApiClient
 		// the local file again.
 		if (!uploadResult)
 		{
-			return new AddAttachmentResult(eAddAttachmentStatus.UploadRequired, apiAddAttachedFileResponse, sessionTypeId, filePath);
+			return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, sessionTypeId, filePath);
 		}
 
 		return await SetSessionTypeAttachmentServerStateToCompleted(apiAddAttachedFileResponse, sessionTypeId);
@@ -111,7 +111,7 @@ public partial class ApiClient : IDisposable, IApiClient
 
 		if (!uploadResult)
 		{
-			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadRequired, apiAddAttachedFileResponse, sessionTypeId, collectionName, collectionItemId, filePath);
+			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, sessionTypeId, collectionName, collectionItemId, filePath);
 		}
 
 		return await SetSessionTypeCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, sessionTypeId, collectionName, collectionItemId);
@@ -135,7 +135,7 @@ public partial class ApiClient : IDisposable, IApiClient
 		if (string.IsNullOrEmpty(model.FileName)) model.FileName = Path.GetFileName(filePath);
 
 		var response = await this.SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
-		if (!response.IsSuccessStatusCode) return new AddAttachmentResult(eAddAttachmentStatus.Failed);
+		if (!response.IsSuccessStatusCode) return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
 		var responseString = await response.Content.ReadAsStringAsync();
 		// The deserialized response supplies the account id, user id, attached file id and upload
@@ -152,7 +152,7 @@ public partial class ApiClient : IDisposable, IApiClient
 	{
 		var addAttachmentResult = await this.AddAttachmentToSessionType(accountId, sessionTypeId, model, filePath);
 
-		// The retry delegate is valid only for UploadRequired and ServerStateUpdateRequired
+		// The retry delegate is valid only for FailedToUpload and FailedToUpdateServerStatus
 		// results, because RetrySessionTypeAttachment throws for Completed and Failed.
 		var result = await this.WaitForUpload<AddAttachmentResult>(addAttachmentResult, (async x => await this.RetrySessionTypeAttachment(accountId, x)));
 		return result;
@@ -171,7 +171,7 @@ public partial class ApiClient : IDisposable, IApiClient
 		if (string.IsNullOrEmpty(model.FileName)) model.FileName = Path.GetFileName(filePath);
 
 		var response = await this.SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
-		if (!response.IsSuccessStatusCode) return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Failed);
+		if (!response.IsSuccessStatusCode) return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
 		var responseString = await response.Content.ReadAsStringAsync();
 		ApiAddAttachedFileResponse? responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -198,22 +198,22 @@ public partial class ApiClient : IDisposable, IApiClient
 	{
 		switch (addAttachmentResult.AddAttachmentStatus)
 		{
-			case eAddAttachmentStatus.Completed:
+			case eAddAttachmentStatus.Success:
 				// Completed and Failed both throw, so a caller has to check the status before
 				// retrying. A Failed add can only be repeated by calling
 				// AddAttachmentToSessionType again.
 				throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-			case eAddAttachmentStatus.Failed:
+			case eAddAttachmentStatus.FailedToAdd:
 				throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-			case eAddAttachmentStatus.UploadRequired:
-				// UploadRequired repeats the upload and then the state update, just as the first
+			case eAddAttachmentStatus.FailedToUpload:
+				// FailedToUpload repeats the upload and then the state update, just as the first
 				// attempt did.
 				return await this.UploadSessionTypeAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
 
-			case eAddAttachmentStatus.ServerStateUpdateRequired:
-				// ServerStateUpdateRequired skips the upload, because the file already reached
+			case eAddAttachmentStatus.FailedToUpdateServerStatus:
+				// FailedToUpdateServerStatus skips the upload, because the file already reached
 				// storage.
 				return await this.SetSessionTypeAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
 
@@ -231,16 +231,16 @@ public partial class ApiClient : IDisposable, IApiClient
 	{
 		switch (addAttachmentResult.AddAttachmentStatus)
 		{
-			case eAddAttachmentStatus.Completed:
+			case eAddAttachmentStatus.Success:
 				throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-			case eAddAttachmentStatus.Failed:
+			case eAddAttachmentStatus.FailedToAdd:
 				throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-			case eAddAttachmentStatus.UploadRequired:
+			case eAddAttachmentStatus.FailedToUpload:
 				return await this.UploadSessionTypeCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
 
-			case eAddAttachmentStatus.ServerStateUpdateRequired:
+			case eAddAttachmentStatus.FailedToUpdateServerStatus:
 				return await this.SetSessionTypeCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 
 			default:

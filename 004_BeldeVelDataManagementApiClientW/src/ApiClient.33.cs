@@ -211,7 +211,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FailAndRetryUpdateServerStatus, apiAddAttachedFileResponse, engineerRunSheetNoteId);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, engineerRunSheetNoteId);
             }
         }
 
@@ -237,7 +237,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailAndRetryUpdateServerStatus, apiAddAttachedFileResponse, engineerRunSheetNoteId, collectionName, collectionItemId);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, engineerRunSheetNoteId, collectionName, collectionItemId);
             }
         }
 
@@ -261,11 +261,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             bool uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FailAndRetryUpload, apiAddAttachedFileResponse, engineerRunSheetNoteId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, engineerRunSheetNoteId, filePath);
             }
 
             // The upload has succeeded, so the outcome now depends only on the state update:
-            // Success or FailAndRetryUpdateServerStatus.
+            // Success or FailedToUpdateServerStatus.
             return await SetEngineerRunSheetNoteAttachmentServerStateToCompleted(apiAddAttachedFileResponse, engineerRunSheetNoteId);
         }
 
@@ -287,7 +287,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The failure result keeps the collection name, item id and path, so a retry can
                 // upload to the same item.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailAndRetryUpload, apiAddAttachedFileResponse, engineerRunSheetNoteId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, engineerRunSheetNoteId, collectionName, collectionItemId, filePath);
             }
 
             // A successful upload leads straight to the collection-item state update, whose result
@@ -316,11 +316,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
 
             // The POST registers the attachment. If it fails, there is no prepare response to
-            // resume from, so the result carries only FailAndFailUpload.
+            // resume from, so the result carries only FailedToAdd.
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FailAndFailUpload);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             // The null-forgiving operators take a body and a non-null parse for granted. The
@@ -371,7 +371,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The prepare POST failed, so nothing is stored for a retry, and
                 // RetryEngineerRunSheetNoteCollectionItemAttachment throws for this status.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailAndFailUpload);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content!.ReadAsStringAsync();
@@ -392,9 +392,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Resumes a failed note attachment at the stage its status records. For example, if the
-        /// upload failed, FailAndRetryUpload repeats the upload with the stored URL and path and,
+        /// upload failed, FailedToUpload repeats the upload with the stored URL and path and,
         /// on success, continues to the state update. If only the state update failed,
-        /// FailAndRetryUpdateServerStatus repeats just that PUT.
+        /// FailedToUpdateServerStatus repeats just that PUT.
         /// </summary>
         public async Task<AddAttachmentResult> RetryEngineerRunSheetNoteAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
@@ -404,14 +404,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // treated as a caller error.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                // FailAndFailUpload results hold no prepare response, so no stage can be repeated.
-                case eAddAttachmentStatus.FailAndFailUpload:
+                // FailedToAdd results hold no prepare response, so no stage can be repeated.
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.FailAndRetryUpload:
+                case eAddAttachmentStatus.FailedToUpload:
                     // EntityId holds the note id that was stored when the failure result was
                     // built.
                     return await UploadEngineerRunSheetNoteAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailAndRetryUpdateServerStatus:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetEngineerRunSheetNoteAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 // Any other status value throws rather than returning a result.
                 default:
@@ -429,11 +429,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailAndFailUpload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.FailAndRetryUpload:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadEngineerRunSheetNoteCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailAndRetryUpdateServerStatus:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetEngineerRunSheetNoteCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

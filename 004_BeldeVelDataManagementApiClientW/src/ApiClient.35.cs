@@ -49,12 +49,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // Results for this status are built without an ApiAddAttachedFileResponse, so
                 // there is no upload slot to resume from and the caller has to start a new add
                 // instead.
-                case eAddAttachmentStatus.Failure_RequestApiAttachedFile:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 // Passes the saved slot response, entity id, collection name, item id and file
                 // path to UploadIssueListCollectionItemAttachment, so the file is sent to the same
                 // Url that was granted the first time.
-                case eAddAttachmentStatus.Failure_UploadFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadIssueListCollectionItemAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
@@ -62,7 +62,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                         addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
                 // The file has already been uploaded at this point, so only the server state
                 // update is sent again with the saved identifiers.
-                case eAddAttachmentStatus.Failure_UpdateServerState:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetIssueListCollectionItemAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
@@ -405,7 +405,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // Keeps the slot response and the entity id so that
                 // RetryIssueListComponentAttachment can repeat only this stage; the file path is
                 // null because the upload has already succeeded.
-                return new AddAttachmentResult(eAddAttachmentStatus.Failure_UpdateServerState, apiAddAttachedFileResponse, issueListComponentId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListComponentId, null);
             }
         }
 
@@ -432,7 +432,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The file path is null here too, since a retry from this status never uploads the
                 // file again.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Failure_UpdateServerState, apiAddAttachedFileResponse, issueListComponentId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListComponentId, collectionName, collectionItemId, null);
             }
         }
 
@@ -458,12 +458,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Keeps the file path together with the slot response so that a retry can upload
                 // the same file to the same Url.
-                return new AddAttachmentResult(eAddAttachmentStatus.Failure_UploadFile, apiAddAttachedFileResponse, issueListComponentId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListComponentId, filePath);
             }
             else
             {
                 // Because completion is awaited here, a successful upload that is followed by a
-                // failed state update comes back as Failure_UpdateServerState, not as an upload
+                // failed state update comes back as FailedToUpdateServerStatus, not as an upload
                 // failure.
                 return await SetIssueListComponentAttachmentServerStateToCompleted(apiAddAttachedFileResponse, issueListComponentId);
             }
@@ -486,7 +486,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The saved result carries every argument that
                 // RetryIssueListComponentCollectionItemAttachment passes back into this method.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Failure_UploadFile, apiAddAttachedFileResponse, issueListComponentId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListComponentId, collectionName, collectionItemId, filePath);
             }
             else
             {
@@ -523,7 +523,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // This result holds no slot response, which is why the Retry methods refuse to
                 // resume from this status.
-                return new AddAttachmentResult(eAddAttachmentStatus.Failure_RequestApiAttachedFile);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -567,7 +567,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Failure_RequestApiAttachedFile);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -598,13 +598,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.Failure_RequestApiAttachedFile:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.Failure_UploadFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     // Re-uploading with the stored path and slot also runs the completion stage
                     // again if the upload now succeeds.
                     return await UploadIssueListComponentAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.Failure_UpdateServerState:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // Only the state update is repeated here; EntityId holds the component id that
                     // the failed stage saved.
                     return await SetIssueListComponentAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
@@ -623,15 +623,15 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.Failure_RequestApiAttachedFile:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.Failure_UploadFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadIssueListComponentCollectionItemAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
                         addAttachmentResult.CollectionName,
                         addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.Failure_UpdateServerState:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetIssueListComponentCollectionItemAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,

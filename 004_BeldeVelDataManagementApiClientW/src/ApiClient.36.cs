@@ -361,7 +361,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // The failure result keeps the prepare response and the linked-issue id but a null
             // file path. A retry from this status only repeats the state write, so the file is
             // never needed again.
-            return new AddAttachmentResult(eAddAttachmentStatus.UploadSuccessButServerStateNotUpdated, apiAddAttachedFileResponse, issueListLinkedIssueId, null);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListLinkedIssueId, null);
         }
 
         /// <summary>
@@ -384,7 +384,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (updateServerStateResult) return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             // Null file path for the same reason as the non-collection version: this status never
             // re-uploads.
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadSuccessButServerStateNotUpdated, apiAddAttachedFileResponse, issueListLinkedIssueId, collectionName, collectionItemId, null);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListLinkedIssueId, collectionName, collectionItemId, null);
         }
 
         /// <summary>
@@ -404,14 +404,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // NetworkFunctions.UploadFileWithProgressAndCompressionAsync returns only a bool.
             // Upload errors are therefore not distinguished here, and any false maps to
-            // ErrorWhileUploading.
+            // FailedToUpload.
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
 
             if (!uploadResult)
             {
                 // Unlike the state-write failure, this result keeps filePath, because retrying
-                // ErrorWhileUploading calls this method again and needs the file.
-                return new AddAttachmentResult(eAddAttachmentStatus.ErrorWhileUploading, apiAddAttachedFileResponse, issueListLinkedIssueId, filePath);
+                // FailedToUpload calls this method again and needs the file.
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListLinkedIssueId, filePath);
             }
 
             // The state write happens only after a successful upload. Running it first would mark
@@ -435,7 +435,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ErrorWhileUploading, apiAddAttachedFileResponse, issueListLinkedIssueId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListLinkedIssueId, collectionName, collectionItemId, filePath);
             }
 
             // As with plain attachments, the state write follows a successful upload only.
@@ -476,7 +476,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Nothing is stored in this result, so it cannot be resumed. Both Retry methods
                 // throw InvalidOperationException for this status.
-                return new AddAttachmentResult(eAddAttachmentStatus.ErrorWhilePreparingUpload);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -528,7 +528,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!response.IsSuccessStatusCode)
             {
                 // No prepare response exists here, so this result cannot be retried.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ErrorWhilePreparingUpload);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -563,16 +563,16 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
                 // A prepare failure has no stored response or file path, so there is nothing to
                 // resume. The caller must start a new add.
-                case eAddAttachmentStatus.ErrorWhilePreparingUpload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.ErrorWhileUploading:
+                case eAddAttachmentStatus.FailedToUpload:
                     // Repeats the upload and, if it succeeds, the state write, using the stored
                     // Url and FilePath. EntityId holds the linked-issue id that was passed into
                     // the failure result.
                     return await UploadIssueListLinkedIssueAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
 
-                case eAddAttachmentStatus.UploadSuccessButServerStateNotUpdated:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // The file already reached storage, so only the ServerAttachedFileState write
                     // is repeated.
                     return await SetIssueListLinkedIssueAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
@@ -595,15 +595,15 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.ErrorWhilePreparingUpload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.ErrorWhileUploading:
+                case eAddAttachmentStatus.FailedToUpload:
                     // Re-uploads with all identifiers taken from the earlier failure result, so
                     // that result must come from the collection-item add path.
                     return await UploadIssueListLinkedIssueCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
 
-                case eAddAttachmentStatus.UploadSuccessButServerStateNotUpdated:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // Only the state write is repeated; FilePath is not used on this branch.
                     return await SetIssueListLinkedIssueCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 

@@ -329,7 +329,7 @@ public partial class ApiClient : IDisposable, IApiClient
 
     /// <summary>
     /// This is the last step of the add chain. A true update maps to Success with no payload. A
-    /// false update maps to ClientUploadSuccessfulServerStateUpdateFailed, which carries the
+    /// false update maps to FailedToUpdateServerStatus, which carries the
     /// prepare response and entity id so a retry can repeat just this PUT. The file path is null
     /// because that retry needs no file.
     /// </summary>
@@ -346,7 +346,7 @@ public partial class ApiClient : IDisposable, IApiClient
         });
         return updateServerStateResult
             ? new AddAttachmentResult(eAddAttachmentStatus.Success)
-            : new AddAttachmentResult(eAddAttachmentStatus.ClientUploadSuccessfulServerStateUpdateFailed, apiAddAttachedFileResponse, assemblyIterationHistoryTypeId, null);
+            : new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, assemblyIterationHistoryTypeId, null);
     }
 
     /// <summary>
@@ -364,7 +364,7 @@ public partial class ApiClient : IDisposable, IApiClient
         });
         return updateServerStateResult
             ? new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success)
-            : new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ClientUploadSuccessfulServerStateUpdateFailed, apiAddAttachedFileResponse, assemblyIterationHistoryTypeId, collectionName, collectionItemId, null);
+            : new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, assemblyIterationHistoryTypeId, collectionName, collectionItemId, null);
     }
 
     /// <summary>
@@ -389,7 +389,7 @@ public partial class ApiClient : IDisposable, IApiClient
         {
             // The file path is kept in the failure result so that a retry can upload the same file
             // again without a new prepare request.
-            return new AddAttachmentResult(eAddAttachmentStatus.ClientUploadFailed, apiAddAttachedFileResponse, assemblyIterationHistoryTypeId, filePath);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, assemblyIterationHistoryTypeId, filePath);
         }
 
         return await SetAssemblyIterationHistoryTypeAttachmentServerStateToCompleted(apiAddAttachedFileResponse, assemblyIterationHistoryTypeId);
@@ -409,7 +409,7 @@ public partial class ApiClient : IDisposable, IApiClient
 
         if (!uploadResult)
         {
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ClientUploadFailed, apiAddAttachedFileResponse, assemblyIterationHistoryTypeId, collectionName, collectionItemId, filePath);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, assemblyIterationHistoryTypeId, collectionName, collectionItemId, filePath);
         }
 
         return await SetAssemblyIterationHistoryTypeCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, assemblyIterationHistoryTypeId, collectionName, collectionItemId);
@@ -443,7 +443,7 @@ public partial class ApiClient : IDisposable, IApiClient
         {
             // Nothing was created on the server, so the result carries no response or path. The
             // Retry methods refuse this status.
-            return new AddAttachmentResult(eAddAttachmentStatus.ApiRequestFailed);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
         }
 
         var responseString = await response.Content.ReadAsStringAsync();
@@ -489,7 +489,7 @@ public partial class ApiClient : IDisposable, IApiClient
 
         if (!response.IsSuccessStatusCode)
         {
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ApiRequestFailed);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
         }
 
         var responseString = await response.Content.ReadAsStringAsync();
@@ -509,7 +509,7 @@ public partial class ApiClient : IDisposable, IApiClient
 
     /// <summary>
     /// Resumes an add from the step that failed, based on the stored status. Success and
-    /// ApiRequestFailed throw, because there is nothing left to do or nothing to resume. The
+    /// FailedToAdd throw, because there is nothing left to do or nothing to resume. The
     /// accountId argument is not read, since every step takes its account from the stored prepare
     /// response.
     /// </summary>
@@ -518,13 +518,13 @@ public partial class ApiClient : IDisposable, IApiClient
         switch (addAttachmentResult.AddAttachmentStatus)
         {
             case eAddAttachmentStatus.Success: throw new InvalidOperationException("Cannot retry a successful file attachment");
-            case eAddAttachmentStatus.ApiRequestFailed: throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
+            case eAddAttachmentStatus.FailedToAdd: throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
             // Repeats the upload and then the completion step, reusing the stored prepare
             // response. No new prepare POST is sent.
-            case eAddAttachmentStatus.ClientUploadFailed: return await UploadAssemblyIterationHistoryTypeAttachment(addAttachmentResult.ApiAddAttachedFileResponse!, addAttachmentResult.EntityId, addAttachmentResult.FilePath!);
+            case eAddAttachmentStatus.FailedToUpload: return await UploadAssemblyIterationHistoryTypeAttachment(addAttachmentResult.ApiAddAttachedFileResponse!, addAttachmentResult.EntityId, addAttachmentResult.FilePath!);
             // The file is already stored, so only the server-state PUT is repeated. Its stored
             // file path is null, and it is not needed.
-            case eAddAttachmentStatus.ClientUploadSuccessfulServerStateUpdateFailed: return await SetAssemblyIterationHistoryTypeAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse!, addAttachmentResult.EntityId);
+            case eAddAttachmentStatus.FailedToUpdateServerStatus: return await SetAssemblyIterationHistoryTypeAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse!, addAttachmentResult.EntityId);
             // Any status value outside the four handled above throws instead of being silently
             // ignored.
             default: throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -540,9 +540,9 @@ public partial class ApiClient : IDisposable, IApiClient
         switch (addAttachmentResult.AddAttachmentStatus)
         {
             case eAddAttachmentStatus.Success: throw new InvalidOperationException("Cannot retry a successful file attachment");
-            case eAddAttachmentStatus.ApiRequestFailed: throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-            case eAddAttachmentStatus.ClientUploadFailed: return await UploadAssemblyIterationHistoryTypeCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse!, addAttachmentResult.EntityId, addAttachmentResult.CollectionName!, addAttachmentResult.CollectionItemId!, addAttachmentResult.FilePath!);
-            case eAddAttachmentStatus.ClientUploadSuccessfulServerStateUpdateFailed: return await SetAssemblyIterationHistoryTypeCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse!, addAttachmentResult.EntityId, addAttachmentResult.CollectionName!, addAttachmentResult.CollectionItemId!);
+            case eAddAttachmentStatus.FailedToAdd: throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
+            case eAddAttachmentStatus.FailedToUpload: return await UploadAssemblyIterationHistoryTypeCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse!, addAttachmentResult.EntityId, addAttachmentResult.CollectionName!, addAttachmentResult.CollectionItemId!, addAttachmentResult.FilePath!);
+            case eAddAttachmentStatus.FailedToUpdateServerStatus: return await SetAssemblyIterationHistoryTypeCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse!, addAttachmentResult.EntityId, addAttachmentResult.CollectionName!, addAttachmentResult.CollectionItemId!);
             default: throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
         }
     }

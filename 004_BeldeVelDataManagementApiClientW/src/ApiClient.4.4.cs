@@ -38,11 +38,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			if (updateServerStateResult)
 			{
-				return new AddAttachmentResult(eAddAttachmentStatus.Successful);
+				return new AddAttachmentResult(eAddAttachmentStatus.Success);
 			}
 
 			// If this fails we cannot discard the whole add attachment process since there is nothing on the client to retry here.
-			return new AddAttachmentResult(eAddAttachmentStatus.FailedToSetServerattachedFileStateCompleted, apiAddAttachedFileResponse, entityId: eventId, filePath: null);
+			return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, entityId: eventId, filePath: null);
 		}
 		
 		/// <summary>
@@ -64,7 +64,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			if (!uploadResult)
 			{
 				// Entire process failed, no retry on server states necessary. Let the client know and return.
-				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUploadData, apiAddAttachedFileResponse, entityId: eventId, filePath);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, entityId: eventId, filePath);
 			}
 
 			return await SetEventAttachmentServerStateToCompleted(apiAddAttachedFileResponse, eventId);
@@ -104,7 +104,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			if (!response.IsSuccessStatusCode)
 			{
 				// Entire process failed, no retry on server states necessary. Let the client know and return.
-				return new AddAttachmentResult(eAddAttachmentStatus.FailedToStartUploadOrConfirmUploadCompleted);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 			}
 			
 			var responseString = await response.Content.ReadAsStringAsync();
@@ -125,13 +125,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 		{
 			switch (addAttachmentResult.AddAttachmentStatus)
 			{
-				case eAddAttachmentStatus.Successful:
+				case eAddAttachmentStatus.Success:
 					throw new InvalidOperationException("Cannot retry a successful file attachment");
-				case eAddAttachmentStatus.FailedToStartUploadOrConfirmUploadCompleted:
+				case eAddAttachmentStatus.FailedToAdd:
 					throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-				case eAddAttachmentStatus.FailedToUploadData:
+				case eAddAttachmentStatus.FailedToUpload:
 					return await UploadEventAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-				case eAddAttachmentStatus.FailedToSetServerattachedFileStateCompleted:
+				case eAddAttachmentStatus.FailedToUpdateServerStatus:
 					return await SetEventAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
 				default:
 					throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

@@ -50,13 +50,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // A failed upload can be retried. The result keeps the prepare response, planned
                 // run id, collection name, item id and file path.
                 // RetryPlannedRunCollectionItemAttachment passes exactly these values back into
-                // this method when it sees WAITING_TO_BE_RETRIED.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.WAITING_TO_BE_RETRIED, apiAddAttachedFileResponse, plannedRunId, collectionName, collectionItemId, filePath);
+                // this method when it sees FailedToUpload.
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, plannedRunId, collectionName, collectionItemId, filePath);
             }
             else
             {
                 // After a successful upload, the server-state update decides the final result. A
-                // later retry for UPLOADED_AWAITING_SERVER_UPDATE calls this same method again
+                // later retry for FailedToUpdateServerStatus calls this same method again
                 // without uploading the file a second time.
                 return await SetPlannedRunCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, plannedRunId, collectionName, collectionItemId);
             }
@@ -90,12 +90,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
 
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
-            // A rejected prepare call returns FAILED_TO_ADD with no response or file context.
+            // A rejected prepare call returns FailedToAdd with no response or file context.
             // There is nothing to resume from, and the Retry methods throw
             // InvalidOperationException for this status.
             if (!response.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FAILED_TO_ADD);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -160,8 +160,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                // FAILED_TO_ADD carries no context here either, so this result cannot be retried.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FAILED_TO_ADD);
+                // FailedToAdd carries no context here either, so this result cannot be retried.
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -199,22 +199,22 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <exception cref="NotImplementedException"></exception>
         public async Task<AddAttachmentResult> RetryPlannedRunAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
-            // The status shows which stage stopped. WAITING_TO_BE_RETRIED repeats the upload and
-            // then the state update, and UPLOADED_AWAITING_SERVER_UPDATE repeats only the update.
-            // SUCCESS and FAILED_TO_ADD have nothing to resume, so they throw.
+            // The status shows which stage stopped. FailedToUpload repeats the upload and
+            // then the state update, and FailedToUpdateServerStatus repeats only the update.
+            // SUCCESS and FailedToAdd have nothing to resume, so they throw.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.SUCCESS:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FAILED_TO_ADD:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.WAITING_TO_BE_RETRIED:
+                case eAddAttachmentStatus.FailedToUpload:
                 {
                     // The stored prepare response is reused, so no new prepare request is made.
                     // EntityId holds the planned run id recorded when the result was built.
                     return await UploadPlannedRunAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
                 }
-                case eAddAttachmentStatus.UPLOADED_AWAITING_SERVER_UPDATE:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 {
                     // The file is already uploaded, so only the server-state step is sent again
                     // and FilePath is not used.
@@ -241,17 +241,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // id from the result, so both stages target the same collection item.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.SUCCESS:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FAILED_TO_ADD:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.WAITING_TO_BE_RETRIED:
+                case eAddAttachmentStatus.FailedToUpload:
                 {
                     // This re-enters UploadPlannedRunCollectionItemAttachment, which returns
-                    // WAITING_TO_BE_RETRIED again if this upload also fails.
+                    // FailedToUpload again if this upload also fails.
                     return await UploadPlannedRunCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
                 }
-                case eAddAttachmentStatus.UPLOADED_AWAITING_SERVER_UPDATE:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 {
                     return await SetPlannedRunCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 }

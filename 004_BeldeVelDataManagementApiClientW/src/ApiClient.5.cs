@@ -50,7 +50,7 @@ public partial class ApiClient : IDisposable, IApiClient
             // The result keeps the init response, run id and file path, so
             // RetryReferencePressureRunAttachment can upload again to the same URL without a new
             // init POST.
-            return new AddAttachmentResult(eAddAttachmentStatus.FailedAtFileUpload, apiAddAttachedFileResponse, referencePressureRunId, filePath);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, referencePressureRunId, filePath);
         }
 
         // This is reached only after a successful upload, so the server state is changed only once
@@ -74,7 +74,7 @@ public partial class ApiClient : IDisposable, IApiClient
         {
             // Carries everything that RetryReferencePressureRunCollectionItemAttachment passes
             // back into this method.
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedAtFileUpload, apiAddAttachedFileResponse, referencePressureRunId, collectionName, collectionItemId, filePath);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, referencePressureRunId, collectionName, collectionItemId, filePath);
         }
 
         // The completion step is addressed by run, collection, item and the attached file id taken
@@ -108,7 +108,7 @@ public partial class ApiClient : IDisposable, IApiClient
         {
             // Only the status is stored here, with no response or path, which is why a retry of
             // this status is refused.
-            return new AddAttachmentResult(eAddAttachmentStatus.FailedAtAttachmentInit);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
         }
 
         var responseString = await response.Content.ReadAsStringAsync();
@@ -152,7 +152,7 @@ public partial class ApiClient : IDisposable, IApiClient
         var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
         if (!response.IsSuccessStatusCode)
         {
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedAtAttachmentInit);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
         }
 
         var responseString = await response.Content.ReadAsStringAsync();
@@ -182,12 +182,12 @@ public partial class ApiClient : IDisposable, IApiClient
                 throw new InvalidOperationException("Cannot retry a successful file attachment");
             // An init failure has no init response or upload URL to reuse, so the caller must
             // start again with AddAttachmentToReferencePressureRun.
-            case eAddAttachmentStatus.FailedAtAttachmentInit:
+            case eAddAttachmentStatus.FailedToAdd:
                 throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-            case eAddAttachmentStatus.FailedAtFileUpload:
+            case eAddAttachmentStatus.FailedToUpload:
                 // The id stored when the result was created is passed back as the run id.
                 return await UploadReferencePressureRunAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-            case eAddAttachmentStatus.FailedAtAttachmentCompletion:
+            case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 // The upload already succeeded, so only the server-state update is repeated.
                 return await SetReferencePressureRunAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
 
@@ -208,11 +208,11 @@ public partial class ApiClient : IDisposable, IApiClient
         {
             case eAddAttachmentStatus.Success:
                 throw new InvalidOperationException("Cannot retry a successful file attachment");
-            case eAddAttachmentStatus.FailedAtAttachmentInit:
+            case eAddAttachmentStatus.FailedToAdd:
                 throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-            case eAddAttachmentStatus.FailedAtFileUpload:
+            case eAddAttachmentStatus.FailedToUpload:
                 return await UploadReferencePressureRunCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-            case eAddAttachmentStatus.FailedAtAttachmentCompletion:
+            case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 return await SetReferencePressureRunCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 
             default:
@@ -343,14 +343,14 @@ public partial class ApiClient : IDisposable, IApiClient
         var response = await SendRequest(accountId, HttpMethod.Get, url);
         if (!response.IsSuccessStatusCode)
         {
-            return new ApiGetResult<ApiRunPlanModel>(value: null, isSuccessStatusCode: false, statusCode: response.StatusCode, reasonPhrase: response.ReasonPhrase);
+            return new ApiGetResult<ApiRunPlanModel>(returnValue: null, success: false, statusCode: response.StatusCode, message: response.ReasonPhrase);
         }
 
         var responseString = await response.Content.ReadAsStringAsync();
         // The reason phrase is set to null only on success; callers should read the value only
         // when the success flag is true.
         var responseObject = JsonConvert.DeserializeObject<ApiRunPlanModel>(responseString, _jsonDeserializerSettings);
-        return new ApiGetResult<ApiRunPlanModel>(responseObject, isSuccessStatusCode: true, statusCode: response.StatusCode, reasonPhrase: null);
+        return new ApiGetResult<ApiRunPlanModel>(responseObject, success: true, statusCode: response.StatusCode, message: null);
     }
 
     /// <summary>
@@ -373,13 +373,13 @@ public partial class ApiClient : IDisposable, IApiClient
         var response = await SendRequest(accountId, HttpMethod.Get, url);
         if (!response.IsSuccessStatusCode)
         {
-            return new ApiGetResult<List<ApiRunPlanModel>>(value: null, isSuccessStatusCode: false, statusCode: response.StatusCode, reasonPhrase: response.ReasonPhrase);
+            return new ApiGetResult<List<ApiRunPlanModel>>(returnValue: null, success: false, statusCode: response.StatusCode, message: response.ReasonPhrase);
         }
 
         var responseString = await response.Content.ReadAsStringAsync();
         // The body is read as a JSON array of run plans.
         var responseObject = JsonConvert.DeserializeObject<List<ApiRunPlanModel>>(responseString, _jsonDeserializerSettings);
-        return new ApiGetResult<List<ApiRunPlanModel>>(responseObject, isSuccessStatusCode: true, statusCode: response.StatusCode, reasonPhrase: null);
+        return new ApiGetResult<List<ApiRunPlanModel>>(responseObject, success: true, statusCode: response.StatusCode, message: null);
     }
 
     /// <summary>
@@ -409,13 +409,13 @@ public partial class ApiClient : IDisposable, IApiClient
         var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, createModel);
         if (!response.IsSuccessStatusCode)
         {
-            return new ApiGetResult<ApiRunPlanModel>(value: null, isSuccessStatusCode: false, statusCode: response.StatusCode, reasonPhrase: response.ReasonPhrase);
+            return new ApiGetResult<ApiRunPlanModel>(returnValue: null, success: false, statusCode: response.StatusCode, message: response.ReasonPhrase);
         }
 
         var responseString = await response.Content.ReadAsStringAsync();
         // The created plan is read from the POST response body, so no follow-up GET is needed.
         var responseObject = JsonConvert.DeserializeObject<ApiRunPlanModel>(responseString, _jsonDeserializerSettings);
-        return new ApiGetResult<ApiRunPlanModel>(responseObject, isSuccessStatusCode: true, statusCode: response.StatusCode, reasonPhrase: null);
+        return new ApiGetResult<ApiRunPlanModel>(responseObject, success: true, statusCode: response.StatusCode, message: null);
     }
 
     /// <summary>
@@ -465,12 +465,12 @@ public partial class ApiClient : IDisposable, IApiClient
         var response = await SendRequest(accountId, HttpMethod.Get, url);
         if (!response.IsSuccessStatusCode)
         {
-            return new ApiGetResult<List<ApiAttachmentModel>>(value: null, isSuccessStatusCode: false, statusCode: response.StatusCode, reasonPhrase: response.ReasonPhrase);
+            return new ApiGetResult<List<ApiAttachmentModel>>(returnValue: null, success: false, statusCode: response.StatusCode, message: response.ReasonPhrase);
         }
 
         var responseString = await response.Content.ReadAsStringAsync();
         var responseObject = JsonConvert.DeserializeObject<List<ApiAttachmentModel>>(responseString, _jsonDeserializerSettings);
-        return new ApiGetResult<List<ApiAttachmentModel>>(responseObject, isSuccessStatusCode: true, statusCode: response.StatusCode, reasonPhrase: null);
+        return new ApiGetResult<List<ApiAttachmentModel>>(responseObject, success: true, statusCode: response.StatusCode, message: null);
     }
 
     /// <summary>
@@ -484,12 +484,12 @@ public partial class ApiClient : IDisposable, IApiClient
         var response = await SendRequest(accountId, HttpMethod.Get, url);
         if (!response.IsSuccessStatusCode)
         {
-            return new ApiGetResult<List<ApiAttachmentModel>>(value: null, isSuccessStatusCode: false, statusCode: response.StatusCode, reasonPhrase: response.ReasonPhrase);
+            return new ApiGetResult<List<ApiAttachmentModel>>(returnValue: null, success: false, statusCode: response.StatusCode, message: response.ReasonPhrase);
         }
 
         var responseString = await response.Content.ReadAsStringAsync();
         var responseObject = JsonConvert.DeserializeObject<List<ApiAttachmentModel>>(responseString, _jsonDeserializerSettings);
-        return new ApiGetResult<List<ApiAttachmentModel>>(responseObject, isSuccessStatusCode: true, statusCode: response.StatusCode, reasonPhrase: null);
+        return new ApiGetResult<List<ApiAttachmentModel>>(responseObject, success: true, statusCode: response.StatusCode, message: null);
     }
 
     /// <summary>
@@ -503,12 +503,12 @@ public partial class ApiClient : IDisposable, IApiClient
         var response = await SendRequest(accountId, HttpMethod.Get, url);
         if (!response.IsSuccessStatusCode)
         {
-            return new ApiGetResult<List<ApiAttachmentModel>>(value: null, isSuccessStatusCode: false, statusCode: response.StatusCode, reasonPhrase: response.ReasonPhrase);
+            return new ApiGetResult<List<ApiAttachmentModel>>(returnValue: null, success: false, statusCode: response.StatusCode, message: response.ReasonPhrase);
         }
 
         var responseString = await response.Content.ReadAsStringAsync();
         var responseObject = JsonConvert.DeserializeObject<List<ApiAttachmentModel>>(responseString, _jsonDeserializerSettings);
-        return new ApiGetResult<List<ApiAttachmentModel>>(responseObject, isSuccessStatusCode: true, statusCode: response.StatusCode, reasonPhrase: null);
+        return new ApiGetResult<List<ApiAttachmentModel>>(responseObject, success: true, statusCode: response.StatusCode, message: null);
     }
 
     /// <summary>
@@ -521,12 +521,12 @@ public partial class ApiClient : IDisposable, IApiClient
         var response = await SendRequest(accountId, HttpMethod.Get, url);
         if (!response.IsSuccessStatusCode)
         {
-            return new ApiGetResult<List<ApiAttachmentModel>>(value: null, isSuccessStatusCode: false, statusCode: response.StatusCode, reasonPhrase: response.ReasonPhrase);
+            return new ApiGetResult<List<ApiAttachmentModel>>(returnValue: null, success: false, statusCode: response.StatusCode, message: response.ReasonPhrase);
         }
 
         var responseString = await response.Content.ReadAsStringAsync();
         var responseObject = JsonConvert.DeserializeObject<List<ApiAttachmentModel>>(responseString, _jsonDeserializerSettings);
-        return new ApiGetResult<List<ApiAttachmentModel>>(responseObject, isSuccessStatusCode: true, statusCode: response.StatusCode, reasonPhrase: null);
+        return new ApiGetResult<List<ApiAttachmentModel>>(responseObject, success: true, statusCode: response.StatusCode, message: null);
     }
 
     /// <summary>
@@ -561,7 +561,7 @@ public partial class ApiClient : IDisposable, IApiClient
         {
             ParameterUpdates = new List<ParameterUpdateModel>()
             {
-                new ParameterUpdateModel(parameterName: "ServerAttachedFileState", "2")
+                new ParameterUpdateModel(name: "ServerAttachedFileState", "2")
             }
         };
 
@@ -574,7 +574,7 @@ public partial class ApiClient : IDisposable, IApiClient
 
         // A failed update keeps the init response and plan id, so the completion can be attempted
         // again.
-        return new AddAttachmentResult(eAddAttachmentStatus.FailedAtAttachmentCompletion, apiAddAttachedFileResponse, runPlanId);
+        return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, runPlanId);
     }
 
     /// <summary>
@@ -587,7 +587,7 @@ public partial class ApiClient : IDisposable, IApiClient
         {
             ParameterUpdates = new List<ParameterUpdateModel>()
             {
-                new ParameterUpdateModel(parameterName: "ServerAttachedFileState", "2")
+                new ParameterUpdateModel(name: "ServerAttachedFileState", "2")
             }
         };
 
@@ -601,6 +601,6 @@ public partial class ApiClient : IDisposable, IApiClient
 
         // No file path is stored, because a completion failure happens only after the file has
         // already been uploaded.
-        return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedAtAttachmentCompletion, apiAddAttachedFileResponse, runPlanId, collectionName, collectionItemId);
+        return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, runPlanId, collectionName, collectionItemId);
     }
 }

@@ -22,16 +22,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 {
     public partial class ApiClient : IDisposable, IApiClient
     {
-        /// <summary>
-        /// Every JsonConvert.DeserializeObject call in this class uses these settings, so changing
-        /// them changes how all setup, attachment and prepare-upload responses are parsed.
-        /// </summary>
-        protected JsonSerializerSettings _jsonDeserializerSettings;
         
         /// <summary>
         /// Second stage for a collection item attachment: it sends the local file to the URL from
         /// the prepare response, then runs the third stage. If the upload helper returns false, the
-        /// result carries FileUploadFailed together with the prepare response, ids and file path.
+        /// result carries FailedToUpload together with the prepare response, ids and file path.
         /// That is exactly what RetrySessionCarDataCollectionItemAttachment needs to call this
         /// method again against the same URL.
         /// </summary>
@@ -48,14 +43,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             };
 
             // The helper reports only a bool, so every upload failure, whatever its cause, maps to
-            // the single FileUploadFailed status.
+            // the single FailedToUpload status.
             bool uploadResult = await BeldeVel.Core.Helpers.NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
 
             // Returning here means the server state is only touched after the file has reached the
             // upload URL.
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FileUploadFailed, apiAddAttachedFileResponse,
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse,
                     sessionCarDataId, collectionName, collectionItemId, filePath);
             }
 
@@ -66,7 +61,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// Prepares and uploads a compressed attachment for one session car data record. A model
         /// with UseCompression false throws before any request is sent. A failed prepare call
-        /// yields FailedToPrepareUpload with no prepare data, and RetrySessionCarDataAttachment
+        /// yields FailedToAdd with no prepare data, and RetrySessionCarDataAttachment
         /// refuses that status.
         /// </summary>
         public async Task<AddAttachmentResult> AddAttachmentToSessionCarData(string accountId, string sessionCarDataId, ApiPrepareUploadModel model, string filePath)
@@ -87,7 +82,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToPrepareUpload);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -135,7 +130,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!response.IsSuccessStatusCode)
             {
                 // No prepare response exists at this point, so this result cannot be retried.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToPrepareUpload);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -158,9 +153,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Resumes an attachment at the stage where it stopped, using the state saved in the
-        /// earlier result. FileUploadFailed repeats the upload and everything after it with the
-        /// stored prepare response. ServerStateUpdateFailed repeats only the state update, because
-        /// the file already reached the server. Success and FailedToPrepareUpload throw, since
+        /// earlier result. FailedToUpload repeats the upload and everything after it with the
+        /// stored prepare response. FailedToUpdateServerStatus repeats only the state update, because
+        /// the file already reached the server. Success and FailedToAdd throw, since
         /// there is nothing stored to resume; any other status throws NotImplementedException.
         /// </summary>
         public async Task<AddAttachmentResult> RetrySessionCarDataAttachment(string accountId, AddAttachmentResult addAttachmentResult)
@@ -169,13 +164,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailedToPrepareUpload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.FileUploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     // EntityId holds the session car data id that was saved when the earlier
                     // upload failed.
                     return await UploadSessionCarDataAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ServerStateUpdateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetSessionCarDataAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -193,12 +188,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailedToPrepareUpload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.FileUploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadSessionCarDataCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, 
                         addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ServerStateUpdateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetSessionCarDataCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, 
                         addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
@@ -633,7 +628,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // No file path is kept on this failure, because only the state update remains to be
             // retried.
-            return new AddAttachmentResult(eAddAttachmentStatus.ServerStateUpdateFailed, 
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, 
                 apiAddAttachedFileResponse, setupId);
         }
 
@@ -660,7 +655,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             }
 
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, setupId, 
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, setupId, 
                 collectionName, collectionItemId);
         }
     }

@@ -32,7 +32,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// entity id, collection name, item id and file path stored in that result, so the caller
         /// must pass the result object from the earlier attempt rather than build a new one. The
         /// rerun step's own result is returned. If that result's status is again
-        /// AttachmentUploadFailed or FileUploadedAwaitingStatusUpdate, it can be passed back here.
+        /// FailedToUpload or FailedToUpdateServerStatus, it can be passed back here.
         /// A null addAttachmentResult fails on the first property read.
         /// </summary>
         public async Task<AddCollectionItemAttachmentResult> RetryDriverCollectionItemAttachment(string accountId, AddCollectionItemAttachmentResult addAttachmentResult)
@@ -45,15 +45,15 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 throw new InvalidOperationException("Cannot retry a successful file attachment");
             }
             // ... or a failed file attachment
-            if (addAttachmentResult.AddAttachmentStatus == eAddAttachmentStatus.FileAttachmentFailed)
+            if (addAttachmentResult.AddAttachmentStatus == eAddAttachmentStatus.FailedToAdd)
             {
                 throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
             }
 
-            // Only two statuses can be resumed. Success and FileAttachmentFailed are rejected
+            // Only two statuses can be resumed. Success and FailedToAdd are rejected
             // above, and any other value falls through to the NotImplementedException at the end.
             var retryStep = addAttachmentResult.AddAttachmentStatus;
-            if (retryStep == eAddAttachmentStatus.AttachmentUploadFailed)
+            if (retryStep == eAddAttachmentStatus.FailedToUpload)
             {
                 // We can retry from the upload step on
                 var uploadResult = await UploadDriverCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
@@ -62,7 +62,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // here.
                 return uploadResult;
             }
-            else if (retryStep == eAddAttachmentStatus.FileUploadedAwaitingStatusUpdate)
+            else if (retryStep == eAddAttachmentStatus.FailedToUpdateServerStatus)
             {
                 // We can retry from the SetAttachmentServerState on
                 var updateResult = await SetDriverCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
@@ -213,7 +213,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // On a non-2xx status the body is never read. The result carries null data, the
                 // status code and the reason phrase. Every ApiGetResult method below builds its
                 // failure result the same way.
-                return new ApiGetResult<ApiXmlExportProfileModel>(data: null, isSuccess: false, response.StatusCode, response.ReasonPhrase);
+                return new ApiGetResult<ApiXmlExportProfileModel>(returnValue: null, success: false, response.StatusCode, response.ReasonPhrase);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -222,7 +222,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var responseObject = JsonConvert.DeserializeObject<ApiXmlExportProfileModel>(responseString, _jsonDeserializerSettings);
             // Success results carry a null message, so isSuccess, not data or message, is what the
             // caller should test.
-            return new ApiGetResult<ApiXmlExportProfileModel>(responseObject, isSuccess: true, response.StatusCode, null);
+            return new ApiGetResult<ApiXmlExportProfileModel>(responseObject, success: true, response.StatusCode, null);
         }
 
         /// <summary>
@@ -250,12 +250,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await this.SendRequest(accountId, HttpMethod.Get, url);
             if (!response.IsSuccessStatusCode)
             {
-                return new ApiGetResult<List<ApiXmlExportProfileModel>>(data: null, isSuccess: false, response.StatusCode, response.ReasonPhrase);
+                return new ApiGetResult<List<ApiXmlExportProfileModel>>(returnValue: null, success: false, response.StatusCode, response.ReasonPhrase);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<List<ApiXmlExportProfileModel>>(responseString, _jsonDeserializerSettings);
-            return new ApiGetResult<List<ApiXmlExportProfileModel>>(responseObject, isSuccess: true, response.StatusCode, null);
+            return new ApiGetResult<List<ApiXmlExportProfileModel>>(responseObject, success: true, response.StatusCode, null);
         }
 
         /// <summary>
@@ -285,12 +285,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await this.SendRequestWithJsonContent(accountId, HttpMethod.Post, url, createModel);
             if (!response.IsSuccessStatusCode)
             {
-                return new ApiGetResult<ApiXmlExportProfileModel>(data: null, isSuccess: false, response.StatusCode, response.ReasonPhrase);
+                return new ApiGetResult<ApiXmlExportProfileModel>(returnValue: null, success: false, response.StatusCode, response.ReasonPhrase);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiXmlExportProfileModel>(responseString, _jsonDeserializerSettings);
-            return new ApiGetResult<ApiXmlExportProfileModel>(responseObject, isSuccess: true, response.StatusCode, null);
+            return new ApiGetResult<ApiXmlExportProfileModel>(responseObject, success: true, response.StatusCode, null);
         }
 
         /// <summary>
@@ -355,12 +355,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await this.SendRequestWithJsonContent(accountId, HttpMethod.Post, url, createModel);
             if (!response.IsSuccessStatusCode)
             {
-                return new ApiGetResult<ApiXmlExportNodeModel>(data: null, isSuccess: false, response.StatusCode, response.ReasonPhrase);
+                return new ApiGetResult<ApiXmlExportNodeModel>(returnValue: null, success: false, response.StatusCode, response.ReasonPhrase);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiXmlExportNodeModel>(responseString, _jsonDeserializerSettings);
-            return new ApiGetResult<ApiXmlExportNodeModel>(responseObject, isSuccess: true, response.StatusCode, null);
+            return new ApiGetResult<ApiXmlExportNodeModel>(responseObject, success: true, response.StatusCode, null);
         }
 
         /// <summary>
@@ -439,12 +439,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await this.SendRequestWithJsonContent(accountId, HttpMethod.Post, url, createModel);
             if (!response.IsSuccessStatusCode)
             {
-                return new ApiGetResult<ApiXmlExportAttributeModel>(data: null, isSuccess: false, response.StatusCode, response.ReasonPhrase);
+                return new ApiGetResult<ApiXmlExportAttributeModel>(returnValue: null, success: false, response.StatusCode, response.ReasonPhrase);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiXmlExportAttributeModel>(responseString, _jsonDeserializerSettings);
-            return new ApiGetResult<ApiXmlExportAttributeModel>(responseObject, isSuccess: true, response.StatusCode, null);
+            return new ApiGetResult<ApiXmlExportAttributeModel>(responseObject, success: true, response.StatusCode, null);
         }
 
         /// <summary>
@@ -515,12 +515,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await this.SendRequest(accountId, HttpMethod.Get, url);
             if (!response.IsSuccessStatusCode)
             {
-                return new ApiGetResult<ApiExcelExportProfileModel>(data: null, isSuccess: false, response.StatusCode, response.ReasonPhrase);
+                return new ApiGetResult<ApiExcelExportProfileModel>(returnValue: null, success: false, response.StatusCode, response.ReasonPhrase);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiExcelExportProfileModel>(responseString, _jsonDeserializerSettings);
-            return new ApiGetResult<ApiExcelExportProfileModel>(responseObject, isSuccess: true, response.StatusCode, null);
+            return new ApiGetResult<ApiExcelExportProfileModel>(responseObject, success: true, response.StatusCode, null);
         }
 
         /// <summary>
@@ -548,12 +548,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await this.SendRequest(accountId, HttpMethod.Get, url);
             if (!response.IsSuccessStatusCode)
             {
-                return new ApiGetResult<List<ApiExcelExportProfileModel>>(data: null, isSuccess: false, response.StatusCode, response.ReasonPhrase);
+                return new ApiGetResult<List<ApiExcelExportProfileModel>>(returnValue: null, success: false, response.StatusCode, response.ReasonPhrase);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<List<ApiExcelExportProfileModel>>(responseString, _jsonDeserializerSettings);
-            return new ApiGetResult<List<ApiExcelExportProfileModel>>(responseObject, isSuccess: true, response.StatusCode, null);
+            return new ApiGetResult<List<ApiExcelExportProfileModel>>(responseObject, success: true, response.StatusCode, null);
         }
 
         /// <summary>
@@ -580,12 +580,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await this.SendRequestWithJsonContent(accountId, HttpMethod.Post, url, createModel);
             if (!response.IsSuccessStatusCode)
             {
-                return new ApiGetResult<ApiExcelExportProfileModel>(data: null, isSuccess: false, response.StatusCode, response.ReasonPhrase);
+                return new ApiGetResult<ApiExcelExportProfileModel>(returnValue: null, success: false, response.StatusCode, response.ReasonPhrase);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiExcelExportProfileModel>(responseString, _jsonDeserializerSettings);
-            return new ApiGetResult<ApiExcelExportProfileModel>(responseObject, isSuccess: true, response.StatusCode, null);
+            return new ApiGetResult<ApiExcelExportProfileModel>(responseObject, success: true, response.StatusCode, null);
         }
 
         /// <summary>

@@ -372,7 +372,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // A failure keeps the response and the sector ID, so RetryLapSectorAttachment can
             // repeat just this step without uploading the file again.
-            return new AddAttachmentResult(eAddAttachmentStatus.ErrorSetServerState, apiAddAttachedFileResponse, lapSectorId);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapSectorId);
         }
 
         /// <summary>
@@ -392,7 +392,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // Also stores the collection name and item ID, which
             // RetryLapSectorCollectionItemAttachment reads back to repeat this call.
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ErrorSetServerState, apiAddAttachedFileResponse, lapSectorId, collectionName, collectionItemId);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapSectorId, collectionName, collectionItemId);
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // On upload failure the result keeps filePath along with the response, so a retry
                 // can resend the same file to the same URL; the server state step is skipped.
-                return new AddAttachmentResult(eAddAttachmentStatus.ErrorUpload, apiAddAttachedFileResponse, lapSectorId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapSectorId, filePath);
             }
 
             // The server state is written only after a successful upload, so an attachment marked
@@ -452,7 +452,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Keeps the collection name, the item ID and filePath, which are everything the
                 // collection-item retry needs to repeat the upload.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ErrorUpload, apiAddAttachedFileResponse, lapSectorId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapSectorId, collectionName, collectionItemId, filePath);
             }
 
             // As in the sector path, the server state is set only after the upload call reports
@@ -497,7 +497,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // This result carries no response data, which is why a retry refuses this status:
                 // there is no upload URL or file ID to resume from.
-                return new AddAttachmentResult(eAddAttachmentStatus.ErrorInitializeServer);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -563,7 +563,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // No response data is kept, so RetryLapSectorCollectionItemAttachment will throw
                 // for this result.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ErrorInitializeServer);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -608,17 +608,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     // as a caller error.
                     throw new InvalidOperationException($"Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.ErrorInitializeServer:
-                    // Results with ErrorInitializeServer carry no prepare-upload response, so the
+                case eAddAttachmentStatus.FailedToAdd:
+                    // Results with FailedToAdd carry no prepare-upload response, so the
                     // caller has to start again with AddAttachmentToLapSector.
                     throw new InvalidOperationException($"Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.ErrorUpload:
+                case eAddAttachmentStatus.FailedToUpload:
                     // EntityId holds the lapSectorId saved when the failure was recorded. The file
                     // is sent again and, if that works, the state is set.
                     return await UploadLapSectorAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
 
-                case eAddAttachmentStatus.ErrorSetServerState:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // Skips the upload, since the file was already sent, and repeats only the
                     // state update.
                     return await SetLapSectorAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
@@ -643,17 +643,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException($"Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.ErrorInitializeServer:
+                case eAddAttachmentStatus.FailedToAdd:
                     // No upload URL exists for this status; the caller has to call
                     // AddAttachmentToLapSectorCollectionItem again.
                     throw new InvalidOperationException($"Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.ErrorUpload:
+                case eAddAttachmentStatus.FailedToUpload:
                     // Re-uploads from the stored path to the URL in the stored response, then sets
                     // the state.
                     return await UploadLapSectorCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
 
-                case eAddAttachmentStatus.ErrorSetServerState:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // Repeats only the state update, because the upload itself already succeeded.
                     return await SetLapSectorCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 

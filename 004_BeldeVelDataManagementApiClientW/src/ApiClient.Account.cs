@@ -177,7 +177,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // This failure keeps the prepare response and user id but a null file path, because
             // the file has already been transferred. RetryUserAttachment then repeats only this
             // state update.
-            return new AddAttachmentResult(eAddAttachmentStatus.FailToSetUploadedOnServer, apiAddAttachedFileResponse, userId, null);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, userId, null);
         }
 
         /// <summary>
@@ -199,7 +199,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             }
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailToSetUploadedOnServer, apiAddAttachedFileResponse, userId, collectionName, collectionItemId, null);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, userId, collectionName, collectionItemId, null);
         }
 
         /// <summary>
@@ -221,11 +221,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // Upload the file:
             bool uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
-            // A failed transfer returns FailToUpload with the prepare response, user id and file
+            // A failed transfer returns FailedToUpload with the prepare response, user id and file
             // path. That is everything a retry needs to send the same file to the same Url again.
             if(uploadResult == false)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FailToUpload, apiAddAttachedFileResponse, userId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, userId, filePath);
             }
             // Because the transfer and the state update are chained here, the returned status
             // names whichever step failed, or Success.
@@ -252,7 +252,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             bool uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (uploadResult == false)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailToUpload, apiAddAttachedFileResponse, userId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, userId, collectionName, collectionItemId, filePath);
             }
             return await SetUserCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, userId, collectionName, collectionItemId);
         }
@@ -289,7 +289,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // RetryUserAttachment has no case for this status and throws NotImplementedException.
             if (!response.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FailToPrepareUpload);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             // Read and Deserialize the result object (uses Newtonsoft.Json):
@@ -335,7 +335,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailToPrepareUpload);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             // Read and Deserialize the result object (uses Newtonsoft.Json):
@@ -363,24 +363,24 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // Success and FailToAdd cannot be resumed, and both throw
+                // Success and FailedToAdd cannot be resumed, and both throw
                 // InvalidOperationException.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailToAdd:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                // FailToUpload sends the file again and then runs the completion step, so the new
-                // result can still come back as FailToSetUploadedOnServer.
-                case eAddAttachmentStatus.FailToUpload:
+                // FailedToUpload sends the file again and then runs the completion step, so the new
+                // result can still come back as FailedToUpdateServerStatus.
+                case eAddAttachmentStatus.FailedToUpload:
                     // EntityId is passed where the upload path takes the user id. The stored
                     // prepare response keeps the same Url and account.
                     return await UploadUserAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
                 // Skips the transfer and repeats only the state update, because the file is
                 // already on the server.
-                case eAddAttachmentStatus.FailToSetUploadedOnServer:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetUserAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
             }
-            // Any status without a case, such as FailToPrepareUpload, ends here.
+            // Any status without a case, such as FailedToAdd, ends here.
             throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
         }
 
@@ -394,11 +394,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailToAdd:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.FailToUpload:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadUserCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailToSetUploadedOnServer:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetUserCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
             }
             throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

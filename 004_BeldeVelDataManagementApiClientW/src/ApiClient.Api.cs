@@ -46,13 +46,13 @@ public partial class ApiClient : IApiClient
         paramLookup.Add("customGridDisplayDefinitionId", customGridDisplayDefinitionId);
         // No options object applies to a delete, so only the custom lookup contributes to the
         // query string.
-        var urlParameters = BuildUrlParameters(optionalParametersObject: null, customParameterLookup: paramLookup);
+        var urlParameters = BuildUrlParameters(options: null, additionalParameters: paramLookup);
         // The '?' is appended only when the built parameter string is non-empty, so the URL never
         // ends in a bare '?'.
         if (!String.IsNullOrEmpty(urlParameters)) url += $"?{urlParameters}";
         // A DELETE with no body; the account id is passed separately so SendRequest can
         // authenticate the call.
-        var response = await SendRequest(accountId: accountId, httpMethod: HttpMethod.Delete, url: url);
+        var response = await SendRequest(accountId: accountId, method: HttpMethod.Delete, requestUri: url);
         // Only the success flag reaches the caller. The status code and reason phrase of a failed
         // delete are not returned.
         return response.IsSuccessStatusCode;
@@ -86,9 +86,9 @@ public partial class ApiClient : IApiClient
         var url = $"CustomGridDisplayDefinitions/{customGridDisplayDefinitionId}";
         var paramLookup = new Dictionary<string, string>();
         // The lookup is empty, so any query string comes only from the options object.
-        var urlParameters = BuildUrlParameters(optionalParametersObject: options, customParameterLookup: paramLookup);
+        var urlParameters = BuildUrlParameters(options: options, additionalParameters: paramLookup);
         if (!String.IsNullOrEmpty(urlParameters)) url += $"?{urlParameters}";
-        var response = await SendRequest(accountId: accountId, httpMethod: HttpMethod.Get, url: url);
+        var response = await SendRequest(accountId: accountId, method: HttpMethod.Get, requestUri: url);
         // On a non-success status the body is not read. The result carries the default (null)
         // model, false, and the server's status code and reason phrase, so callers must test the
         // success flag before using the model.
@@ -126,11 +126,11 @@ public partial class ApiClient : IApiClient
         // receives it both as the authenticating account and as a filter parameter; with an empty
         // accountId neither the filter nor any validation applies.
         if (!String.IsNullOrEmpty(accountId)) paramLookup.Add("accountId", accountId);
-        var urlParameters = BuildUrlParameters(optionalParametersObject: options, customParameterLookup: paramLookup);
+        var urlParameters = BuildUrlParameters(options: options, additionalParameters: paramLookup);
         if (!String.IsNullOrEmpty(urlParameters)) url += $"?{urlParameters}";
 
         // The same accountId, possibly empty, is passed for authentication.
-        var response = await SendRequest(accountId: accountId, httpMethod: HttpMethod.Get, url: url);
+        var response = await SendRequest(accountId: accountId, method: HttpMethod.Get, requestUri: url);
         // A failed list request returns a null list, not an empty one, so callers must check the
         // flag before iterating.
         if (!response.IsSuccessStatusCode)
@@ -171,11 +171,11 @@ public partial class ApiClient : IApiClient
         // becomes the request body.
         paramLookup.Add("json", json);
         paramLookup.Add("customPropertyDefinitionId", customPropertyDefinitionId);
-        var urlParameters = BuildUrlParameters(optionalParametersObject: null, customParameterLookup: paramLookup);
+        var urlParameters = BuildUrlParameters(options: null, additionalParameters: paramLookup);
         if (!String.IsNullOrEmpty(urlParameters)) url += $"?{urlParameters}";
         // A POST whose body is createModel serialized to JSON, with the three identifying values
         // in the query string.
-        var response = await SendRequestWithJsonContent(accountId: accountId, httpMethod: HttpMethod.Post, url: url, jsonObject: createModel);
+        var response = await SendRequestWithJsonContent(accountId: accountId, method: HttpMethod.Post, requestUri: url, bodyObject: createModel);
         // A rejected create returns a null model with the status and reason. No exception is
         // thrown for HTTP failures.
         if (!response.IsSuccessStatusCode)
@@ -209,7 +209,7 @@ public partial class ApiClient : IApiClient
         var url = $"CustomGridDisplayDefinitions/{customGridDisplayDefinitionId}";
         // PUT to the definition's own path with the update model as the JSON body. No query string
         // is added.
-        var response = await SendRequestWithJsonContent(accountId: accountId, httpMethod: HttpMethod.Put, url: url, jsonObject: updateModel);
+        var response = await SendRequestWithJsonContent(accountId: accountId, method: HttpMethod.Put, requestUri: url, bodyObject: updateModel);
         // true only for a success status. Any failure detail is discarded.
         return response.IsSuccessStatusCode;
     }
@@ -236,7 +236,7 @@ public partial class ApiClient : IApiClient
         // path is enough.
         var url = $"CustomGridDisplayDefinitions/{customGridDisplayDefinitionId}";
         // A DELETE request with no body.
-        var response = await SendRequest(accountId: accountId, httpMethod: HttpMethod.Delete, url: url);
+        var response = await SendRequest(accountId: accountId, method: HttpMethod.Delete, requestUri: url);
         return response.IsSuccessStatusCode;
     }
 
@@ -267,9 +267,9 @@ public partial class ApiClient : IApiClient
         var url = $"IssueLists/{issueListId}";
         var paramLookup = new Dictionary<string, string>();
         // Only the options object can add query parameters, because the lookup stays empty.
-        var urlParameters = BuildUrlParameters(optionalParametersObject: options, customParameterLookup: paramLookup);
+        var urlParameters = BuildUrlParameters(options: options, additionalParameters: paramLookup);
         if (!String.IsNullOrEmpty(urlParameters)) url += $"?{urlParameters}";
-        var response = await SendRequest(accountId: accountId, httpMethod: HttpMethod.Get, url: url);
+        var response = await SendRequest(accountId: accountId, method: HttpMethod.Get, requestUri: url);
         // A failure yields a null model plus the status code and reason phrase.
         if (!response.IsSuccessStatusCode)
             return new ApiGetResult<Api.Models.ApiIssueListModel>(default, false, response.StatusCode, response.ReasonPhrase);
@@ -300,11 +300,11 @@ public partial class ApiClient : IApiClient
         // The account filter is included only when accountId is non-empty, mirroring
         // GetAllCustomGridDisplayDefinitions.
         if (!String.IsNullOrEmpty(accountId)) paramLookup.Add("accountId", accountId);
-        var urlParameters = BuildUrlParameters(optionalParametersObject: options, customParameterLookup: paramLookup);
+        var urlParameters = BuildUrlParameters(options: options, additionalParameters: paramLookup);
         if (!String.IsNullOrEmpty(urlParameters)) url += $"?{urlParameters}";
 
         // The same accountId is used to authenticate the request.
-        var response = await SendRequest(accountId: accountId, httpMethod: HttpMethod.Get, url: url);
+        var response = await SendRequest(accountId: accountId, method: HttpMethod.Get, requestUri: url);
         // A failed request returns a null list rather than an empty one.
         if (!response.IsSuccessStatusCode)
             return new ApiGetResult<List<Api.Models.ApiIssueListModel>>(default, false, response.StatusCode, response.ReasonPhrase);
@@ -336,10 +336,10 @@ public partial class ApiClient : IApiClient
         var paramLookup = new Dictionary<string, string>();
         // The target account is sent in the query so the new issue list is created under it.
         paramLookup.Add("accountId", accountId);
-        var urlParameters = BuildUrlParameters(optionalParametersObject: null, customParameterLookup: paramLookup);
+        var urlParameters = BuildUrlParameters(options: null, additionalParameters: paramLookup);
         if (!String.IsNullOrEmpty(urlParameters)) url += $"?{urlParameters}";
         // POST with createModel as the JSON body and the account query string on the URL.
-        var response = await SendRequestWithJsonContent(accountId: accountId, httpMethod: HttpMethod.Post, url: url, jsonObject: createModel);
+        var response = await SendRequestWithJsonContent(accountId: accountId, method: HttpMethod.Post, requestUri: url, bodyObject: createModel);
         // A rejected create returns a null model with status and reason, not an exception.
         if (!response.IsSuccessStatusCode)
             return new ApiGetResult<Api.Models.ApiIssueListModel>(default, false, response.StatusCode, response.ReasonPhrase);
@@ -371,7 +371,7 @@ public partial class ApiClient : IApiClient
         // The issue list id forms the path, with no query parameters.
         var url = $"IssueLists/{issueListId}";
         // PUT with the update model as the JSON body.
-        var response = await SendRequestWithJsonContent(accountId: accountId, httpMethod: HttpMethod.Put, url: url, jsonObject: updateModel);
+        var response = await SendRequestWithJsonContent(accountId: accountId, method: HttpMethod.Put, requestUri: url, bodyObject: updateModel);
         return response.IsSuccessStatusCode;
     }
 
@@ -403,7 +403,7 @@ public partial class ApiClient : IApiClient
         var url = $"IssueLists/{issueListId}/Attachments?attachmentsIds={String.Join(",", attachmentIds)}";
         // Plain GET; the attachment query is already part of the URL, so BuildUrlParameters is not
         // used here.
-        var response = await SendRequest(accountId: accountId, httpMethod: HttpMethod.Get, url: url);
+        var response = await SendRequest(accountId: accountId, method: HttpMethod.Get, requestUri: url);
         // A failure returns a null list with the status and reason phrase.
         if (!response.IsSuccessStatusCode)
             return new ApiGetResult<List<Api.Models.ApiAttachmentModel>>(default, false, response.StatusCode, response.ReasonPhrase);
@@ -433,7 +433,7 @@ public partial class ApiClient : IApiClient
         // "IssueLists/L1/Collections/Rows/7/Attachments?attachmentsIds=x".
         var url = $"IssueLists/{issueListId}/Collections/{collectionName}/{collectionItemId}/Attachments?attachmentsIds={String.Join(",", attachmentIds)}";
         // The call is authenticated with accountId. No other query parameters are added.
-        var response = await SendRequest(accountId: accountId, httpMethod: HttpMethod.Get, url: url);
+        var response = await SendRequest(accountId: accountId, method: HttpMethod.Get, requestUri: url);
         // A failed request returns a null list plus the status and reason.
         if (!response.IsSuccessStatusCode)
             return new ApiGetResult<List<Api.Models.ApiAttachmentModel>>(default, false, response.StatusCode, response.ReasonPhrase);
@@ -459,7 +459,7 @@ public partial class ApiClient : IApiClient
         // Attachments are selected by a group name placed directly as the last path segment, for
         // example "IssueLists/L1/Attachments/Photos".
         var url = $"IssueLists/{issueListId}/Attachments/{groupName}";
-        var response = await SendRequest(accountId: accountId, httpMethod: HttpMethod.Get, url: url);
+        var response = await SendRequest(accountId: accountId, method: HttpMethod.Get, requestUri: url);
         // A failure returns a null list with status details.
         if (!response.IsSuccessStatusCode)
             return new ApiGetResult<List<Api.Models.ApiAttachmentModel>>(default, false, response.StatusCode, response.ReasonPhrase);
@@ -486,7 +486,7 @@ public partial class ApiClient : IApiClient
     {
         // The group name is the last segment after the collection item's attachments path.
         var url = $"IssueLists/{issueListId}/Collections/{collectionName}/{collectionItemId}/Attachments/{groupName}";
-        var response = await SendRequest(accountId: accountId, httpMethod: HttpMethod.Get, url: url);
+        var response = await SendRequest(accountId: accountId, method: HttpMethod.Get, requestUri: url);
         // A failed request returns a null list with the status code and reason phrase.
         if (!response.IsSuccessStatusCode)
             return new ApiGetResult<List<Api.Models.ApiAttachmentModel>>(default, false, response.StatusCode, response.ReasonPhrase);
@@ -516,9 +516,9 @@ public partial class ApiClient : IApiClient
         // There are no argument checks, and the path is built inline.
         // SetIssueListAttachmentServerStateToCompleted also relies on this method, using the
         // account and attachment ids taken from the server's add-attachment response.
-        var response = await SendRequestWithJsonContent(accountId: accountId, httpMethod: HttpMethod.Put, url: $"IssueLists/{issueListId}/Attachments/{attachedFileId}", jsonObject: updateModel);
+        var response = await SendRequestWithJsonContent(accountId: accountId, method: HttpMethod.Put, requestUri: $"IssueLists/{issueListId}/Attachments/{attachedFileId}", bodyObject: updateModel);
         // The boolean result decides whether the completion step reports Success or
-        // ServerStateUpdateFailed.
+        // FailedToUpdateServerStatus.
         return response.IsSuccessStatusCode;
     }
 
@@ -540,7 +540,7 @@ public partial class ApiClient : IApiClient
     {
         // PUT to the attachment nested under the collection item. It is used by the collection
         // item completion step with ids from the stored server response.
-        var response = await SendRequestWithJsonContent(accountId: accountId, httpMethod: HttpMethod.Put, url: $"IssueLists/{issueListId}/Collections/{collectionName}/{collectionItemId}/Attachments/{attachedFileId}", jsonObject: updateModel);
+        var response = await SendRequestWithJsonContent(accountId: accountId, method: HttpMethod.Put, requestUri: $"IssueLists/{issueListId}/Collections/{collectionName}/{collectionItemId}/Attachments/{attachedFileId}", bodyObject: updateModel);
         return response.IsSuccessStatusCode;
     }
 
@@ -572,7 +572,7 @@ public partial class ApiClient : IApiClient
         // just the state update without uploading again.
         return updateServerStateResult
             ? new Api.Models.AddAttachmentResult(Api.Models.eAddAttachmentStatus.Success)
-            : new Api.Models.AddAttachmentResult(Api.Models.eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, issueListId, null);
+            : new Api.Models.AddAttachmentResult(Api.Models.eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListId, null);
     }
 
     /// <summary>
@@ -599,7 +599,7 @@ public partial class ApiClient : IApiClient
         // file path, so a retry repeats only the state update.
         return updateServerStateResult
             ? new Api.Models.AddCollectionItemAttachmentResult(Api.Models.eAddAttachmentStatus.Success)
-            : new Api.Models.AddCollectionItemAttachmentResult(Api.Models.eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, issueListId, collectionName, collectionItemId, null);
+            : new Api.Models.AddCollectionItemAttachmentResult(Api.Models.eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListId, collectionName, collectionItemId, null);
     }
 
     /// <summary>
@@ -623,7 +623,7 @@ public partial class ApiClient : IApiClient
         // so a retry can send the file again.
         return uploadResult
             ? await SetIssueListAttachmentServerStateToCompleted(apiAddAttachedFileResponse, issueListId)
-            : new Api.Models.AddAttachmentResult(Api.Models.eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, issueListId, filePath);
+            : new Api.Models.AddAttachmentResult(Api.Models.eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListId, filePath);
     }
 
     /// <summary>
@@ -642,10 +642,10 @@ public partial class ApiClient : IApiClient
         // flag.
         var uploadResult = await Core.Helpers.NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
         // On success it continues to the collection item state update. On failure it returns
-        // UploadFailed with every id and the file path needed to retry the upload.
+        // FailedToUpload with every id and the file path needed to retry the upload.
         return uploadResult
             ? await SetIssueListCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, issueListId, collectionName, collectionItemId)
-            : new Api.Models.AddCollectionItemAttachmentResult(Api.Models.eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, issueListId, collectionName, collectionItemId, filePath);
+            : new Api.Models.AddCollectionItemAttachmentResult(Api.Models.eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListId, collectionName, collectionItemId, filePath);
     }
 
     /// <summary>
@@ -673,18 +673,18 @@ public partial class ApiClient : IApiClient
         // The caller's model is changed in place: an empty FileName becomes the last path part, so
         // "C:\data\report.pdf" gives "report.pdf", and that name remains on the model afterwards.
         if (String.IsNullOrEmpty(model.FileName)) model.FileName = Path.GetFileName(filePath);
-        var response = await SendRequestWithJsonContent(accountId: accountId, httpMethod: HttpMethod.Post, url: url, jsonObject: model);
+        var response = await SendRequestWithJsonContent(accountId: accountId, method: HttpMethod.Post, requestUri: url, bodyObject: model);
         // A rejected registration returns a result with no response or entity data.
         // RetryIssueListAttachment throws InvalidOperationException for this status, so the caller
         // must start over.
         if (!response.IsSuccessStatusCode)
-            return new Api.Models.AddAttachmentResult(Api.Models.eAddAttachmentStatus.RequestToUploadDeniedByServer);
+            return new Api.Models.AddAttachmentResult(Api.Models.eAddAttachmentStatus.FailedToAdd);
         string responseString = await response.Content.ReadAsStringAsync();
         // The response supplies the upload Url, AttachedFileId, AccountId and UserId that the
         // later upload and state update depend on.
         var responseObject = Newtonsoft.Json.JsonConvert.DeserializeObject<Api.Models.ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
-        // The returned status shows which step stopped the chain: UploadFailed,
-        // ServerStateUpdateFailed or Success.
+        // The returned status shows which step stopped the chain: FailedToUpload,
+        // FailedToUpdateServerStatus or Success.
         return await UploadIssueListAttachment(responseObject, issueListId, filePath);
     }
 
@@ -734,11 +734,11 @@ public partial class ApiClient : IApiClient
         // model.
         if (String.IsNullOrEmpty(model.FileName)) model.FileName = Path.GetFileName(filePath);
         // POST with the prepare-upload model as the JSON body, authenticated with accountId.
-        var response = await SendRequestWithJsonContent(accountId: accountId, httpMethod: HttpMethod.Post, url: url, jsonObject: model);
+        var response = await SendRequestWithJsonContent(accountId: accountId, method: HttpMethod.Post, requestUri: url, bodyObject: model);
         // A rejected registration returns only the status, with no ids or response for a retry to
         // use.
         if (!response.IsSuccessStatusCode)
-            return new Api.Models.AddCollectionItemAttachmentResult(Api.Models.eAddAttachmentStatus.RequestToUploadDeniedByServer);
+            return new Api.Models.AddCollectionItemAttachmentResult(Api.Models.eAddAttachmentStatus.FailedToAdd);
         string responseString = await response.Content.ReadAsStringAsync();
         // The parsed response holds the upload target and ids used by both later steps.
         var responseObject = Newtonsoft.Json.JsonConvert.DeserializeObject<Api.Models.ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -778,17 +778,17 @@ public partial class ApiClient : IApiClient
     /// <param name="addAttachmentResult">the result info of the failed file upload</param>
     public async Task<Api.Models.AddAttachmentResult> RetryIssueListAttachment(string accountId, Api.Models.AddAttachmentResult addAttachmentResult)
     {
-        // The status selects the resume point. UploadFailed re-uploads from the stored FilePath
-        // and then sets the state. ServerStateUpdateFailed skips the upload and only repeats the
-        // state update. Success and RequestToUploadDeniedByServer throw InvalidOperationException,
+        // The status selects the resume point. FailedToUpload re-uploads from the stored FilePath
+        // and then sets the state. FailedToUpdateServerStatus skips the upload and only repeats the
+        // state update. Success and FailedToAdd throw InvalidOperationException,
         // and any other status throws NotImplementedException. EntityId is the issue list id the
         // failure results were built with.
         return addAttachmentResult.AddAttachmentStatus switch
         {
             Api.Models.eAddAttachmentStatus.Success => throw new InvalidOperationException("Cannot retry a successful file attachment"),
-            Api.Models.eAddAttachmentStatus.RequestToUploadDeniedByServer => throw new InvalidOperationException("Cannot retry a file attachment that failed to add"),
-            Api.Models.eAddAttachmentStatus.UploadFailed => await UploadIssueListAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath),
-            Api.Models.eAddAttachmentStatus.ServerStateUpdateFailed => await SetIssueListAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId),
+            Api.Models.eAddAttachmentStatus.FailedToAdd => throw new InvalidOperationException("Cannot retry a file attachment that failed to add"),
+            Api.Models.eAddAttachmentStatus.FailedToUpload => await UploadIssueListAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath),
+            Api.Models.eAddAttachmentStatus.FailedToUpdateServerStatus => await SetIssueListAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId),
             _ => throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented."),
         };
     }

@@ -362,7 +362,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// Records on the server that the file transfer finished by updating the
         /// ServerAttachedFileState parameter. On success it returns Completed. On failure it
-        /// returns UploadFailed with the prepare response and iteration id but a null file path, so
+        /// returns FailedToUpdateServerStatus with the prepare response and iteration id but a null file path, so
         /// this update can be repeated without the file.
         /// </summary>
         private async Task<AddAttachmentResult> SetAssemblyIterationAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string assemblyIterationId)
@@ -379,17 +379,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (updateServerStateResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.Completed);
+                return new AddAttachmentResult(eAddAttachmentStatus.Success);
             }
             else
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, assemblyIterationId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, assemblyIterationId, null);
             }
         }
 
         /// <summary>
         /// The collection-item counterpart of the step above. The collection name and item id are
-        /// carried into the UploadFailed result, so a repeated state update targets the same item.
+        /// carried into the FailedToUpdateServerStatus result, so a repeated state update targets the same item.
         /// </summary>
         private async Task<AddCollectionItemAttachmentResult> SetAssemblyIterationCollectionItemAttachmentServerStateToCompleted(
             ApiAddAttachedFileResponse apiAddAttachedFileResponse,
@@ -413,11 +413,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (updateServerStateResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Completed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, assemblyIterationId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, assemblyIterationId, collectionName, collectionItemId, null);
             }
         }
 
@@ -440,15 +440,15 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // The helper's bool result is the only sign of whether the transfer worked.
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
 
-            // A failed transfer returns UploadingFile with the prepare response, iteration id and
+            // A failed transfer returns FailedToUpload with the prepare response, iteration id and
             // file path, which is all that is needed to send the same file to the same Url again.
             if (!uploadResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadingFile, apiAddAttachedFileResponse, assemblyIterationId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, assemblyIterationId, filePath);
             }
 
             // The state update's result is returned directly, so a transfer that worked can still
-            // end as UploadFailed.
+            // end as FailedToUpdateServerStatus.
             var serverStateResult = await SetAssemblyIterationAttachmentServerStateToCompleted(apiAddAttachedFileResponse, assemblyIterationId);
 
             return serverStateResult;
@@ -476,10 +476,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!uploadResult)
             {
-                // The UploadingFile result keeps the collection name, item id and file path, so a
+                // The FailedToUpload result keeps the collection name, item id and file path, so a
                 // repeated upload targets the same item with the same file.
                 return new AddCollectionItemAttachmentResult(
-                    eAddAttachmentStatus.UploadingFile,
+                    eAddAttachmentStatus.FailedToUpload,
                     apiAddAttachedFileResponse,
                     assemblyIterationId,
                     collectionName,
@@ -532,7 +532,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Only the status is kept on failure, because there is no prepare response to
                 // resume from.
-                return new AddAttachmentResult(eAddAttachmentStatus.ApiPrepareUploadFailed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();

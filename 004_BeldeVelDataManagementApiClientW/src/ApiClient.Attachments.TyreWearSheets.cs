@@ -49,11 +49,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!uploadResult)
             {
                 return new AddAttachmentResult(
-                    eAddAttachmentStatus.Fail_Upload_File, apiAddAttachedFileResponse, tyreWearSheetId, filePath);
+                    eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, tyreWearSheetId, filePath);
             }
 
             // Completion is attempted only after a successful upload. Its result, Success or
-            // Fail_Set_State_To_Completed, becomes this method's result unchanged.
+            // FailedToUpdateServerStatus, becomes this method's result unchanged.
             var updateServerStateResult =
                 await SetTyreWearSheetAttachmentServerStateToCompleted(apiAddAttachedFileResponse,
                     tyreWearSheetId);
@@ -83,7 +83,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Fail_Upload_File,
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload,
                     apiAddAttachedFileResponse, tyreWearSheetId,
                     collectionName,
                     collectionItemId, filePath);
@@ -100,7 +100,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Starts a new attachment on a sheet: it registers the attachment with the server, then
-        /// uploads and completes it. It returns Fail_Get_Upload_Url when registration fails. Any
+        /// uploads and completes it. It returns FailedToAdd when registration fails. Any
         /// later failure comes back from UploadTyreWearSheetAttachment with enough data to retry.
         /// </summary>
         public async Task<AddAttachmentResult> AddAttachmentToTyreWearSheet(string accountId,
@@ -127,10 +127,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
 
             // This failure result holds only the status, with no response or path, which is why
-            // the retry methods refuse to retry Fail_Get_Upload_Url.
+            // the retry methods refuse to retry FailedToAdd.
             if (!response.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.Fail_Get_Upload_Url);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -192,7 +192,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!response.IsSuccessStatusCode)
             {
                 // As in the sheet flow, only the status is kept, so this result cannot be retried.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Fail_Get_Upload_Url);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -246,12 +246,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
                 // A failed registration left no upload URL or file path in the result, so nothing
                 // can be resumed and the caller must start a new add.
-                case eAddAttachmentStatus.Fail_Get_Upload_Url:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
                 // Repeats both the upload and the completion; EntityId holds the sheet id stored
                 // when the upload failed.
-                case eAddAttachmentStatus.Fail_Upload_File:
+                case eAddAttachmentStatus.FailedToUpload:
                 {
                     var addAttachmentResult1 =
                         await UploadTyreWearSheetAttachment(addAttachmentResult.ApiAddAttachedFileResponse,
@@ -261,7 +261,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 }
 
                 // The file is already uploaded, so only the completion step is repeated.
-                case eAddAttachmentStatus.Fail_Set_State_To_Completed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 {
                     var addAttachmentResult1 = await SetTyreWearSheetAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
@@ -288,11 +288,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.Fail_Get_Upload_Url:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
                 // Both the upload and the completion are redone with the stored URL and path.
-                case eAddAttachmentStatus.Fail_Upload_File:
+                case eAddAttachmentStatus.FailedToUpload:
                 {
                     var addAttachmentResult1 = await UploadTyreWearSheetCollectionItemAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
@@ -303,7 +303,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     return addAttachmentResult1;
                 }
                 // Only the completion is redone, on the same item.
-                case eAddAttachmentStatus.Fail_Set_State_To_Completed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 {
                     var addAttachmentResult1 =
                         await SetTyreWearSheetCollectionItemAttachmentServerStateToCompleted(
@@ -390,7 +390,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // Options are null, so only the given values go into the query string. The "?" is
             // added only when BuildUrlParameters returns text; an empty result leaves the bare
             // collection URL.
-            var urlParameters = BuildUrlParameters(urlParameterOptions: null, urlParameterValues: paramLookup);
+            var urlParameters = BuildUrlParameters(options: null, additionalParameters: paramLookup);
             if (!string.IsNullOrEmpty(urlParameters))
             {
                 url += "?" + urlParameters;
@@ -411,7 +411,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // itemId is added as given, with no null or empty check before BuildUrlParameters
             // runs.
             paramLookup.Add("itemId", itemId);
-            var urlParameters = BuildUrlParameters(urlParameterOptions: null, urlParameterValues: paramLookup);
+            var urlParameters = BuildUrlParameters(options: null, additionalParameters: paramLookup);
             if (!string.IsNullOrEmpty(urlParameters))
             {
                 url += "?" + urlParameters;
@@ -431,7 +431,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // bool.ToString gives "True" or "False" with a capital first letter, so that is the
             // text sent in the query.
             paramLookup.Add("isClearCollection", isClearCollection.ToString());
-            var urlParameters = BuildUrlParameters(urlParameterOptions: null, urlParameterValues: paramLookup);
+            var urlParameters = BuildUrlParameters(options: null, additionalParameters: paramLookup);
             if (!string.IsNullOrEmpty(urlParameters))
             {
                 url += "?" + urlParameters;
@@ -612,7 +612,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // The account id fills EntityId, the slot that sheet results use for the sheet id. No
             // file path is kept, because retrying this step needs no file.
-            return new AddAttachmentResult(eAddAttachmentStatus.Fail_Set_State_To_Completed,
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus,
                 apiAddAttachedFileResponse,
                 apiAddAttachedFileResponse.AccountId);
         }
@@ -640,7 +640,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             }
 
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Fail_Set_State_To_Completed,
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus,
                 apiAddAttachedFileResponse,
                 apiAddAttachedFileResponse.AccountId, collectionName,
                 collectionItemId);
@@ -668,7 +668,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Keeps the path and response so the upload can be repeated against the same URL.
                 return new AddAttachmentResult(
-                    eAddAttachmentStatus.Fail_Upload_File, apiAddAttachedFileResponse, apiAddAttachedFileResponse.AccountId, filePath);
+                    eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, apiAddAttachedFileResponse.AccountId, filePath);
             }
 
             // Completion runs only after a successful upload, and its result is returned
@@ -701,7 +701,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The failure result records the collection name, item id and path, which a retry
                 // needs to upload again to the same item.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Fail_Upload_File,
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload,
                     apiAddAttachedFileResponse,
                     apiAddAttachedFileResponse.AccountId, collectionName,
                     collectionItemId, filePath);
@@ -739,7 +739,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.Fail_Get_Upload_Url);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -795,7 +795,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Fail_Get_Upload_Url);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();

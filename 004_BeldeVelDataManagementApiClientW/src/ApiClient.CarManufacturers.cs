@@ -293,7 +293,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// Last step of an attachment upload: a single parameter update sets
         /// ServerAttachedFileState to "2". It uses the account id from the upload response, not the
         /// caller's. Success maps to Completed. Failure returns
-        /// FailedToUpdateServerAttachedFileState together with the upload response and manufacturer
+        /// FailedToUpdateServerStatus together with the upload response and manufacturer
         /// id, which is exactly what RetryCarManufacturerAttachment needs to call this method
         /// again.
         /// </summary>
@@ -306,9 +306,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                         { new ParameterUpdateModel("ServerAttachedFileState", "2") }
                 });
             if (updateServerStateResult)
-                return new AddAttachmentResult(eAddAttachmentStatus.Completed);
+                return new AddAttachmentResult(eAddAttachmentStatus.Success);
 
-            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerAttachedFileState,
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus,
                 apiAddAttachedFileResponse, carManufacturerId);
         }
 
@@ -326,9 +326,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                         { new ParameterUpdateModel("ServerAttachedFileState", "2") }
                 });
             if (updateServerStateResult)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Completed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerAttachedFileState,
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus,
                 apiAddAttachedFileResponse, carManufacturerId, collectionName,collectionItemId);
         }
 
@@ -337,7 +337,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// header, written in query-string form, tags the stored object with the account and user
         /// ids. The User-Agent header carries the executing assembly's version and the user id. The
         /// server state is updated only after the upload reports true; a false upload returns
-        /// FailedToUploadToS3 with the file path, so a retry repeats the upload and then the state
+        /// FailedToUpload with the file path, so a retry repeats the upload and then the state
         /// update.
         /// </summary>
         private async Task<AddAttachmentResult> UploadCarManufacturerAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string carManufacturerId, string filePath)
@@ -354,7 +354,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath,
                 headers);
             if (!uploadResult)
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUploadToS3,
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload,
                     apiAddAttachedFileResponse, carManufacturerId, filePath);
 
             return await SetCarManufacturerAttachmentServerStateToCompleted(apiAddAttachedFileResponse, carManufacturerId);
@@ -377,7 +377,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath,
                 headers);
             if (!uploadResult)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUploadToS3,
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload,
                     apiAddAttachedFileResponse, carManufacturerId, collectionName,collectionItemId, filePath);
 
             return await SetCarManufacturerCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, carManufacturerId,
@@ -388,7 +388,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// Entry point for the three-step flow, and only compressed uploads are accepted:
         /// UseCompression false throws NotSupportedException before any request. An empty FileName
         /// is filled from the path's last segment, for example /data/run1.csv gives run1.csv, and
-        /// this changes the caller's model object. A failed POST returns FailedToGetUploadUrl with
+        /// this changes the caller's model object. A failed POST returns FailedToAdd with
         /// no upload response, which is why that status cannot be retried.
         /// </summary>
         public async Task<AddAttachmentResult> AddAttachmentToCarManufacturer(string accountId, string carManufacturerId, ApiPrepareUploadModel model, string filePath)
@@ -404,7 +404,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // manufacturer's Attachments path.
             var postResponse = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!postResponse.IsSuccessStatusCode)
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToGetUploadUrl);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             string responseString = await postResponse.Content.ReadAsStringAsync();
             // The reply supplies the upload URL, account id, user id and attached-file id that the
@@ -447,7 +447,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             var postResponse = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!postResponse.IsSuccessStatusCode)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToGetUploadUrl);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             string responseString = await postResponse.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -472,26 +472,26 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Resumes from the failed step using only the data stored in the result.
-        /// FailedToUploadToS3 repeats the upload and then the state update;
-        /// FailedToUpdateServerAttachedFileState repeats only the state update. Completed and
-        /// FailedToGetUploadUrl throw InvalidOperationException, because there is either nothing
+        /// FailedToUpload repeats the upload and then the state update;
+        /// FailedToUpdateServerStatus repeats only the state update. Completed and
+        /// FailedToAdd throw InvalidOperationException, because there is either nothing
         /// left to do or no upload response to resume from.
         /// </summary>
         public async Task<AddAttachmentResult> RetryCarManufacturerAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.Completed:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
                 
-                case eAddAttachmentStatus.FailedToGetUploadUrl:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.FailedToUploadToS3:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadCarManufacturerAttachment(addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId, addAttachmentResult.FilePath);
 
-                case eAddAttachmentStatus.FailedToUpdateServerAttachedFileState:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetCarManufacturerAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId);
             }
@@ -509,18 +509,18 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.Completed:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.FailedToGetUploadUrl:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.FailedToUploadToS3:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadCarManufacturerCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId, addAttachmentResult.CollectionName,addAttachmentResult.CollectionItemId,
                         addAttachmentResult.FilePath);
 
-                case eAddAttachmentStatus.FailedToUpdateServerAttachedFileState:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetCarManufacturerCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId, addAttachmentResult.CollectionName,addAttachmentResult.CollectionItemId);
             }

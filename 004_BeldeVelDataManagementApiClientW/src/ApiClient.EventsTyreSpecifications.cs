@@ -57,10 +57,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             HttpResponseMessage response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
 
             // A failed prepare returns a result holding the status alone, with no prepare
-            // response. That is why both retry methods reject ApiPrepareUploadFailed.
+            // response. That is why both retry methods reject FailedToAdd.
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ApiPrepareUploadFailed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -92,7 +92,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             string filePath)
         {
             // The first attempt's result is passed to WaitForUpload whatever its status, including
-            // ApiPrepareUploadFailed.
+            // FailedToAdd.
             AddCollectionItemAttachmentResult addAttachmentResult = await AddAttachmentToEventsTyreSpecificationsCollectionItem(
                 accountId,
                 eventsTyreSpecificationsId,
@@ -104,44 +104,6 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // The lambda captures accountId, so WaitForUpload only needs to supply the previous
             // result (x) to run the collection-item retry.
             return await WaitForUpload(addAttachmentResult, (x) => RetryEventsTyreSpecificationsCollectionItemAttachment(accountId, x));
-        }
-
-        /// <summary>
-        /// Retries an attachment upload for an EventsTyreSpecifications attachment.
-        /// </summary>
-        /// <param name="accountId">The account id of the user making the call</param>
-        /// <param name="addAttachmentResult">The result of the initial attachment operation</param>
-        /// <returns>The result of the retry operation</returns>
-        /// <exception cref="NotImplementedException">Thrown if the operation status is not supported for retrying</exception>
-        public async Task<AddAttachmentResult> RetryEventsTyreSpecificationsAttachment(string accountId, AddAttachmentResult addAttachmentResult)
-        {
-            // Retry resumes from the phase that failed, using the data the earlier result kept.
-            // For example, a result with status UploadingFile still holds the prepare response,
-            // the record id and the file path, so only the upload is repeated against that same
-            // prepare response.
-            switch (addAttachmentResult.AddAttachmentStatus)
-            {
-                // Completed and ApiPrepareUploadFailed are rejected. The first has nothing left to
-                // do, and the second never got a prepare response to resume from.
-                case eAddAttachmentStatus.Completed:
-                    throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ApiPrepareUploadFailed:
-                    throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadingFile:
-                    return await UploadEventsTyreSpecificationsAttachment(
-                        addAttachmentResult.ApiAddAttachedFileResponse,
-                        addAttachmentResult.EntityId,
-                        addAttachmentResult.FilePath);
-                // Only the server state call is repeated, with no file path, so the file is not
-                // sent again.
-                case eAddAttachmentStatus.UploadFailed:
-                    return await SetEventsTyreSpecificationsAttachmentServerStateToCompleted(
-                        addAttachmentResult.ApiAddAttachedFileResponse,
-                        addAttachmentResult.EntityId);
-                // Any other status value throws NotImplementedException.
-                default:
-                    throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
-            }
         }
 
         /// <summary>
@@ -158,18 +120,18 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // same collection item.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.Completed:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ApiPrepareUploadFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadingFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadEventsTyreSpecificationsCollectionItemAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
                         addAttachmentResult.CollectionName,
                         addAttachmentResult.CollectionItemId,
                         addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetEventsTyreSpecificationsCollectionItemAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,

@@ -272,7 +272,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.ErrorSettingAttachmentServerCompleted, apiAddAttachedFileResponse, eventsTyreSpecificationsId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, eventsTyreSpecificationsId, null);
             }
         }
 
@@ -297,7 +297,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ErrorSettingAttachmentServerCompleted, apiAddAttachedFileResponse, eventsTyreSpecificationsId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, eventsTyreSpecificationsId, collectionName, collectionItemId, null);
             }
         }
 
@@ -321,7 +321,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!uploadResult)
             {
                 // upload failed, return early with AttachmentStatus.ErrorUploading
-                return new AddAttachmentResult(eAddAttachmentStatus.ErrorUploading, apiAddAttachedFileResponse, eventsTyreSpecificationsId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, eventsTyreSpecificationsId, filePath);
             }
 
             // set state to completed
@@ -346,7 +346,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!uploadResult)
             {
                 // upload failed, return early with AttachmentStatus.ErrorUploading
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ErrorUploading, apiAddAttachedFileResponse, eventsTyreSpecificationsId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, eventsTyreSpecificationsId, collectionName, collectionItemId, filePath);
             }
 
             // set state to completed
@@ -389,7 +389,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!response.IsSuccessStatusCode)
             {
                 // Call to get the presigned url failed, return early with AttachmentStatus.ErrorPreparingUpload
-                return new AddAttachmentResult(eAddAttachmentStatus.ErrorPreparingUpload);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -421,24 +421,24 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         }
 
         /// <summary>
-        /// Resumes from the step recorded in the result. ErrorUploading re-sends the saved FilePath
+        /// Resumes from the step recorded in the result. FailedToUpload re-sends the saved FilePath
         /// to the saved URL and then marks the upload complete.
-        /// ErrorSettingAttachmentServerCompleted only repeats the state update, skipping the
+        /// FailedToUpdateServerStatus only repeats the state update, skipping the
         /// upload.
         /// </summary>
         public async Task<AddAttachmentResult> RetryEventsTyreSpecificationsAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // Success and ErrorPreparingUpload throw InvalidOperationException: the first has
+                // Success and FailedToAdd throw InvalidOperationException: the first has
                 // nothing left to do, and the second has no stored response to continue from.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ErrorPreparingUpload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.ErrorUploading:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadEventsTyreSpecificationsAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ErrorSettingAttachmentServerCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetEventsTyreSpecificationsAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 // Any other enum value throws NotImplementedException rather than being ignored.
                 default:

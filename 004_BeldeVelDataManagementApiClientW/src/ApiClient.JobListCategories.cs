@@ -181,7 +181,7 @@ public partial class ApiClient
                 }
             });
 
-        return updateServerStateResult ? new(eAddAttachmentStatus.Success) : new(eAddAttachmentStatus.ServerStateFailed, apiAddAttachedFileResponse, jobListCategoryId, null);
+        return updateServerStateResult ? new(eAddAttachmentStatus.Success) : new(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, jobListCategoryId, null);
     }
 
     /// <summary>
@@ -204,7 +204,7 @@ public partial class ApiClient
 
         return updateServerStateResult
             ? new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success)
-            : new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ServerStateFailed, apiAddAttachedFileResponse, jobListCategoryId, collectionName, collectionItemId, null);
+            : new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, jobListCategoryId, collectionName, collectionItemId, null);
     }
 
     private async Task<AddAttachmentResult> UploadJobListCategoryAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string jobListCategoryId,
@@ -226,7 +226,7 @@ public partial class ApiClient
         {
             // A failed upload keeps the file path in the result so a retry can send the same file
             // again; the server-state step is not attempted.
-            return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, jobListCategoryId, filePath);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, jobListCategoryId, filePath);
         }
 
         // The attachment is marked on the server only after a successful upload, so this method
@@ -250,7 +250,7 @@ public partial class ApiClient
         var uploadSuccessful = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
         if (!uploadSuccessful)
         {
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, jobListCategoryId, collectionName, collectionItemId, filePath);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, jobListCategoryId, collectionName, collectionItemId, filePath);
         }
 
         return await SetJobListCategoryCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, jobListCategoryId, collectionName, collectionItemId);
@@ -279,7 +279,7 @@ public partial class ApiClient
             {
                 // A failed prepare request returns a result without a prepare response, which is
                 // why the retry methods refuse this status.
-                return new AddAttachmentResult(eAddAttachmentStatus.PrepareUploadRequestFailed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -324,7 +324,7 @@ public partial class ApiClient
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.PrepareUploadRequestFailed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -350,8 +350,8 @@ public partial class ApiClient
 
     /// <summary>
     /// Resumes an add from the step that failed, using only data stored in the earlier result.
-    /// UploadFailed repeats the upload and then the state update, while ServerStateFailed repeats
-    /// only the state update. Success and PrepareUploadRequestFailed throw
+    /// FailedToUpload repeats the upload and then the state update, while FailedToUpdateServerStatus repeats
+    /// only the state update. Success and FailedToAdd throw
     /// InvalidOperationException, and any other status throws NotImplementedException. If the retry
     /// fails again, its result can be passed back in.
     /// </summary>
@@ -360,9 +360,9 @@ public partial class ApiClient
         return addAttachmentResult.AddAttachmentStatus switch
         {
             eAddAttachmentStatus.Success => throw new InvalidOperationException("Cannot retry a successful file attachment"),
-            eAddAttachmentStatus.PrepareUploadRequestFailed => throw new InvalidOperationException("Cannot retry a file attachment that failed to add"),
-            eAddAttachmentStatus.UploadFailed => await UploadJobListCategoryAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath),
-            eAddAttachmentStatus.ServerStateFailed => await SetJobListCategoryAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId),
+            eAddAttachmentStatus.FailedToAdd => throw new InvalidOperationException("Cannot retry a file attachment that failed to add"),
+            eAddAttachmentStatus.FailedToUpload => await UploadJobListCategoryAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath),
+            eAddAttachmentStatus.FailedToUpdateServerStatus => await SetJobListCategoryAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId),
             _ => throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.")
         };
     }
@@ -376,9 +376,9 @@ public partial class ApiClient
         return addAttachmentResult.AddAttachmentStatus switch
         {
             eAddAttachmentStatus.Success => throw new InvalidOperationException("Cannot retry a successful file attachment"),
-            eAddAttachmentStatus.PrepareUploadRequestFailed => throw new InvalidOperationException("Cannot retry a file attachment that failed to add"),
-            eAddAttachmentStatus.UploadFailed => await UploadJobListCategoryCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath),
-            eAddAttachmentStatus.ServerStateFailed => await SetJobListCategoryCollectionItemAttachmentServerStateToCompleted(
+            eAddAttachmentStatus.FailedToAdd => throw new InvalidOperationException("Cannot retry a file attachment that failed to add"),
+            eAddAttachmentStatus.FailedToUpload => await UploadJobListCategoryCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath),
+            eAddAttachmentStatus.FailedToUpdateServerStatus => await SetJobListCategoryCollectionItemAttachmentServerStateToCompleted(
                 addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId),
             _ => throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.")
         };

@@ -36,15 +36,15 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
                 // This status is created without the prepare response, so there is no upload Url
                 // or attached file id to resume from. The caller has to start a new add instead.
-                case eAddAttachmentStatus.ErrorAddingAttachment:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 // The file never reached storage, so this repeats the upload and then the state
                 // update, in that order.
-                case eAddAttachmentStatus.ErrorUploadingFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadLapMarkersSessionObjectAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
                 // The upload already worked, so only the state update is sent again; the stored
                 // FilePath is not used on this path.
-                case eAddAttachmentStatus.ErrorSettingServerStateToCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetLapMarkersSessionObjectAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 // Any enum value not listed above ends up here, so adding a new status means
                 // adding a case for it.
@@ -62,11 +62,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ErrorAddingAttachment:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.ErrorUploadingFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadLapMarkersSessionObjectCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ErrorSettingServerStateToCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetLapMarkersSessionObjectCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -361,7 +361,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The file path is null because a retry from this status repeats only this update.
                 // The response and object id are kept so it can be sent again.
-                return new AddAttachmentResult(eAddAttachmentStatus.ErrorSettingServerStateToCompleted, apiAddAttachedFileResponse, lapTrackStatusMarkersSessionObjectId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapTrackStatusMarkersSessionObjectId, null);
             }
         }
         private async Task<AddCollectionItemAttachmentResult> SetLapTrackStatusMarkersSessionObjectCollectionItemAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string lapTrackStatusMarkersSessionObjectId, string collectionName, string collectionItemId)
@@ -376,7 +376,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Keeps the collection name and item id with the response, so a retry can send the
                 // state update back to the same collection item attachment.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ErrorSettingServerStateToCompleted, apiAddAttachedFileResponse, lapTrackStatusMarkersSessionObjectId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapTrackStatusMarkersSessionObjectId, collectionName, collectionItemId, null);
             }
         }
         private async Task<AddAttachmentResult> UploadLapTrackStatusMarkersSessionObjectAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string lapTrackStatusMarkersSessionObjectId, string filePath)
@@ -390,7 +390,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // helper reports only success or failure.
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
-                return new AddAttachmentResult(eAddAttachmentStatus.ErrorUploadingFile, apiAddAttachedFileResponse, lapTrackStatusMarkersSessionObjectId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapTrackStatusMarkersSessionObjectId, filePath);
             // The state update runs only after a successful upload, so a file that failed to
             // upload is never marked on the server.
             return await SetLapTrackStatusMarkersSessionObjectAttachmentServerStateToCompleted(apiAddAttachedFileResponse, lapTrackStatusMarkersSessionObjectId);
@@ -406,7 +406,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // The file path, collection name and item id are all kept so a retry can repeat the
             // upload against the same collection item.
             if (!uploadResult)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ErrorUploadingFile, apiAddAttachedFileResponse, lapTrackStatusMarkersSessionObjectId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapTrackStatusMarkersSessionObjectId, collectionName, collectionItemId, filePath);
             return await SetLapTrackStatusMarkersSessionObjectCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, lapTrackStatusMarkersSessionObjectId, collectionName, collectionItemId);
         }
         /// <summary>
@@ -435,7 +435,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // No response data is stored with this status, which is why the retry methods
                 // refuse it.
-                return new AddAttachmentResult(eAddAttachmentStatus.ErrorAddingAttachment);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();

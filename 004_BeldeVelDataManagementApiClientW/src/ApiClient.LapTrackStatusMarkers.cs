@@ -252,7 +252,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.UpdateServerStateFailed, apiAddAttachedFileResponse, lapTrackStatusMarkerId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapTrackStatusMarkerId, null);
             }
         }
         /// <summary>
@@ -274,7 +274,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UpdateServerStateFailed, apiAddAttachedFileResponse, lapTrackStatusMarkerId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapTrackStatusMarkerId, collectionName, collectionItemId, null);
             }
         }
         /// <summary>
@@ -298,7 +298,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // An upload failure keeps the file path along with the prepare response, so a
                 // retry can send the same file to the same URL without preparing again.
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, lapTrackStatusMarkerId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapTrackStatusMarkerId, filePath);
             }
             // The completion PUT runs only after a successful upload, and its result becomes the
             // result of the whole call.
@@ -319,7 +319,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The collection name and item id travel in the result so the retry can call back
                 // into this method with the full path.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, lapTrackStatusMarkerId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapTrackStatusMarkerId, collectionName, collectionItemId, filePath);
             }
             return await this.SetLapTrackStatusMarkerCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, lapTrackStatusMarkerId, collectionName, collectionItemId);
         }
@@ -348,7 +348,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // This result carries no prepare response or path, so it cannot be retried;
                 // RetryLapTrackStatusMarkerAttachment throws for this status.
-                return new AddAttachmentResult(eAddAttachmentStatus.PrepareUploadFailed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
             string responseString = await response.Content.ReadAsStringAsync();
             // The prepare response supplies the upload URL, the attached file id, and the account
@@ -387,7 +387,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!response.IsSuccessStatusCode)
             {
                 // This result is not retryable, as in the marker-level add.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.PrepareUploadFailed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
             string responseString = await response.Content.ReadAsStringAsync();
             ApiAddAttachedFileResponse responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, this._jsonDeserializerSettings);
@@ -411,19 +411,19 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // Success has nothing to resume, and PrepareUploadFailed saved nothing to resume
+                // Success has nothing to resume, and FailedToAdd saved nothing to resume
                 // from, so both throw InvalidOperationException.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException($"Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.PrepareUploadFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException($"Cannot retry a file attachment that failed to add");
-                // UploadFailed repeats the upload to the saved URL and, if that succeeds, the
+                // FailedToUpload repeats the upload to the saved URL and, if that succeeds, the
                 // completion PUT. EntityId holds the marker id saved at the failure.
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadLapTrackStatusMarkerAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                // UpdateServerStateFailed skips the upload and repeats only the completion PUT,
+                // FailedToUpdateServerStatus skips the upload and repeats only the completion PUT,
                 // because its result was built after a successful upload.
-                case eAddAttachmentStatus.UpdateServerStateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetLapTrackStatusMarkerAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 // Any other status value throws NotImplementedException.
                 default:
@@ -440,11 +440,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException($"Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.PrepareUploadFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException($"Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadLapTrackStatusMarkerCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.UpdateServerStateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetLapTrackStatusMarkerCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

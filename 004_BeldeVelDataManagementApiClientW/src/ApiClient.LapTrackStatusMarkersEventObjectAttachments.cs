@@ -29,7 +29,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 		/// <summary>
 		/// Registers an attachment on one collection item, then hands off to the upload method,
 		/// which uploads and confirms. The returned status shows which step stopped the chain:
-		/// AddAttachmentFailed here, or whatever the upload step reports. Exceptions from the
+		/// FailedToAdd here, or whatever the upload step reports. Exceptions from the
 		/// request or from deserializing are not caught here.
 		/// </summary>
 		public async Task<AddCollectionItemAttachmentResult> AddAttachmentToLapTrackStatusMarkersSessionObjectCollectionItem(string accountId, string lapTrackStatusMarkersSessionObjectId, string collectionName, string collectionItemId, ApiPrepareUploadModel model, string filePath)
@@ -56,7 +56,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			{
 				// This result carries no server response or file path, so both Retry methods
 				// reject it and the whole add must be started again.
-				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.AddAttachmentFailed);
+				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 			}
 			string responseString = await response.Content.ReadAsStringAsync();
 			// The deserialized response supplies what the later steps read: the upload Url,
@@ -88,16 +88,16 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 		{
 			switch (addAttachmentResult.AddAttachmentStatus)
 			{
-				// Success and AddAttachmentFailed are both rejected: the first has nothing left to
+				// Success and FailedToAdd are both rejected: the first has nothing left to
 				// redo, and the second has no upload URL or attached file id to resume with.
 				case eAddAttachmentStatus.Success: throw new InvalidOperationException("Cannot retry a successful file attachment");
-				case eAddAttachmentStatus.AddAttachmentFailed: throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-				// UploadFailed repeats the upload with the stored file path; when that succeeds,
+				case eAddAttachmentStatus.FailedToAdd: throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
+				// FailedToUpload repeats the upload with the stored file path; when that succeeds,
 				// the upload method also runs the confirmation.
-				case eAddAttachmentStatus.UploadFailed: return await UploadLapTrackStatusMarkersSessionObjectAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-				// ConfirmationFailed means the file already reached storage, so only the state
+				case eAddAttachmentStatus.FailedToUpload: return await UploadLapTrackStatusMarkersSessionObjectAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
+				// FailedToUpdateServerStatus means the file already reached storage, so only the state
 				// update is sent again.
-				case eAddAttachmentStatus.ConfirmationFailed: return await SetLapTrackStatusMarkersSessionObjectAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
+				case eAddAttachmentStatus.FailedToUpdateServerStatus: return await SetLapTrackStatusMarkersSessionObjectAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
 			}
 			// Reached only for an enum value that the switch has no case for.
 			throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -112,9 +112,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			switch (addAttachmentResult.AddAttachmentStatus)
 			{
 				case eAddAttachmentStatus.Success: throw new InvalidOperationException("Cannot retry a successful file attachment");
-				case eAddAttachmentStatus.AddAttachmentFailed: throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-				case eAddAttachmentStatus.UploadFailed: return await UploadLapTrackStatusMarkersSessionObjectCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-				case eAddAttachmentStatus.ConfirmationFailed: return await SetLapTrackStatusMarkersSessionObjectCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
+				case eAddAttachmentStatus.FailedToAdd: throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
+				case eAddAttachmentStatus.FailedToUpload: return await UploadLapTrackStatusMarkersSessionObjectCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
+				case eAddAttachmentStatus.FailedToUpdateServerStatus: return await SetLapTrackStatusMarkersSessionObjectCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 			}
 			throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
 		}
@@ -169,7 +169,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			// No query options apply, so only the lookup entries feed the query string; when it
 			// comes back empty, no "?" is appended.
-			var urlParameters = BuildUrlParameters(queryOptions: null, paramLookup);
+			var urlParameters = BuildUrlParameters(options: null, paramLookup);
 			if (!string.IsNullOrEmpty(urlParameters))
 			{
 				url = url + "?" + urlParameters;
@@ -190,7 +190,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			var paramLookup = new Dictionary<string, string>();
 			paramLookup.Add("itemId", itemId);
 
-			var urlParameters = BuildUrlParameters(queryOptions: null, paramLookup);
+			var urlParameters = BuildUrlParameters(options: null, paramLookup);
 			if (!string.IsNullOrEmpty(urlParameters))
 			{
 				url = url + "?" + urlParameters;
@@ -212,7 +212,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			// the server receives.
 			paramLookup.Add("isClearCollection", isClearCollection.ToString());
 
-			var urlParameters = BuildUrlParameters(queryOptions: null, paramLookup);
+			var urlParameters = BuildUrlParameters(options: null, paramLookup);
 			if (!string.IsNullOrEmpty(urlParameters))
 			{
 				url = url + "?" + urlParameters;
@@ -302,7 +302,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			// createModel is the JSON body.
 			paramLookup.Add("lapTrackStatusMarkerId", lapTrackStatusMarkerId);
 
-			var urlParameters = BuildUrlParameters(queryOptions: null, paramLookup);
+			var urlParameters = BuildUrlParameters(options: null, paramLookup);
 			if (!string.IsNullOrEmpty(urlParameters))
 			{
 				url = url + "?" + urlParameters;
@@ -447,7 +447,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			}
 			// The file path is null because the file is already uploaded; keeping the response and
 			// object id lets a retry send only this update again.
-			return new AddAttachmentResult(eAddAttachmentStatus.ConfirmationFailed, apiAddAttachedFileResponse, lapTrackStatusMarkersEventObjectId, null);
+			return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapTrackStatusMarkersEventObjectId, null);
 		}
 
 		/// <summary>
@@ -467,7 +467,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			{
 				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 			}
-			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ConfirmationFailed, apiAddAttachedFileResponse, lapTrackStatusMarkersEventObjectId, collectionName, collectionItemId, null);
+			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapTrackStatusMarkersEventObjectId, collectionName, collectionItemId, null);
 		}
 
 		/// <summary>
@@ -485,13 +485,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 				new KeyValuePair<string, string>("User-Agent", $"CALLEDEXApiClientWrapper {Assembly.GetExecutingAssembly().GetName().Version} {apiAddAttachedFileResponse.UserId}")
 			};
 			// The upload helper reports only a bool, so a failure carries no detail beyond
-			// UploadFailed.
+			// FailedToUpload.
 			bool uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
 			if (!uploadResult)
 			{
 				// The file path is kept with the response so that a retry can upload the same file
 				// again.
-				return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, lapTrackStatusMarkersEventObjectId, filePath);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapTrackStatusMarkersEventObjectId, filePath);
 			}
 			// The method returns the confirmation's result, so Success here means both the upload
 			// and the state update succeeded.

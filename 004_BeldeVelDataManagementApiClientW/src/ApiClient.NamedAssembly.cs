@@ -289,13 +289,13 @@ public partial class ApiClient
         if (updateServerStateResult)
         {
             return new AddAttachmentResult(
-                    eAddAttachmentStatus.Added
+                    eAddAttachmentStatus.Success
                 );
         }
         else
         {
             return new AddAttachmentResult(
-                    eAddAttachmentStatus.PendingServerState,
+                    eAddAttachmentStatus.FailedToUpdateServerStatus,
                     apiAddAttachedFileResponse,
                     namedAssemblyId,
                     null
@@ -328,13 +328,13 @@ public partial class ApiClient
         if (updateServerStateResult)
         {
             return new AddCollectionItemAttachmentResult(
-                    eAddAttachmentStatus.Added
+                    eAddAttachmentStatus.Success
                 );
         }
         else
         {
             return new AddCollectionItemAttachmentResult(
-                    eAddAttachmentStatus.PendingServerState,
+                    eAddAttachmentStatus.FailedToUpdateServerStatus,
                     apiAddAttachedFileResponse,
                     namedAssemblyId,
                     collectionName,
@@ -371,7 +371,7 @@ public partial class ApiClient
         if (!uploadResult)
         {
             return new AddAttachmentResult(
-                    eAddAttachmentStatus.PendingUpload,
+                    eAddAttachmentStatus.FailedToUpload,
                     apiAddAttachedFileResponse,
                     namedAssemblyId,
                     filePath
@@ -407,7 +407,7 @@ public partial class ApiClient
         if (!uploadResult)
         {
             return new AddCollectionItemAttachmentResult(
-                    eAddAttachmentStatus.PendingUpload,
+                    eAddAttachmentStatus.FailedToUpload,
                     apiAddAttachedFileResponse,
                     namedAssemblyId,
                     collectionName,
@@ -454,7 +454,7 @@ public partial class ApiClient
             // No prepare response is kept, so the Retry methods reject this status and the caller
             // must start the add again.
             return new AddAttachmentResult(
-                    eAddAttachmentStatus.ApiFailed
+                    eAddAttachmentStatus.FailedToAdd
                 );
         }
 
@@ -517,7 +517,7 @@ public partial class ApiClient
         if (!response.IsSuccessStatusCode)
         {
             return new AddCollectionItemAttachmentResult(
-                    eAddAttachmentStatus.ApiFailed
+                    eAddAttachmentStatus.FailedToAdd
                 );
         }
 
@@ -554,17 +554,17 @@ public partial class ApiClient
     {
         switch (addAttachmentResult.AddAttachmentStatus)
         {
-            // Added has nothing left to do, and ApiFailed has no prepare response to resume from,
+            // Added has nothing left to do, and FailedToAdd has no prepare response to resume from,
             // so both throw instead of sending anything.
-            case eAddAttachmentStatus.Added: { throw new InvalidOperationException("Cannot retry a successful file attachment"); }
-            case eAddAttachmentStatus.ApiFailed: { throw new InvalidOperationException("Cannot retry a file attachment that failed to add"); }
-            case eAddAttachmentStatus.PendingUpload:
+            case eAddAttachmentStatus.Success: { throw new InvalidOperationException("Cannot retry a successful file attachment"); }
+            case eAddAttachmentStatus.FailedToAdd: { throw new InvalidOperationException("Cannot retry a file attachment that failed to add"); }
+            case eAddAttachmentStatus.FailedToUpload:
                 {
                     // EntityId holds the assembly id stored when the pending result was built. The
                     // re-upload goes on to the server-state stage if it succeeds.
                     return await UploadNamedAssemblyAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
                 }
-            case eAddAttachmentStatus.PendingServerState:
+            case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 {
                     // This skips the upload, because the file already reached the server, and only
                     // resends the state update.
@@ -588,9 +588,9 @@ public partial class ApiClient
     {
         switch (addAttachmentResult.AddAttachmentStatus)
         {
-            case eAddAttachmentStatus.Added: { throw new InvalidOperationException("Cannot retry a successful file attachment"); }
-            case eAddAttachmentStatus.ApiFailed: { throw new InvalidOperationException("Cannot retry a file attachment that failed to add"); }
-            case eAddAttachmentStatus.PendingUpload:
+            case eAddAttachmentStatus.Success: { throw new InvalidOperationException("Cannot retry a successful file attachment"); }
+            case eAddAttachmentStatus.FailedToAdd: { throw new InvalidOperationException("Cannot retry a file attachment that failed to add"); }
+            case eAddAttachmentStatus.FailedToUpload:
                 {
                     return await UploadNamedAssemblyCollectionItemAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse, 
@@ -599,7 +599,7 @@ public partial class ApiClient
                         addAttachmentResult.CollectionItemId, 
                         addAttachmentResult.FilePath);
                 }
-            case eAddAttachmentStatus.PendingServerState:
+            case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 {
                     return await SetNamedAssemblyCollectionItemAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse, 

@@ -45,14 +45,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             ];
 
             // The helper reports only true or false, so a failed upload carries no detail beyond
-            // the UploadFailed status.
+            // the FailedToUpload status.
             bool uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (uploadResult == false)
             {
                 // The response, part category id and file path are kept so that
                 // RetryPartCategoryAttachment can call this method again with the same upload
                 // target.
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, partCategoryId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, partCategoryId, filePath);
             }
 
             // The server-state step runs only after the upload returns true, and its result is
@@ -85,7 +85,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // On top of the part category id and file path, the collection name and item id
                 // are stored, because RetryPartCategoryCollectionItemAttachment needs all five to
                 // rebuild this call.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, partCategoryId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, partCategoryId, collectionName, collectionItemId, filePath);
             }
 
             // This step is reached only after a successful upload, and its result becomes the
@@ -236,11 +236,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     // FailedToAdd results carry no ApiAddAttachedFileResponse or upload Url, so
                     // there is no step to resume from.
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     // Both the upload and the completion step run again, using the saved upload
                     // target and file path.
                     return await UploadPartCategoryAttachment(addAttachmentResult.ApiAddAttachedFileResponse!, addAttachmentResult.EntityId!, addAttachmentResult.FilePath!);
-                case eAddAttachmentStatus.ServerStateUpdateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // The file already reached the upload target, so only the server-state step is
                     // repeated.
                     return await SetPartCategoryAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse!, addAttachmentResult.EntityId!);
@@ -268,11 +268,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
                 case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailed:
-                    // EntityId holds the part category id that was stored when the UploadFailed
+                case eAddAttachmentStatus.FailedToUpload:
+                    // EntityId holds the part category id that was stored when the FailedToUpload
                     // result was created.
                     return await UploadPartCategoryCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse!, addAttachmentResult.EntityId!, addAttachmentResult.CollectionName!, addAttachmentResult.CollectionItemId!, addAttachmentResult.FilePath!);
-                case eAddAttachmentStatus.ServerStateUpdateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetPartCategoryCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse!, addAttachmentResult.EntityId!, addAttachmentResult.CollectionName!, addAttachmentResult.CollectionItemId!);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

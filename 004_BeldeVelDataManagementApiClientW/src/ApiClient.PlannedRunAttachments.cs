@@ -184,7 +184,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // Only the response and the planned run id are kept, since a retry of this step needs
             // no file path.
-            return new AddAttachmentResult(eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, plannedRunId);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, plannedRunId);
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // The collection name and item id are stored so that this completion call can be
             // repeated for the same item.
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, plannedRunId, collectionName, collectionItemId);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, plannedRunId, collectionName, collectionItemId);
         }
 
         /// <summary>
@@ -237,11 +237,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The upload target, planned run id and file path are kept so that the upload can
                 // be attempted again later.
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, plannedRunId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, plannedRunId, filePath);
             }
 
             // The completion step runs only after a successful upload, and its Success or
-            // ServerStateUpdateFailed result is returned as is.
+            // FailedToUpdateServerStatus result is returned as is.
             return await SetPlannedRunAttachmentServerStateToCompleted(apiAddAttachedFileResponse, plannedRunId);
         }
     }

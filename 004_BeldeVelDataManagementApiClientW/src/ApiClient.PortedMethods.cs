@@ -269,13 +269,13 @@ public partial class ApiClient : IDisposable, IApiClient
         if (resultModel.Result is not string resultString) return null;
         // The four list return types are checked explicitly, so a new list type added to the enum
         // falls through to the scalar branch until it is listed here.
-        if (resultModel.ReturnType == eEquationNodeReturnTypes.ListBoolean ||
-            resultModel.ReturnType == eEquationNodeReturnTypes.ListString ||
-            resultModel.ReturnType == eEquationNodeReturnTypes.ListDateTime ||
-            resultModel.ReturnType == eEquationNodeReturnTypes.ListScalar)
+        if (resultModel.ReturnType == eEquationNodeReturnTypes.ListOfBoolean ||
+            resultModel.ReturnType == eEquationNodeReturnTypes.ListOfString ||
+            resultModel.ReturnType == eEquationNodeReturnTypes.ListOfDateTime ||
+            resultModel.ReturnType == eEquationNodeReturnTypes.ListOfDouble)
         {
             // Default serializer settings are used here instead of _jsonDeserializerSettings; for
-            // ListScalar, "[1,2.5]" becomes a List<object> holding a boxed long 1 and a boxed
+            // ListOfDouble, "[1,2.5]" becomes a List<object> holding a boxed long 1 and a boxed
             // double 2.5.
             return JsonConvert.DeserializeObject<List<object>>(resultString);
         }
@@ -525,7 +525,7 @@ public partial class ApiClient : IDisposable, IApiClient
     /// <summary>
     /// Sends a request to the api
     /// </summary>
-    public async Task<HttpResponseMessage> SendRequest(string accountId, HttpMethod method, string requestUri, HttpContent? content, double? timeoutSeconds)
+    public async Task<HttpResponseMessage> SendRequest(string accountId, HttpMethod method, string requestUri, HttpContent? content = null, double? timeoutSeconds = null)
     {
         // This overload is the single path every API call takes, so the header, authentication,
         // timeout and error mapping apply in the same way to all endpoints.
@@ -613,7 +613,7 @@ public partial class ApiClient : IDisposable, IApiClient
     /// <summary>
     /// Builds URL parameters from ApiGetOptions
     /// </summary>
-    protected static string BuildUrlParameters(ApiGetOptions? options, Dictionary<string, string>? additionalParameters)
+    protected string BuildUrlParameters(ApiGetOptions? options, Dictionary<string, string>? additionalParameters)
     {
         // The caller's dictionary is not copied; entries from options are added to the instance
         // that was passed in.
@@ -721,8 +721,8 @@ public partial class ApiClient : IDisposable, IApiClient
         // ten seconds in delays plus the time of the retries.
         int attempts = 1;
         while (
-            (addAttachmentResult.AddAttachmentStatus == eAddAttachmentStatus.UploadHasNotStarted ||
-            addAttachmentResult.AddAttachmentStatus == eAddAttachmentStatus.UploadStartedButNotYetCompleted) &&
+            (addAttachmentResult.AddAttachmentStatus == eAddAttachmentStatus.FailedToUpload ||
+            addAttachmentResult.AddAttachmentStatus == eAddAttachmentStatus.FailedToUpdateServerStatus) &&
             (attempts <= 20))
         {
             // The retry function receives the latest result and must return a fresh status; if it
@@ -799,7 +799,7 @@ public partial class ApiClient : IDisposable, IApiClient
             Directory.CreateDirectory(Path.GetDirectoryName(destinationFilePath) ?? string.Empty);
             // FileMode.Create truncates an existing file, and FileShare.None blocks other readers
             // and writers until the stream is disposed.
-            await using var fileStream = new FileStream(destinationFilePath, FileMode.Create, FileAccess.Write, FileShare.None);
+            using var fileStream = new FileStream(destinationFilePath, FileMode.Create, FileAccess.Write, FileShare.None);
 
             // The signed URL is fetched on the raw HttpClient, without SendRequest, so no
             // AccountId header, authentication, limiter or custom timeout is applied.
@@ -811,7 +811,7 @@ public partial class ApiClient : IDisposable, IApiClient
             if (isCompressed)
             {
                 // Decompress LZ4 stream and copy to file
-                await using var lz4 = LZ4Stream.Decode(await response.Content.ReadAsStreamAsync(ct));
+                using var lz4 = LZ4Stream.Decode(await response.Content.ReadAsStreamAsync(ct));
                 // The LZ4 frame is decoded while it streams, so the whole compressed file is never
                 // held in memory.
                 await lz4.CopyToAsync(fileStream, ct);
@@ -819,7 +819,7 @@ public partial class ApiClient : IDisposable, IApiClient
             else
             {
                 // Copy stream directly to file without decompression
-                await using var responseStream = await response.Content.ReadAsStreamAsync(ct);
+                using var responseStream = await response.Content.ReadAsStreamAsync(ct);
                 // The plain path copies bytes without change.
                 await responseStream.CopyToAsync(fileStream, ct);
             }

@@ -123,7 +123,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// Follows the same flow as the tyre specification add. Compression is mandatory, an empty
         /// FileName is filled from the path into the caller's model, and a failed prepare POST
-        /// returns ErrorPreparingUpload with nothing saved for a retry.
+        /// returns FailedToAdd with nothing saved for a retry.
         /// </summary>
         public async Task<AddCollectionItemAttachmentResult> AddAttachmentToSessionDataCollectionItem(string accountId, string sessionDataId, string collectionName, string collectionItemId, ApiPrepareUploadModel model, string filePath)
         {
@@ -145,7 +145,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ErrorPreparingUpload);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -170,23 +170,23 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         }
 
         /// <summary>
-        /// Retry for a record-level attachment result. ErrorUploading calls
+        /// Retry for a record-level attachment result. FailedToUpload calls
         /// UploadSessionDataAttachment with the saved response, entity id and file path.
-        /// ErrorSettingAttachmentServerCompleted only repeats the completion update.
+        /// FailedToUpdateServerStatus only repeats the completion update.
         /// </summary>
         public async Task<AddAttachmentResult> RetrySessionDataAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // Success and ErrorPreparingUpload throw InvalidOperationException, because there
+                // Success and FailedToAdd throw InvalidOperationException, because there
                 // is either nothing left to do or no saved response to resume from.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ErrorPreparingUpload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.ErrorUploading:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadSessionDataAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ErrorSettingAttachmentServerCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetSessionDataAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -203,11 +203,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ErrorPreparingUpload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.ErrorUploading:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadSessionDataCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ErrorSettingAttachmentServerCompleted:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetSessionDataCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

@@ -207,7 +207,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (updateServerStateResult)
                 return new AddAttachmentResult(eAddAttachmentStatus.Success);
 
-            return new AddAttachmentResult(eAddAttachmentStatus.FailedToCompleteTransaction, apiAddAttachedFileResponse, trackConfigurationId, null);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, trackConfigurationId, null);
         }
 
         /// <summary>
@@ -235,7 +235,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (updateServerStateResult)
                 return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToCompleteTransaction, apiAddAttachedFileResponse, trackConfigurationId, collectionName, collectionItemId, null);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, trackConfigurationId, collectionName, collectionItemId, null);
         }
 
         private async Task<AddAttachmentResult> UploadTrackConfigurationAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string trackConfigurationId, string filePath)
@@ -257,7 +257,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // method's result.
             if (!uploadResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUploadFile, apiAddAttachedFileResponse, trackConfigurationId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, trackConfigurationId, filePath);
             }
             else
             {
@@ -280,7 +280,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The failure result carries the collection name and item id as well as the path,
                 // matching what the collection-item retry reads back.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUploadFile, apiAddAttachedFileResponse, trackConfigurationId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, trackConfigurationId, collectionName, collectionItemId, filePath);
             }
             else
             {
@@ -308,7 +308,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // A failed registration yields no upload URL or attached file id, so the result
             // carries only the Failed status, which the retry method refuses.
             if (!response.IsSuccessStatusCode)
-                return new AddAttachmentResult(eAddAttachmentStatus.Failed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             var responseString = await response.Content.ReadAsStringAsync();
             // The parsed response supplies the upload Url, AccountId, UserId and AttachedFileId
@@ -348,7 +348,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // A failed prepare returns only the Failed status, with no collection context or file
             // path stored.
             if (!response.IsSuccessStatusCode)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Failed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -368,8 +368,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         public async Task<AddAttachmentResult> RetryTrackConfigurationAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
             // Dispatches on the recorded status so only the failed step repeats.
-            // FailedToUploadFile uploads again and then completes, while
-            // FailedToCompleteTransaction only reissues the state PUT. Success and Failed throw
+            // FailedToUpload uploads again and then completes, while
+            // FailedToUpdateServerStatus only reissues the state PUT. Success and Failed throw
             // InvalidOperationException, because either nothing is left to do or there is no
             // prepare response to resume from. Any other status throws NotImplementedException.
             switch (addAttachmentResult.AddAttachmentStatus)
@@ -377,10 +377,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.Failed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                     
-                case eAddAttachmentStatus.FailedToUploadFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     // The stored EntityId is passed as the track configuration id, and FilePath as
                     // the file to upload again.
                     return await UploadTrackConfigurationAttachment(
@@ -388,7 +388,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                         addAttachmentResult.EntityId,
                         addAttachmentResult.FilePath);
                     
-                case eAddAttachmentStatus.FailedToCompleteTransaction:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetTrackConfigurationAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId);
@@ -407,10 +407,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.Failed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.FailedToUploadFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadTrackConfigurationCollectionItemAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
@@ -418,7 +418,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                         addAttachmentResult.CollectionItemId,
                         addAttachmentResult.FilePath);
 
-                case eAddAttachmentStatus.FailedToCompleteTransaction:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetTrackConfigurationCollectionItemAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,

@@ -20,37 +20,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 {
     public partial class ApiClient
     {
-        /// <summary>
-        /// Uploads the file for a registered collection item attachment and runs the completion
-        /// step only if the upload succeeded. On upload failure the result keeps the server
-        /// response, ids and file path, so RetryTyreSpecificationCollectionItemAttachment can call
-        /// this method again without registering a second attachment.
-        /// </summary>
-        private async Task<AddCollectionItemAttachmentResult> UploadTyreSpecificationCollectionItemAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string tyreSpecificationId, string collectionName, string collectionItemId, string filePath)
-        {
-            // Both headers take their values from the registration response. The x-amz-tagging
-            // value joins AccountId and UserId as key=value pairs with an ampersand. The
-            // User-Agent combines the executing assembly's version with the user id.
-            List<KeyValuePair<string, string>> headers =
-            [
-                new KeyValuePair<string, string>("x-amz-tagging", $"AccountId={apiAddAttachedFileResponse.AccountId}&UserId={apiAddAttachedFileResponse.UserId}"),
-                new KeyValuePair<string, string>("User-Agent", $"CALLEDEXApiClientWrapper {Assembly.GetExecutingAssembly().GetName().Version} {apiAddAttachedFileResponse.UserId}")
-            ];
-
-            // The target is the URL from the registration response. Only a bool comes back, so no
-            // status detail reaches the failure result.
-            bool uploadResult = await Core.Helpers.NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
-            if (!uploadResult)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, tyreSpecificationId, collectionName, collectionItemId, filePath);
-
-            // This line runs only after a successful upload, and the completion step's result
-            // becomes this method's result.
-            return await SetTyreSpecificationCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, tyreSpecificationId, collectionName, collectionItemId);
-        }
 
         /// <summary>
         /// Registers an attachment on a tyre specification and, if the server accepts it, uploads
-        /// the file and completes it. A rejected registration returns AddAttachmenFailedOnServer
+        /// the file and completes it. A rejected registration returns FailedToAdd
         /// without any server response, which is why that status cannot be retried.
         /// </summary>
         public async Task<AddAttachmentResult> AddAttachmentToTyreSpecification(string accountId, string tyreSpecificationId, ApiPrepareUploadModel model, string filePath)
@@ -68,7 +41,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
-                return new AddAttachmentResult(eAddAttachmentStatus.AddAttachmenFailedOnServer);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             string responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -102,7 +75,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.AddAttachmenFailedOnServer);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             string responseString = await response.Content.ReadAsStringAsync();
             // The response's Url supplies the upload target, and its AccountId and UserId fill the
@@ -119,20 +92,20 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Resumes a failed add from the step that failed, using the state saved in the result.
-        /// Only UploadFailed and SetServerStateFailed can resume. Success and registration failure
+        /// Only FailedToUpload and FailedToUpdateServerStatus can resume. Success and registration failure
         /// throw InvalidOperationException, and any other status throws NotImplementedException.
         /// </summary>
         public async Task<AddAttachmentResult> RetryTyreSpecificationAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.AddAttachmentSucceeded:
+                case eAddAttachmentStatus.Success:
                     throw new System.InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.AddAttachmenFailedOnServer:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new System.InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadTyreSpecificationAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.SetServerStateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // Only the completion step is repeated, because the file already reached its
                     // upload URL, so FilePath is not passed.
                     return await SetTyreSpecificationAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
@@ -149,15 +122,15 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.AddAttachmentSucceeded:
+                case eAddAttachmentStatus.Success:
                     throw new System.InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.AddAttachmenFailedOnServer:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new System.InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     // A re-upload goes through UploadTyreSpecificationCollectionItemAttachment, so
                     // a successful retry also runs the completion step.
                     return await UploadTyreSpecificationCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.SetServerStateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // Only completion is repeated here, so the saved FilePath is not needed.
                     return await SetTyreSpecificationCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
@@ -218,7 +191,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // The position goes in the index query parameter, not in the body. No ApiGetOptions
             // are given, so this is the only parameter.
             paramLookup.Add("index", PropertyHelper.ToStringInvariant(index));
-            string urlParameters = BuildUrlParameters(apiGetOptions: null, paramLookup);
+            string urlParameters = BuildUrlParameters(options: null, paramLookup);
 
             // The question mark is appended only when BuildUrlParameters returns text, so an empty
             // result leaves the bare collection URL.
@@ -243,7 +216,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // The itemId query parameter selects the item to change, and the body carries only the
             // updates.
             paramLookup.Add("itemId", itemId);
-            string urlParameters = BuildUrlParameters(apiGetOptions: null, paramLookup);
+            string urlParameters = BuildUrlParameters(options: null, paramLookup);
 
             if (!string.IsNullOrEmpty(urlParameters))
             {
@@ -267,7 +240,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // bool.ToString gives "True" or "False", so the default call puts "True" under
             // isClearCollection.
             paramLookup.Add("isClearCollection", isClearCollection.ToString());
-            string urlParameters = BuildUrlParameters(apiGetOptions: null, paramLookup);
+            string urlParameters = BuildUrlParameters(options: null, paramLookup);
 
             if (!string.IsNullOrEmpty(urlParameters))
             {

@@ -117,7 +117,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             paramLookup.Add("carId", carId);
 
             // With null options, only eventId and carId can appear in the query.
-            string urlParameters = BuildUrlParameters(apiGetOptions: null, paramLookup);
+            string urlParameters = BuildUrlParameters(options: null, paramLookup);
 
             if (!string.IsNullOrEmpty(urlParameters))
             {
@@ -154,7 +154,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             paramLookup.Add("EventId", eventId);
             paramLookup.Add("CarId", carId);
 
-            string urlParameters = BuildUrlParameters(apiGetOptions: null, paramLookup);
+            string urlParameters = BuildUrlParameters(options: null, paramLookup);
 
             if (!string.IsNullOrEmpty(urlParameters))
             {
@@ -342,11 +342,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // Success returns a bare result with no response or ids, because there is nothing left
             // to retry.
             if (updateServerStateResult)
-                return new AddAttachmentResult(eAddAttachmentStatus.AddAttachmentSucceeded);
+                return new AddAttachmentResult(eAddAttachmentStatus.Success);
 
             // Failure keeps the response and sheet id but sets the file path to null. A retry from
-            // SetServerStateFailed only repeats this update, which needs no file.
-            return new AddAttachmentResult(eAddAttachmentStatus.SetServerStateFailed, apiAddAttachedFileResponse, tyreWearSheetId, null);
+            // FailedToUpdateServerStatus only repeats this update, which needs no file.
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, tyreWearSheetId, null);
         }
 
         /// <summary>
@@ -359,9 +359,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // the collection item attachment path.
             var updateServerStateResult = await UpdateTyreWearSheetCollectionItemAttachment(apiAddAttachedFileResponse.AccountId, tyreWearSheetId, collectionName, collectionItemId, apiAddAttachedFileResponse.AttachedFileId, new UpdateModel() { ParameterUpdates = new List<ParameterUpdateModel>() { new ParameterUpdateModel("ServerAttachedFileState", "2") } });
             if (updateServerStateResult)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.AddAttachmentSucceeded);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.SetServerStateFailed, apiAddAttachedFileResponse, tyreWearSheetId, collectionName, collectionItemId, null);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, tyreWearSheetId, collectionName, collectionItemId, null);
         }
     }
 }

@@ -14,6 +14,7 @@ using BeldeVel.DataManagement.Api.Models;
 using BeldeVel.DataManagement.Api.Models.Mileage;
 using BeldeVel.DataManagement.ApiClientWrapper.Enums;
 using BeldeVel.DataManagement.Client.Authentication;
+using AuthenticationManager = BeldeVel.DataManagement.Client.Authentication.AuthenticationManager;
 using Newtonsoft.Json;
 using NodaTime;
 using NodaTime.Serialization.JsonNet;
@@ -63,6 +64,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// class can read or replace it after construction.
         /// </summary>
         protected JsonSerializerSettings _jsonDeserializerSettings;
+        /// <summary>
+        /// Prefix of the URLs that some parts build; empty, because the HttpClient's BaseAddress
+        /// already holds the host.
+        /// </summary>
+        protected string _apiEndpoint = "";
         private AuthenticationManager _authenticationManager;
 
         /// <summary>
@@ -621,16 +627,16 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     // The catch turns that into an InternalServerError result.
                     var responseModel = JsonConvert.DeserializeObject<MileagesResult?>(responseString, _jsonDeserializerSettings);
 
-                    // Processing, NotQueued and CorruptState come back as success with null data
+                    // InProgress, NotFound and Corrupted come back as success with null data
                     // and an explanatory message, so callers must check the data for null even
                     // when the call succeeded. Any other status returns the full model.
                     switch (responseModel.Status)
                     {
-                        case eMileageComputationStatus.Processing:
+                        case eMileageComputationStatus.InProgress:
                             return new ApiGetResult<MileagesResult?>(null, true, response.StatusCode, "Item mileages are currently processing and will be ready soon.");
-                        case eMileageComputationStatus.NotQueued:
+                        case eMileageComputationStatus.NotFound:
                             return new ApiGetResult<MileagesResult?>(null, true, response.StatusCode, "Item mileages have never been computed. Please request to recompute them.");
-                        case eMileageComputationStatus.CorruptState:
+                        case eMileageComputationStatus.Corrupted:
                             return new ApiGetResult<MileagesResult?>(null, true, response.StatusCode, "Saved item mileages have been corrupted. Please request to recompute them.");
                     }
 
@@ -673,14 +679,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 }
                 else
                 {
-                    // On failure the data is eMileageAddToQueueStatus.Failed, and the catch below
+                    // On failure the data is eMileageAddToQueueStatus.FailedToAddToQueue, and the catch below
                     // does the same, so the data always holds a status.
-                    return new ApiGetResult<eMileageAddToQueueStatus>(eMileageAddToQueueStatus.Failed, false, response.StatusCode, response.ReasonPhrase);
+                    return new ApiGetResult<eMileageAddToQueueStatus>(eMileageAddToQueueStatus.FailedToAddToQueue, false, response.StatusCode, response.ReasonPhrase);
                 }
             }
             catch (Exception ex)
             {
-                return new ApiGetResult<eMileageAddToQueueStatus>(eMileageAddToQueueStatus.Failed, false, HttpStatusCode.InternalServerError, ex.Message);
+                return new ApiGetResult<eMileageAddToQueueStatus>(eMileageAddToQueueStatus.FailedToAddToQueue, false, HttpStatusCode.InternalServerError, ex.Message);
             }
         }
 
@@ -703,14 +709,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 }
                 else
                 {
-                    // Failures still carry a MileageStatusResult set to FailedToQueue, both for an
+                    // Failures still carry a MileageStatusResult set to Errored, both for an
                     // error status here and for an exception in the catch below.
-                    return new ApiGetResult<MileageStatusResult>(new MileageStatusResult(eMileageComputationStatus.FailedToQueue), false, response.StatusCode, response.ReasonPhrase);
+                    return new ApiGetResult<MileageStatusResult>(new MileageStatusResult(eMileageComputationStatus.Errored), false, response.StatusCode, response.ReasonPhrase);
                 }
             }
             catch (Exception ex)
             {
-                return new ApiGetResult<MileageStatusResult>(new MileageStatusResult(eMileageComputationStatus.FailedToQueue), false, HttpStatusCode.InternalServerError, ex.Message);
+                return new ApiGetResult<MileageStatusResult>(new MileageStatusResult(eMileageComputationStatus.Errored), false, HttpStatusCode.InternalServerError, ex.Message);
             }
         }
 

@@ -356,13 +356,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // measurement id so a retry can redo just this step.
             if (updateServerStateResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.Successful);
+                return new AddAttachmentResult(eAddAttachmentStatus.Success);
             }
             else
             {
                 // The file path is null because the contents are already uploaded, so a retry of
                 // this status never reads the file again.
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateAttachedFileServerState, apiAddAttachedFileResponse, tyreWearMeasurementId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, tyreWearMeasurementId, null);
             }
         }
 
@@ -382,13 +382,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (updateServerStateResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Successful);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             }
             else
             {
                 // The failure result holds every value the retry switch needs to call this method
                 // again, with a null file path because no re-upload is needed.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateAttachedFileServerState, apiAddAttachedFileResponse, tyreWearMeasurementId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, tyreWearMeasurementId, collectionName, collectionItemId, null);
             }
         }
 
@@ -417,11 +417,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // upload the same file again to the same URL.
             if (!uploadResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUploadFileContents, apiAddAttachedFileResponse, tyreWearMeasurementId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, tyreWearMeasurementId, filePath);
             }
 
             // Whatever the server-state step returns, Successful or
-            // FailedToUpdateAttachedFileServerState, becomes this method's result.
+            // FailedToUpdateServerStatus, becomes this method's result.
             var updateServerStateResult = await SetTyreWearMeasurementAttachmentServerStateToCompleted(apiAddAttachedFileResponse, tyreWearMeasurementId);
 
             return updateServerStateResult;
@@ -445,7 +445,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The failure result keeps the collection name, item id and file path so the
                 // collection-item retry can re-upload.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUploadFileContents, apiAddAttachedFileResponse, tyreWearMeasurementId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, tyreWearMeasurementId, collectionName, collectionItemId, filePath);
             }
 
             var updateServerStateResult = await SetTyreWearMeasurementCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, tyreWearMeasurementId, collectionName, collectionItemId);
@@ -482,7 +482,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // retry refuses this status.
             if (!response.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToGetUploadLocation);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -498,7 +498,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Adds the attachment and passes the result to WaitForUpload with a retry delegate bound
-        /// to accountId. If that delegate is invoked on a Successful or FailedToGetUploadLocation
+        /// to accountId. If that delegate is invoked on a Successful or FailedToAdd
         /// result, the retry throws InvalidOperationException.
         /// </summary>
         public async Task<AddAttachmentResult> AddAttachmentToTyreWearMeasurementAndWaitForUpload(string accountId, string tyreWearMeasurementId, ApiPrepareUploadModel model, string filePath)
@@ -535,7 +535,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToGetUploadLocation);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -571,21 +571,21 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.Successful:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
                 // There is no upload response to reuse for this status, so the whole add must be
                 // started again instead.
-                case eAddAttachmentStatus.FailedToGetUploadLocation:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
                 // Re-uploads the file and, if that succeeds, goes on to the server-state step, so
                 // one retry can finish the whole flow.
-                case eAddAttachmentStatus.FailedToUploadFileContents:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadTyreWearMeasurementAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
 
                 // Only the server-state update is repeated here; the file is not uploaded again.
-                case eAddAttachmentStatus.FailedToUpdateAttachedFileServerState:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetTyreWearMeasurementAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
 
                 // Any status not listed, such as a value added to the enum later, throws
@@ -603,18 +603,18 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.Successful:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.FailedToGetUploadLocation:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
                 // The re-upload reuses the stored collection name, item id and file path.
-                case eAddAttachmentStatus.FailedToUploadFileContents:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadTyreWearMeasurementCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
 
                 // Repeats only the server-state update for the collection item.
-                case eAddAttachmentStatus.FailedToUpdateAttachedFileServerState:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetTyreWearMeasurementCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 
                 default:

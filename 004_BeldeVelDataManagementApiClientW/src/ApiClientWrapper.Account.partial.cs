@@ -34,20 +34,20 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         public async Task<AddAttachmentResult> RetryAccountOptionsAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
             // Only the two failure states after a successful add can be retried, because both need
-            // the ApiAddAttachedFileResponse that an ADD_ERROR result does not carry.
+            // the ApiAddAttachedFileResponse that an FailedToAdd result does not carry.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.SUCCESS:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ADD_ERROR:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UPLOAD_ERROR:
+                case eAddAttachmentStatus.FailedToUpload:
                     {
                         // An upload failure re-sends the file from the stored path and then goes
                         // on to the state update, so one retry can finish both steps.
                         return await UploadAccountOptionsAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.FilePath);
                     }
-                case eAddAttachmentStatus.UPDATE_ERROR:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     {
                         // The file was already stored, so only the completion update is sent again
                         // and no file path is needed.
@@ -62,15 +62,15 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.SUCCESS:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ADD_ERROR:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UPLOAD_ERROR:
+                case eAddAttachmentStatus.FailedToUpload:
                     // Collection name and item id are read back from the failed result, not from
                     // the caller, so the retry targets the same item as the first attempt.
                     return await UploadAccountOptionsCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.UPDATE_ERROR:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetAccountOptionsCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

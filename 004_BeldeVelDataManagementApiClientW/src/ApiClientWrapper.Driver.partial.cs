@@ -280,14 +280,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (updateServerStateResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.SUCCESS);
+                return new AddAttachmentResult(eAddAttachmentStatus.Success);
             }
             else
             {
                 // The failed result keeps the add response and the driver id so
                 // RetryDriverAttachment can send the update again. The file path is left null
                 // because this step does not need it.
-                return new AddAttachmentResult(eAddAttachmentStatus.UPDATE_ERROR, apiAddAttachedFileResponse, driverId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, driverId, null);
             }
         }
 
@@ -305,11 +305,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (updateServerStateResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.SUCCESS);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             }
             else
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UPDATE_ERROR, apiAddAttachedFileResponse, driverId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, driverId, collectionName, collectionItemId, null);
             }
         }
 
@@ -332,7 +332,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // The file path is stored with the response and driver id, so a retry can upload
                 // the same file again without the caller supplying it.
-                return new AddAttachmentResult(eAddAttachmentStatus.UPLOAD_ERROR, apiAddAttachedFileResponse, driverId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, driverId, filePath);
             }
 
             // The server state is updated only after a successful upload, so a failure in either
@@ -354,7 +354,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Collection name and item id are carried in the failed result, so the
                 // collection-item retry can reach the same item.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UPLOAD_ERROR, apiAddAttachedFileResponse, driverId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, driverId, collectionName, collectionItemId, filePath);
             }
 
             return await SetDriverCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, driverId, collectionName, collectionItemId);
@@ -382,9 +382,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                // An ADD_ERROR result carries no add response or path, which is why the retry
+                // An FailedToAdd result carries no add response or path, which is why the retry
                 // methods refuse it.
-                return new AddAttachmentResult(eAddAttachmentStatus.ADD_ERROR);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -424,7 +424,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ADD_ERROR);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -444,22 +444,22 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         public async Task<AddAttachmentResult> RetryDriverAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
-            // Dispatch follows the stored status. For example, an UPLOAD_ERROR result goes back
+            // Dispatch follows the stored status. For example, an FailedToUpload result goes back
             // through UploadDriverAttachment, and on success that continues into the state update,
-            // so it can end as SUCCESS or UPDATE_ERROR.
+            // so it can end as SUCCESS or FailedToUpdateServerStatus.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.SUCCESS:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ADD_ERROR:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UPLOAD_ERROR:
+                case eAddAttachmentStatus.FailedToUpload:
                     {
                         // EntityId is used as the driver id here, and the upload and update
                         // failures build their results with the driver id in that position.
                         return await UploadDriverAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
                     }
-                case eAddAttachmentStatus.UPDATE_ERROR:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     {
                         // Only the completion update is repeated, because the file already reached
                         // storage when this status was set.

@@ -19,7 +19,6 @@ using System.Linq;
 using BeldeVel.Core.Helpers;
 using BeldeVel.Core.Models;
 using BeldeVel.DataManagement.Api.Models;
-using IApiClient = BeldeVel.DataManagement.Client.Authentication.Api.IApiClient;
 using System.Threading.Tasks;
 
 namespace BeldeVel.DataManagement.ApiClientWrapper
@@ -29,7 +28,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
     /// Currently this class mostly serves as a convenience layer that offloads a lot of repetitive configurations / basic
     /// repositories (e.g. should we return the result or the whole api result...etc).
     /// </summary>
-	public partial class ApiClient : IDisposable, Client.Authentication.Api.IApiClient
+	public partial class ApiClient : IDisposable, IApiClient
     {
 
         #region IssueListTransitions
@@ -66,9 +65,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                // An AddFailed result carries no server response or ids, and the Retry methods
+                // An FailedToAdd result carries no server response or ids, and the Retry methods
                 // throw on this status, so the caller has to start a fresh add.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.AddFailed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
             var responseString = await response.Content.ReadAsStringAsync();
             // The deserialized response supplies the upload Url, the AccountId and UserId used for
@@ -107,17 +106,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // that never produced a server response both throw.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.AddSucceeded:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.AddFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailed:
-                    // An UploadFailed result keeps the original server response and local file
+                case eAddAttachmentStatus.FailedToUpload:
+                    // An FailedToUpload result keeps the original server response and local file
                     // path, so the same upload URL is used again rather than preparing a new
                     // attachment.
                     return await UploadIssueListTransitionAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ConfirmUploadFailed:
-                    // ConfirmUploadFailed means the file upload already succeeded, so only the
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
+                    // FailedToUpdateServerStatus means the file upload already succeeded, so only the
                     // server state update is repeated and the file is not sent again.
                     return await SetIssueListTransitionAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 default:
@@ -139,15 +138,15 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // CollectionName and CollectionItemId so the collection-item URLs can be rebuilt.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                case eAddAttachmentStatus.AddSucceeded:
+                case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.AddFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     // Re-uploads from the saved file path and, on success, continues on to the
                     // server state update.
                     return await UploadIssueListTransitionCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ConfirmUploadFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // Repeats only the state update on the collection item's attachment, using the
                     // saved response and collection coordinates.
                     return await SetIssueListTransitionCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
@@ -602,7 +601,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 				{
 					ParameterUpdates = new List<ParameterUpdateModel>()
 					{
-						new ParameterUpdateModel(nameof(ApiAddAttachedFileResponse.ServerAttachedFileState), "2")
+						new ParameterUpdateModel(nameof(ApiAttachmentModel.ServerAttachedFileState), "2")
 					}
 				});
 			// Success finishes the add with no extra data; failure keeps the response and workflow
@@ -610,11 +609,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			if (updateServerStateResult)
 			{
 				// Upload succeeded.
-				return new AddAttachmentResult(eAddAttachmentStatus.AddSucceeded);
+				return new AddAttachmentResult(eAddAttachmentStatus.Success);
 			}
 
 			// The confirmation step failed, the data manager client should retry the update.
-			return new AddAttachmentResult(eAddAttachmentStatus.ConfirmUploadFailed, apiAddAttachedFileResponse, issueListWorkflowId);
+			return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListWorkflowId);
 		}
 
 		/// <summary>
@@ -629,19 +628,19 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 				{
 					ParameterUpdates = new List<ParameterUpdateModel>()
 					{
-						new ParameterUpdateModel(nameof(ApiAddAttachedFileResponse.ServerAttachedFileState), "2")
+						new ParameterUpdateModel(nameof(ApiAttachmentModel.ServerAttachedFileState), "2")
 					}
 				});
-			// The ConfirmUploadFailed result carries the collection name and item id so the retry
+			// The FailedToUpdateServerStatus result carries the collection name and item id so the retry
 			// can rebuild the same URL.
 			if (updateServerStateResult)
 			{
 				// Upload succeeded.
-				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.AddSucceeded);
+				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 			}
 
 			// The confirmation step failed, the data manager client should retry the update.
-			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ConfirmUploadFailed, apiAddAttachedFileResponse, issueListWorkflowId, collectionName, collectionItemId);
+			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, issueListWorkflowId, collectionName, collectionItemId);
 		}
 
 		/// <summary>
@@ -659,13 +658,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 				new KeyValuePair<string, string>("User-Agent", $"CALLEDEXApiClientWrapper {System.Reflection.Assembly.GetExecutingAssembly().GetName().Version} {apiAddAttachedFileResponse.UserId}"),
 			};
 			// The helper returns only a bool, so any failure reason is lost and a failed upload
-			// simply becomes UploadFailed.
+			// simply becomes FailedToUpload.
 			var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
 			if (!uploadResult)
 			{
 				// The result keeps the file path along with the response, since retrying this step
 				// has to read and send the local file again.
-				return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, issueListWorkflowId, filePath);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListWorkflowId, filePath);
 			}
 			// The confirm step runs only after a successful upload, so the server state is never
 			// updated for a file that was not sent.
@@ -692,7 +691,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			{
 				// The failure result records the collection name, item id and file path, which is
 				// everything the collection-item retry reads back.
-				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, issueListWorkflowId, collectionName, collectionItemId, filePath);
+				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, issueListWorkflowId, collectionName, collectionItemId, filePath);
 			}
 			// On success the flow goes straight on to the collection-item confirm, and its status
 			// is the final result of the add.
@@ -727,9 +726,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
             {
-                // No server response exists at this point, so the result holds only the AddFailed
+                // No server response exists at this point, so the result holds only the FailedToAdd
                 // status.
-                return new AddAttachmentResult(eAddAttachmentStatus.AddFailed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
             var responseString = await response.Content.ReadAsStringAsync();
             // The prepare response supplies the Url the upload step will PUT the file to.

@@ -39,7 +39,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			}
 			else
 			{
-				return new AddAttachmentResult(eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, partId, null);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, partId, null);
 			}
 		}
 
@@ -64,7 +64,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			}
 			else
 			{
-				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, partId, collectionName, collectionItemId, null);
+				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, partId, collectionName, collectionItemId, null);
 			}
 		}
 
@@ -87,8 +87,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!uploadResult)
             {
                 // The file path is kept here, unlike in a state-update failure, because retrying
-                // from CloudUploadFailed uploads the file again to the same URL.
-                return new AddAttachmentResult(eAddAttachmentStatus.CloudUploadFailed, apiAddAttachedFileResponse, partId, filePath);
+                // from FailedToUpload uploads the file again to the same URL.
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, partId, filePath);
             }
 
             return await SetPartAttachmentServerStateToCompleted(apiAddAttachedFileResponse, partId);
@@ -110,7 +110,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.CloudUploadFailed, apiAddAttachedFileResponse, partId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, partId, collectionName, collectionItemId, filePath);
             }
 
             return await SetPartCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, partId, collectionName, collectionItemId);
@@ -142,7 +142,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // No response or ids are kept, so this result cannot be resumed, and
                 // RetryPartAttachment throws for it.
-                return new AddAttachmentResult(eAddAttachmentStatus.ApiCallFailed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -185,7 +185,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ApiCallFailed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -203,10 +203,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         }
 
         /// <summary>
-        /// Resumes from the step recorded in the status. CloudUploadFailed uploads again and then
-        /// updates the state, while ServerStateUpdateFailed repeats only the update. EntityId is
+        /// Resumes from the step recorded in the status. FailedToUpload uploads again and then
+        /// updates the state, while FailedToUpdateServerStatus repeats only the update. EntityId is
         /// read back as the part id, matching where the failure results store partId. Success and
-        /// ApiCallFailed throw InvalidOperationException, because neither holds a step to continue
+        /// FailedToAdd throw InvalidOperationException, because neither holds a step to continue
         /// from. Any other status throws NotImplementedException.
         /// </summary>
         public async Task<AddAttachmentResult> RetryPartAttachment(string accountId, AddAttachmentResult addAttachmentResult)
@@ -215,11 +215,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ApiCallFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.CloudUploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadPartAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ServerStateUpdateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetPartAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -236,11 +236,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.ApiCallFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.CloudUploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadPartCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.ServerStateUpdateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetPartCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

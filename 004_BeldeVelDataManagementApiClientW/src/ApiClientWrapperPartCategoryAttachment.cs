@@ -36,7 +36,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			{
 				// The failure keeps the response and category id with a null file path, which is
 				// enough to send the same update again.
-				return new AddAttachmentResult(eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, partCategoryId, null);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, partCategoryId, null);
 			}
 		}
 
@@ -58,7 +58,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Also keeps the collection name and item id so the same item route can be rebuilt
                 // for another attempt.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ServerStateUpdateFailed, apiAddAttachedFileResponse, partCategoryId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, partCategoryId, collectionName, collectionItemId, null);
             }
         }
     }

@@ -32,8 +32,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 		{
 			var response = await SendRequest(
 				accountId: accountId,
-				httpMethod: HttpMethod.Delete,
-				urlEnd: $"AssemblyIterationHistoryTypes/{assemblyIterationHistoryTypeId}/Collections/{collectionName}/{collectionItemId}/Attachments/{attachedFileId}"
+				method: HttpMethod.Delete,
+				requestUri: $"AssemblyIterationHistoryTypes/{assemblyIterationHistoryTypeId}/Collections/{collectionName}/{collectionItemId}/Attachments/{attachedFileId}"
 				);
 
 			return response.IsSuccessStatusCode;
@@ -47,9 +47,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 		{
 			var response = await SendRequestWithJsonContent(
 				accountId: accountId,
-				httpMethod: HttpMethod.Delete,
-				urlEnd: "AssemblyIterationHistoryTypes/" + assemblyIterationHistoryTypeId + "/Collections/" + collectionName,
-				model: deleteModel
+				method: HttpMethod.Delete,
+				requestUri: "AssemblyIterationHistoryTypes/" + assemblyIterationHistoryTypeId + "/Collections/" + collectionName,
+				bodyObject: deleteModel
 				);
 
 			return response.IsSuccessStatusCode;
@@ -59,9 +59,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 		{
 			var response = await SendRequestWithJsonContent(
 				accountId: accountId,
-				httpMethod: HttpMethod.Post,
-				urlEnd: "AssemblyIterationHistoryTypes/" + assemblyIterationHistoryTypeId + "/Collections/" + collectionName,
-				model: createModel
+				method: HttpMethod.Post,
+				requestUri: "AssemblyIterationHistoryTypes/" + assemblyIterationHistoryTypeId + "/Collections/" + collectionName,
+				bodyObject: createModel
 				);
 
 			return response.IsSuccessStatusCode;
@@ -84,9 +84,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequestWithJsonContent(
 				accountId: accountId,
-				httpMethod: HttpMethod.Put,
-				urlEnd: url,
-				model: updateModel
+				method: HttpMethod.Put,
+				requestUri: url,
+				bodyObject: updateModel
 				);
 
 			return response.IsSuccessStatusCode;
@@ -104,9 +104,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequestWithJsonContent(
 				accountId: accountId,
-				httpMethod: HttpMethod.Put,
-				urlEnd: url,
-				model: updateModel
+				method: HttpMethod.Put,
+				requestUri: url,
+				bodyObject: updateModel
 				);
 
 			return response.IsSuccessStatusCode;
@@ -128,9 +128,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequestWithJsonContent(
 				accountId: accountId,
-				httpMethod: HttpMethod.Put,
-				urlEnd: url,
-				model: updateModel
+				method: HttpMethod.Put,
+				requestUri: url,
+				bodyObject: updateModel
 				);
 
 			return response.IsSuccessStatusCode;

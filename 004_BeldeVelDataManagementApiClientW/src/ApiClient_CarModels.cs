@@ -223,7 +223,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (updateServerStateResult)
                 return new AddAttachmentResult(eAddAttachmentStatus.Success);
 
-            return new AddAttachmentResult(eAddAttachmentStatus.ServerConfirmationFailed, apiAddAttachedFileResponse, carModelId, null);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, carModelId, null);
         }
 
         /// <summary>
@@ -245,14 +245,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (updateServerStateResult)
                 return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.ServerConfirmationFailed, apiAddAttachedFileResponse, carModelId, collectionName, collectionItemId, null);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, carModelId, collectionName, collectionItemId, null);
         }
 
         /// <summary>
         /// This uploads the file to the Url from the metadata response and confirms it only if the
         /// upload succeeded. The tagging header packs AccountId and UserId as key=value pairs
         /// joined by '&amp;'. The User-Agent carries the executing assembly's version and the user
-        /// id. A failed upload returns FileUploadFailed with filePath kept, so a retry uploads the
+        /// id. A failed upload returns FailedToUpload with filePath kept, so a retry uploads the
         /// same file again.
         /// </summary>
         private async Task<AddAttachmentResult> UploadCarModelAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string carModelId, string filePath)
@@ -266,7 +266,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // Any detail about why an upload failed is not carried into the result.
             bool uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
-                return new AddAttachmentResult(eAddAttachmentStatus.FileUploadFailed, apiAddAttachedFileResponse, carModelId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, carModelId, filePath);
 
             return await SetCarModelAttachmentServerStateToCompleted(apiAddAttachedFileResponse, carModelId);
         }
@@ -284,7 +284,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             };
             bool uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FileUploadFailed, apiAddAttachedFileResponse, carModelId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, carModelId, collectionName, collectionItemId, filePath);
 
             return await SetCarModelCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, carModelId, collectionName, collectionItemId);
         }
@@ -312,7 +312,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // When the metadata step fails nothing exists on the server to resume, so the result
             // carries only the status, and the Retry methods refuse it.
             if (!response.IsSuccessStatusCode)
-                return new AddAttachmentResult(eAddAttachmentStatus.MetadataUploadFailed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             string responseString = await response.Content.ReadAsStringAsync();
             // This response supplies the upload Url, AttachedFileId, AccountId and UserId that the
@@ -348,7 +348,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             HttpResponseMessage response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
 
             if (!response.IsSuccessStatusCode)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.MetadataUploadFailed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             string responseString = await response.Content.ReadAsStringAsync();
             ApiAddAttachedFileResponse responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -368,8 +368,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         }
 
         /// <summary>
-        /// This resumes a failed add at the step where it stopped. FileUploadFailed uploads the
-        /// file again and then confirms it. ServerConfirmationFailed only resends the state PUT.
+        /// This resumes a failed add at the step where it stopped. FailedToUpload uploads the
+        /// file again and then confirms it. FailedToUpdateServerStatus only resends the state PUT.
         /// EntityId holds the car model id stored when the failure result was built, and the stored
         /// response supplies the account, the file id and the upload URL.
         /// </summary>
@@ -377,18 +377,18 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // Success and MetadataUploadFailed throw InvalidOperationException. The first has
+                // Success and FailedToAdd throw InvalidOperationException. The first has
                 // nothing left to redo, and the second has no server response to resume from.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.MetadataUploadFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.FileUploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadCarModelAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
 
-                case eAddAttachmentStatus.ServerConfirmationFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetCarModelAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -406,13 +406,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
 
-                case eAddAttachmentStatus.MetadataUploadFailed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
-                case eAddAttachmentStatus.FileUploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadCarModelCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
 
-                case eAddAttachmentStatus.ServerConfirmationFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetCarModelCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

@@ -26,9 +26,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequestWithJsonContent(
 				accountId: accountId,
-				httpMethod: HttpMethod.Put,
-				urlEnd: url,
-				model: updateModel
+				method: HttpMethod.Put,
+				requestUri: url,
+				bodyObject: updateModel
 				);
 
 			return response.IsSuccessStatusCode;

@@ -50,9 +50,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequestWithJsonContent(
 				accountId: accountId,
-				httpMethod: HttpMethod.Post,
-				urlEnd: url,
-				model: createModel
+				method: HttpMethod.Post,
+				requestUri: url,
+				bodyObject: createModel
 				);
 
 			// A non-success status returns a failed result with a null ReturnValue and the reason
@@ -84,9 +84,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequestWithJsonContent(
 				accountId: accountId,
-				httpMethod: HttpMethod.Put,
-				urlEnd: url,
-				model: updateModel
+				method: HttpMethod.Put,
+				requestUri: url,
+				bodyObject: updateModel
 				);
 
 			return response.IsSuccessStatusCode;
@@ -112,8 +112,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequest(
 				accountId: accountId,
-				httpMethod: HttpMethod.Delete,
-				urlEnd: url,
+				method: HttpMethod.Delete,
+				requestUri: url,
 				content: null
 				);
 

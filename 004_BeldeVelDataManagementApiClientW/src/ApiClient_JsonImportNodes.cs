@@ -46,9 +46,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequestWithJsonContent(
 				accountId: accountId,
-				httpMethod: HttpMethod.Post,
-				urlEnd: url,
-				model: createModel
+				method: HttpMethod.Post,
+				requestUri: url,
+				bodyObject: createModel
 				);
 
 			// A failed status returns at once with a null ReturnValue and the ReasonPhrase as
@@ -77,9 +77,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequestWithJsonContent(
 				accountId: accountId,
-				httpMethod: HttpMethod.Put,
-				urlEnd: url,
-				model: updateModel
+				method: HttpMethod.Put,
+				requestUri: url,
+				bodyObject: updateModel
 				);
 
 			return response.IsSuccessStatusCode;
@@ -101,8 +101,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			// serializes updateModel through SendRequestWithJsonContent.
 			var response = await SendRequest(
 				accountId: accountId,
-				httpMethod: HttpMethod.Delete,
-				urlEnd: url,
+				method: HttpMethod.Delete,
+				requestUri: url,
 				content: null
 				);
 

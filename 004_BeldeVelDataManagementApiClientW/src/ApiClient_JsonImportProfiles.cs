@@ -37,8 +37,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequest(
 				accountId: accountId,
-				httpMethod: HttpMethod.Get,
-				urlEnd: url
+				method: HttpMethod.Get,
+				requestUri: url
 				);
 
 			if (!response.IsSuccessStatusCode)
@@ -64,8 +64,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequest(
 				accountId: accountId,
-				httpMethod: HttpMethod.Get,
-				urlEnd: url
+				method: HttpMethod.Get,
+				requestUri: url
 				);
 
 			if (!response.IsSuccessStatusCode)
@@ -94,9 +94,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequestWithJsonContent(
 				accountId: accountId,
-				httpMethod: HttpMethod.Post,
-				urlEnd: url,
-				model: createModel
+				method: HttpMethod.Post,
+				requestUri: url,
+				bodyObject: createModel
 				);
 
 			// On failure no created profile is returned; on success ReturnValue holds the profile
@@ -118,9 +118,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
 			var response = await SendRequestWithJsonContent(
 				accountId: accountId,
-				httpMethod: HttpMethod.Put,
-				urlEnd: url,
-				model: updateModel
+				method: HttpMethod.Put,
+				requestUri: url,
+				bodyObject: updateModel
 				);
 
 			return response.IsSuccessStatusCode;

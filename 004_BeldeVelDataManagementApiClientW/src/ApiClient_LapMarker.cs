@@ -42,7 +42,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (updateServerStateResult)
                 return new AddAttachmentResult(eAddAttachmentStatus.Success);
             else
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToSetServerState, apiAddAttachedFileResponse, lapMarkerId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapMarkerId, null);
         }
 
         private async Task<AddAttachmentResult> UploadLapMarkerAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string lapMarkerId, string filePath)
@@ -53,7 +53,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }; //custom headers for the object metadata, this also used in the s3 signature
             var uploadResult = await BeldeVel.Core.Helpers.NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUploadFile, apiAddAttachedFileResponse, lapMarkerId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapMarkerId, filePath);
             return await SetLapMarkerAttachmentServerStateToCompleted(apiAddAttachedFileResponse, lapMarkerId);
         }
 
@@ -63,7 +63,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			var url = _apiEndpoint + "LapMarkers/" + lapMarkerId + "/Attachments";
             var response = await this.SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAddToServer);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             var responseString = await response.Content.ReadAsStringAsync();
             var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
             return await UploadLapMarkerAttachment(responseObject, lapMarkerId, filePath);
@@ -75,11 +75,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new System.InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailedToAddToServer:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new System.InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.FailedToUploadFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadLapMarkerAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailedToSetServerState:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetLapMarkerAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
             }
             throw new System.NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -126,15 +126,5 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             return response.IsSuccessStatusCode;
         }
 
-        public async Task<bool> UpdateLapMarkerCollection(string accountId, string lapMarkerId, UpdateModel updateModel, bool isClearCollection = true) {
-			var url = _apiEndpoint + "LapMarkers/" + lapMarkerId + "/Collections";
-			var paramLookup = new Dictionary<string, string>();
-            paramLookup.Add("isClearCollection", isClearCollection.ToString());
-            var urlParameters = this.BuildUrlParameters(null, paramLookup);
-			if (!string.IsNullOrEmpty(urlParameters))
-				url += "?" + urlParameters;
-			var response = await this.SendRequestWithJsonContent(accountId, HttpMethod.Put, url, updateModel);
-            return response.IsSuccessStatusCode;
-        }
     }
 }

@@ -32,16 +32,16 @@ public partial class ApiClient
             case eAddAttachmentStatus.Success:
                 throw new
                     InvalidOperationException("Cannot retry a successful file attachment");
-            // A PrepareAddFailed result carries no prepare response and so no upload URL to resume
+            // A FailedToAdd result carries no prepare response and so no upload URL to resume
             // from, so it throws instead of retrying.
-            case eAddAttachmentStatus.PrepareAddFailed:
+            case eAddAttachmentStatus.FailedToAdd:
                 throw new
                     InvalidOperationException("Cannot retry a file attachment that failed to add");
-            case eAddAttachmentStatus.UploadFailed:
+            case eAddAttachmentStatus.FailedToUpload:
                 // The upload failed, so the file is sent again to the stored URL, and the
                 // server-state step only runs after that.
                 return await UploadLapMarkersEventObjectCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-            case eAddAttachmentStatus.SetServerStateToCompletedFailed:
+            case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 // The file already reached storage, so only the server-state update is repeated.
                 return await SetLapMarkersEventObjectCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
             // Any other enum value lands here and throws until a case is written for it.

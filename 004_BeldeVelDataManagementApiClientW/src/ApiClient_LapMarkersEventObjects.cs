@@ -264,7 +264,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// PUTs updateModel to one attached file of the object. The attachment chain calls this to
         /// write ServerAttachedFileState, so a false return here is what produces the
-        /// Failed_To_Set_ServerAttachedFileState_Completed status.
+        /// FailedToUpdateServerStatus status.
         /// </summary>
         public async Task<bool> UpdateLapMarkersEventObjectAttachment(string accountId, string lapMarkersEventObjectId, string attachedFileId, UpdateModel updateModel)
         {
@@ -307,7 +307,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 return new AddAttachmentResult(eAddAttachmentStatus.Success);
             }
 
-            return new AddAttachmentResult(eAddAttachmentStatus.Failed_To_Set_ServerAttachedFileState_Completed, apiAddAttachedFileResponse, lapMarkersEventObjectId);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapMarkersEventObjectId);
         }
 
         /// <summary>
@@ -330,13 +330,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             }
 
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Failed_To_Set_ServerAttachedFileState_Completed, apiAddAttachedFileResponse, lapMarkersEventObjectId, collectionName, collectionItemId);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapMarkersEventObjectId, collectionName, collectionItemId);
         }
 
         /// <summary>
         /// Uploads the file to the Url from the prepare response, then moves straight into the
         /// completion step, so Success means both the upload and the state update went through. An
-        /// upload failure returns Failed_During_File_Upload carrying the response, object id and
+        /// upload failure returns FailedToUpload carrying the response, object id and
         /// file path, which is everything a retry needs to run this method again.
         /// </summary>
         private async Task<AddAttachmentResult> UploadLapMarkersEventObjectAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string lapMarkersEventObjectId, string filePath)
@@ -353,7 +353,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.Failed_During_File_Upload, apiAddAttachedFileResponse, lapMarkersEventObjectId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapMarkersEventObjectId, filePath);
             }
 
             //Set the server state to completed
@@ -376,7 +376,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Failed_During_File_Upload, apiAddAttachedFileResponse, lapMarkersEventObjectId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapMarkersEventObjectId, collectionName, collectionItemId, filePath);
             }
 
             //Set the server state to completed
@@ -426,7 +426,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // This result carries no prepare response, entity id or file path, so it cannot be
                 // resumed; the retry method throws for this status.
-                return new AddAttachmentResult(eAddAttachmentStatus.Failed_To_Prepare_For_Upload);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -434,8 +434,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
 
             // Whatever the upload and completion steps return is passed straight back, so a caller
-            // sees one of Success, Failed_During_File_Upload or
-            // Failed_To_Set_ServerAttachedFileState_Completed from here.
+            // sees one of Success, FailedToUpload or
+            // FailedToUpdateServerStatus from here.
             return await UploadLapMarkersEventObjectAttachment(responseObject, lapMarkersEventObjectId, filePath);
         }
 
@@ -504,7 +504,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // Cannot be resumed, just like the object-level prepare failure, because no
                 // prepare response is kept.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Failed_To_Prepare_For_Upload);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             var responseString = await response.Content.ReadAsStringAsync();
@@ -562,27 +562,27 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             // Decides from the status which step to resume. Success throws
             // InvalidOperationException because the file is already attached.
-            // Failed_To_Prepare_For_Upload also throws it, because the result holds no prepare
+            // FailedToAdd also throws it, because the result holds no prepare
             // response to resume from. Any status not listed throws NotImplementedException.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.Failed_To_Prepare_For_Upload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
                 // Both resumable statuses leave the switch and are told apart by the check below.
-                case eAddAttachmentStatus.Failed_To_Set_ServerAttachedFileState_Completed:
-                case eAddAttachmentStatus.Failed_During_File_Upload:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
+                case eAddAttachmentStatus.FailedToUpload:
                     break;
                 default:
                     throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
             }
 
             // An upload failure repeats the upload and then the completion step, so
-            // Failed_During_File_Upload followed by a good upload and PUT gives Success. A
+            // FailedToUpload followed by a good upload and PUT gives Success. A
             // completion failure only re-sends the ServerAttachedFileState PUT, because the file
             // is already stored.
-            if (addAttachmentResult.AddAttachmentStatus == eAddAttachmentStatus.Failed_During_File_Upload)
+            if (addAttachmentResult.AddAttachmentStatus == eAddAttachmentStatus.FailedToUpload)
             {
                 return await UploadLapMarkersEventObjectAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
             }

@@ -238,7 +238,7 @@ public partial class ApiClient
                ParameterUpdates =
                [
                    new ParameterUpdateModel(
-                       nameof(ApiAttachedFileModel.ServerAttachedFileState),
+                       nameof(ApiAttachmentModel.ServerAttachedFileState),
                        "2"
                    ),
                ],
@@ -250,7 +250,7 @@ public partial class ApiClient
             return new AddAttachmentResult(eAddAttachmentStatus.Success);
         }
 
-        return new AddAttachmentResult(eAddAttachmentStatus.SetServerStateToCompletedFailed, apiAddAttachedFileResponse, lapMarkersSessionObjectId, null);
+        return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapMarkersSessionObjectId, null);
     }
     /// <summary>
     /// The collection-item counterpart of the method above makes the same state update through the
@@ -268,7 +268,7 @@ public partial class ApiClient
                ParameterUpdates =
                [
                    new ParameterUpdateModel(
-                       nameof(ApiAttachedFileModel.ServerAttachedFileState),
+                       nameof(ApiAttachmentModel.ServerAttachedFileState),
                        "2"
                    ),
                ],
@@ -280,7 +280,7 @@ public partial class ApiClient
             return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
         }
 
-        return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.SetServerStateToCompletedFailed, apiAddAttachedFileResponse, lapMarkersSessionObjectId, collectionName, collectionItemId, null);
+        return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapMarkersSessionObjectId, collectionName, collectionItemId, null);
     }
 
     /// <summary>
@@ -302,7 +302,7 @@ public partial class ApiClient
         // The failure result keeps filePath because a retry has to send the file again.
         if (!uploadResult)
         {
-            return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, lapMarkersSessionObjectId, filePath);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapMarkersSessionObjectId, filePath);
         }
         return await this.SetLapMarkersSessionObjectAttachmentServerStateToCompleted(apiAddAttachedFileResponse, lapMarkersSessionObjectId);
     }
@@ -321,7 +321,7 @@ public partial class ApiClient
         bool uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
         if (!uploadResult)
         {
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, lapMarkersSessionObjectId, collectionName, collectionItemId, filePath);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, lapMarkersSessionObjectId, collectionName, collectionItemId, filePath);
         }
         // This is reached only after a successful upload, as in the direct attachment path.
         return await this.SetLapMarkersSessionObjectCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, lapMarkersSessionObjectId, collectionName, collectionItemId);
@@ -354,7 +354,7 @@ public partial class ApiClient
         // A prepare failure returns only the status, with no response to resume from.
         if (!response.IsSuccessStatusCode)
         {
-            return new AddAttachmentResult(eAddAttachmentStatus.PrepareAddFailed);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
         }
         string responseString = await response.Content.ReadAsStringAsync();
         // The reply supplies the storage URL and the account, user and attached-file ids that
@@ -391,7 +391,7 @@ public partial class ApiClient
         HttpResponseMessage response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
         if (!response.IsSuccessStatusCode)
         {
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.PrepareAddFailed);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
         }
         string responseString = await response.Content.ReadAsStringAsync();
         ApiAddAttachedFileResponse? responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);

@@ -188,7 +188,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 				return new AddAttachmentResult(eAddAttachmentStatus.Success);
 			// On failure the result keeps the add response and configuration id, which lets a
 			// retry repeat only this step without uploading the file again.
-			return new AddAttachmentResult(eAddAttachmentStatus.FailedToMarkComplete, apiAddAttachedFileResponse, lapTrackStatusMarkersTrackConfigurationId);
+			return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapTrackStatusMarkersTrackConfigurationId);
 		}
 
 		private async Task<AddCollectionItemAttachmentResult> SetLapTrackStatusMarkersTrackConfigurationCollectionItemAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string lapTrackStatusMarkersTrackConfigurationId, string collectionName, string collectionItemId)
@@ -200,7 +200,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 			// The result also carries collectionName and collectionItemId, so the collection-item
 			// retry can rebuild the same route.
-			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToMarkComplete, apiAddAttachedFileResponse, lapTrackStatusMarkersTrackConfigurationId, collectionName, collectionItemId);
+			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, lapTrackStatusMarkersTrackConfigurationId, collectionName, collectionItemId);
 		}
 
 		/// <summary>
@@ -328,7 +328,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 					return await UploadLapTrackStatusMarkersTrackConfigurationAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
 				// The file is already uploaded, so only the ServerAttachedFileState update is sent
 				// again.
-				case eAddAttachmentStatus.FailedToMarkComplete:
+				case eAddAttachmentStatus.FailedToUpdateServerStatus:
 					return await SetLapTrackStatusMarkersTrackConfigurationAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
 				// Any other status throws NotImplementedException rather than returning a result.
 				default:
@@ -349,7 +349,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 					throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 				case eAddAttachmentStatus.FailedToUpload:
 					return await UploadLapTrackStatusMarkersTrackConfigurationCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-				case eAddAttachmentStatus.FailedToMarkComplete:
+				case eAddAttachmentStatus.FailedToUpdateServerStatus:
 					return await SetLapTrackStatusMarkersTrackConfigurationCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 				default:
 					throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

@@ -187,7 +187,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     ParameterUpdates = new List<ParameterUpdateModel>()
                     {
                         //Status of 2 is completed on the server
-                        new ParameterUpdateModel(nameof(ApiAddAttachedFileResponse.ServerAttachedFileState), 2.ToStringInvariant())
+                        new ParameterUpdateModel(nameof(ApiAttachmentModel.ServerAttachedFileState), 2.ToStringInvariant())
                     }
                 });
 
@@ -198,9 +198,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             else
             {
-                // The file path is null here because a retry of FailureUpdateStateOnly repeats
+                // The file path is null here because a retry of FailedToUpdateServerStatus repeats
                 // only the state update and never reads the file again.
-                return new AddAttachmentResult(eAddAttachmentStatus.FailureUpdateStateOnly, apiAddAttachedFileResponse, sessionObjectJobId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, sessionObjectJobId, null);
             }
         }
 
@@ -223,7 +223,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     ParameterUpdates = new List<ParameterUpdateModel>()
                     {
                         //Status of 2 is completed on the server
-                        new ParameterUpdateModel(nameof(ApiAddAttachedFileResponse.ServerAttachedFileState), 2.ToStringInvariant())
+                        new ParameterUpdateModel(nameof(ApiAttachmentModel.ServerAttachedFileState), 2.ToStringInvariant())
                     }
                 });
 
@@ -236,7 +236,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // The collection name and item id are stored in the result so that
                 // RetrySessionObjectJobCollectionItemAttachment can rebuild the item path without
                 // the caller supplying them again.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailureUpdateStateOnly, apiAddAttachedFileResponse, sessionObjectJobId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, sessionObjectJobId, collectionName, collectionItemId, null);
             }
         }
 
@@ -268,9 +268,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!uploadResult)
             {
-                // FailureDcUpload keeps the add response and the file path, so a retry uploads the
+                // FailedToUpload keeps the add response and the file path, so a retry uploads the
                 // same file to the same URL without posting a new attachment record.
-                return new AddAttachmentResult(eAddAttachmentStatus.FailureDcUpload, apiAddAttachedFileResponse, sessionObjectJobId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, sessionObjectJobId, filePath);
             }
 
             // The state is set to completed only after the upload succeeds; a failed upload never
@@ -302,7 +302,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!uploadResult)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailureDcUpload, apiAddAttachedFileResponse, sessionObjectJobId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, sessionObjectJobId, collectionName, collectionItemId, filePath);
             }
 
             return await SetSessionObjectJobCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, sessionObjectJobId, collectionName, collectionItemId);
@@ -337,9 +337,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                // FailureAddDc carries no add response, so the retry methods have nothing to
+                // FailedToAdd carries no add response, so the retry methods have nothing to
                 // resume from and throw for this status.
-                return new AddAttachmentResult(eAddAttachmentStatus.FailureAddDc);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -396,7 +396,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             if (!response.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailureAddDc);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -432,9 +432,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <param name="addAttachmentResult">Add attachment result.</param>
         public async Task<AddAttachmentResult> RetrySessionObjectJobAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
-            // Resumes the add chain at the step that failed: FailureDcUpload repeats the upload
-            // and then the completion update, and FailureUpdateStateOnly repeats only the
-            // completion update. Success and FailureAddDc throw InvalidOperationException, because
+            // Resumes the add chain at the step that failed: FailedToUpload repeats the upload
+            // and then the completion update, and FailedToUpdateServerStatus repeats only the
+            // completion update. Success and FailedToAdd throw InvalidOperationException, because
             // nothing is left to do or there is no add response to work from. Any other status
             // throws NotImplementedException. The returned result may itself be a failure and can
             // be passed back in.
@@ -442,16 +442,16 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailureAddDc:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.FailureDcUpload:
+                case eAddAttachmentStatus.FailedToUpload:
                     // EntityId holds the session object job id that was stored when the failure
                     // result was built.
                     return await UploadSessionObjectJobAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
                         addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailureUpdateStateOnly:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetSessionObjectJobAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId
@@ -476,16 +476,16 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailureAddDc:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.FailureDcUpload:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadSessionObjectJobCollectionItemAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,
                         addAttachmentResult.CollectionName,
                         addAttachmentResult.CollectionItemId,
                         addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailureUpdateStateOnly:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     return await SetSessionObjectJobCollectionItemAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId,

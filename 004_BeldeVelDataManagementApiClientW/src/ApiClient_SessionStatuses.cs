@@ -172,7 +172,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 		/// <summary>
 		/// SetSessionStatusAttachmentServerStateToCompleted also calls this as the last step of an
 		/// attachment add. Its bool result decides whether that step reports
-		/// FailedServerStateUpdate.
+		/// FailedToUpdateServerStatus.
 		/// </summary>
 		public async Task<bool> UpdateSessionStatusAttachment(string accountId, string sessionStatusId, string attachedFileId, UpdateModel updateModel)
 		{
@@ -212,7 +212,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			});
 			if (updateServerStateResult == false)
 			{
-				return new AddAttachmentResult(eAddAttachmentStatus.FailedServerStateUpdate, apiAddAttachedFileResponse, sessionStatusId, null);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, sessionStatusId, null);
 			}
 			return new AddAttachmentResult(eAddAttachmentStatus.Success);
 		}
@@ -233,7 +233,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			});
 			if (updateServerStateResult == false)
 			{
-				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedServerStateUpdate, apiAddAttachedFileResponse, sessionStatusId, collectionName, collectionItemId, null);
+				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, sessionStatusId, collectionName, collectionItemId, null);
 			}
 			return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 		}
@@ -241,7 +241,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 		/// <summary>
 		/// Middle step of the chain. It uploads the local file to the URL returned by the prepare
 		/// call and goes on to the state step only if the upload reports success. A failed upload
-		/// returns FailedFileUpload with the file path kept, so a retry can repeat the upload from
+		/// returns FailedToUpload with the file path kept, so a retry can repeat the upload from
 		/// the same prepare response without asking the server again.
 		/// </summary>
 		private async Task<AddAttachmentResult> UploadSessionStatusAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string sessionStatusId, string filePath)
@@ -257,7 +257,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			var uploadResult = await BeldeVel.Core.Helpers.NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
 			if (uploadResult == false)
 			{
-				return new AddAttachmentResult(eAddAttachmentStatus.FailedFileUpload, apiAddAttachedFileResponse, sessionStatusId, filePath);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, sessionStatusId, filePath);
 			}
 			return await this.SetSessionStatusAttachmentServerStateToCompleted(apiAddAttachedFileResponse, sessionStatusId);
 		}
@@ -276,7 +276,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			var uploadResult = await BeldeVel.Core.Helpers.NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
 			if (uploadResult == false)
 			{
-				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedFileUpload, apiAddAttachedFileResponse, sessionStatusId, collectionName, collectionItemId, filePath);
+				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, sessionStatusId, collectionName, collectionItemId, filePath);
 			}
 			return await this.SetSessionStatusCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, sessionStatusId, collectionName, collectionItemId);
 		}
@@ -302,12 +302,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 				model.FileName = System.IO.Path.GetFileName(filePath);
 			}
 			var response = await this.SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
-			// A failed prepare returns a bare FailedPrepareUpload result with no response and no
+			// A failed prepare returns a bare FailedToAdd result with no response and no
 			// path. That is why both Retry methods refuse it, and the whole add must be called
 			// again.
 			if (response.IsSuccessStatusCode == false)
 			{
-				return new AddAttachmentResult(eAddAttachmentStatus.FailedPrepareUpload);
+				return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 			}
 			var responseString = await response.Content.ReadAsStringAsync();
 			// The deserialized response supplies the upload URL, attached file id, account id and
@@ -349,7 +349,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			var response = await this.SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
 			if (response.IsSuccessStatusCode == false)
 			{
-				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedPrepareUpload);
+				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 			}
 			var responseString = await response.Content.ReadAsStringAsync();
 			var responseObject = JsonConvert.DeserializeObject<ApiAddAttachedFileResponse>(responseString, _jsonDeserializerSettings);
@@ -371,21 +371,21 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 		/// </summary>
 		public async Task<AddAttachmentResult> RetrySessionStatusAttachment(string accountId, AddAttachmentResult addAttachmentResult)
 		{
-			// Resumes from the step recorded in the status. FailedFileUpload repeats the upload
-			// and then the state update, and FailedServerStateUpdate repeats only the state
+			// Resumes from the step recorded in the status. FailedToUpload repeats the upload
+			// and then the state update, and FailedToUpdateServerStatus repeats only the state
 			// update. EntityId holds the session status id stored when the failed result was
-			// built. Success and FailedPrepareUpload throw, since there is either nothing to
+			// built. Success and FailedToAdd throw, since there is either nothing to
 			// resume or no prepare response to resume from. Each call returns a new result, which
 			// can be passed back in if it fails again.
 			switch (addAttachmentResult.AddAttachmentStatus)
 			{
 				case eAddAttachmentStatus.Success:
 					throw new InvalidOperationException("Cannot retry a successful file attachment");
-				case eAddAttachmentStatus.FailedPrepareUpload:
+				case eAddAttachmentStatus.FailedToAdd:
 					throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-				case eAddAttachmentStatus.FailedFileUpload:
+				case eAddAttachmentStatus.FailedToUpload:
 					return await this.UploadSessionStatusAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-				case eAddAttachmentStatus.FailedServerStateUpdate:
+				case eAddAttachmentStatus.FailedToUpdateServerStatus:
 					return await this.SetSessionStatusAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
 				default:
 					throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");
@@ -402,11 +402,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			{
 				case eAddAttachmentStatus.Success:
 					throw new InvalidOperationException("Cannot retry a successful file attachment");
-				case eAddAttachmentStatus.FailedPrepareUpload:
+				case eAddAttachmentStatus.FailedToAdd:
 					throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-				case eAddAttachmentStatus.FailedFileUpload:
+				case eAddAttachmentStatus.FailedToUpload:
 					return await this.UploadSessionStatusCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-				case eAddAttachmentStatus.FailedServerStateUpdate:
+				case eAddAttachmentStatus.FailedToUpdateServerStatus:
 					return await this.SetSessionStatusCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 				default:
 					throw new NotImplementedException($"Retry for status {addAttachmentResult.AddAttachmentStatus} is not implemented.");

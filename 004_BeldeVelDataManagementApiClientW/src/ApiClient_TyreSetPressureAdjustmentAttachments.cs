@@ -45,10 +45,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // Request a url link for the upload
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
-            // A failed metadata request returns AddFailed with no response, entity id or file path
+            // A failed metadata request returns FailedToAdd with no response, entity id or file path
             // attached. That result cannot be retried, and the whole add has to be called again.
             if (!response.IsSuccessStatusCode)
-                return new AddAttachmentResult(eAddAttachmentStatus.AddFailed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             // The body is read only after a success status. It carries the upload URL, the
             // attached file id, and the account and user ids that the upload and state steps
@@ -71,7 +71,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         public async Task<AddAttachmentResult> AddAttachmentToTyreSetPressureAdjustmentAndWaitForUpload(string accountId, string tyreSetPressureAdjustmentId, ApiPrepareUploadModel model, string filePath)
         {
             // Runs the normal add once. Whatever status it returns, including Success or
-            // AddFailed, is handed to WaitForUpload together with a retry delegate.
+            // FailedToAdd, is handed to WaitForUpload together with a retry delegate.
             var addAttachmentResult = await AddAttachmentToTyreSetPressureAdjustment(accountId, tyreSetPressureAdjustmentId, model, filePath);
             // The lambda captures accountId, so the retry method can be called with only the
             // previous result. Each retry returns a fresh result that carries what the next
@@ -105,10 +105,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // Request a url link for the upload
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
-            // AddFailed carries no collection name, item id or response, so this result cannot be
+            // FailedToAdd carries no collection name, item id or response, so this result cannot be
             // resumed by the collection retry method.
             if (!response.IsSuccessStatusCode)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.AddFailed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
             // The metadata response is kept and passed on unchanged; its URL and attached file id
             // are reused by every later retry of this attachment.
@@ -147,8 +147,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <returns>An AddAttachmentResult detailing the result of the operation and all of the information needed to retry the operation in the event of failure</returns>
         public async Task<AddAttachmentResult> RetryTyreSetPressureAdjustmentAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
-            // Chooses where to resume from the stored status. UploadFailed repeats the upload and
-            // then the state update. UpdateServerStateFailed repeats only the state update, since
+            // Chooses where to resume from the stored status. FailedToUpload repeats the upload and
+            // then the state update. FailedToUpdateServerStatus repeats only the state update, since
             // that status is produced only after the upload reported success.
             switch(addAttachmentResult.AddAttachmentStatus)
             {
@@ -156,17 +156,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 case eAddAttachmentStatus.Success:
                     // A Success result carries no response or ids, so there is nothing to resume.
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.AddFailed:
-                    // AddFailed holds no upload URL because the metadata request failed; the
+                case eAddAttachmentStatus.FailedToAdd:
+                    // FailedToAdd holds no upload URL because the metadata request failed; the
                     // caller has to start a new add instead.
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
                 // Perform the appropriate retry action
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     // Reuses the upload URL and attached file id from the first metadata response,
                     // so no new attachment record is requested on a retry.
                     return await UploadTyreSetPressureAdjustmentAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.UpdateServerStateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // FilePath is null for this status. The state update uses only the stored
                     // response and entity id, so it does not need the path.
                     return await SetTyreSetPressureAdjustmentAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
@@ -193,17 +193,17 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     // Success results are built from the status alone, so they hold none of the
                     // data a retry would need.
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.AddFailed:
-                    // No upload URL exists for an AddFailed result, so only a new add can
+                case eAddAttachmentStatus.FailedToAdd:
+                    // No upload URL exists for an FailedToAdd result, so only a new add can
                     // continue.
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 
                 // Perform the appropriate retry action
-                case eAddAttachmentStatus.UploadFailed:
+                case eAddAttachmentStatus.FailedToUpload:
                     // Repeats the upload to the URL issued by the original metadata request,
                     // followed by the state update if the upload now succeeds.
                     return await UploadTyreSetPressureAdjustmentCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.UpdateServerStateFailed:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // The account id sent with the state update comes from the stored response,
                     // not from the accountId argument.
                     return await SetTyreSetPressureAdjustmentCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
@@ -368,7 +368,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Uploads the file to the pre-issued URL and, only if that succeeds, moves on to the state
-        /// update. It serves both as the second step of an add and as the UploadFailed retry.
+        /// update. It serves both as the second step of an add and as the FailedToUpload retry.
         /// </summary>
         internal async Task<AddAttachmentResult> UploadTyreSetPressureAdjustmentAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string tyreSetPressureAdjustmentId, string filePath)
         {
@@ -382,12 +382,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             };
 
             // The helper reports only success or failure, so the cause of a failed upload is not
-            // kept; the result records just UploadFailed.
+            // kept; the result records just FailedToUpload.
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             // The failed result keeps the response, the entity id and the file path, which is
-            // everything the UploadFailed retry needs to repeat this method.
+            // everything the FailedToUpload retry needs to repeat this method.
             if(!uploadResult)
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, filePath);
 
             return await SetTyreSetPressureAdjustmentAttachmentServerStateToCompleted(apiAddAttachedFileResponse, tyreSetPressureAdjustmentId);
         }
@@ -406,7 +406,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // filePath is dropped here because a retry from this status only repeats the state
             // update.
-            return new AddAttachmentResult(eAddAttachmentStatus.UpdateServerStateFailed, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, null);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, null);
         }
 
         /// <summary>
@@ -425,7 +425,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // on every retry.
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if(!uploadResult)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, collectionName, collectionItemId, filePath);
 
             return await SetTyreSetPressureAdjustmentCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, collectionName, collectionItemId);
         }
@@ -442,7 +442,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // filePath is null because only the state update is left to retry; the collection name
             // and item id stay so the update can be addressed.
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UpdateServerStateFailed, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, collectionName, collectionItemId, null);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, collectionName, collectionItemId, null);
         }
     }
 }

@@ -353,7 +353,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // sequence before the state update.
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if(!uploadResult)
-                return new AddAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, tyreSpecificationId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, tyreSpecificationId, filePath);
 
             return await SetTyreSpecificationAttachmentServerStateToCompleted(apiAddAttachedFileResponse, tyreSpecificationId);
         }
@@ -369,7 +369,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 return new AddAttachmentResult(eAddAttachmentStatus.Success);
 
             // filePath is dropped because only the state step remains to be retried.
-            return new AddAttachmentResult(eAddAttachmentStatus.UpdateServerStateFailed, apiAddAttachedFileResponse, tyreSpecificationId, null);
+            return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, tyreSpecificationId, null);
         }
 
         /// <summary>
@@ -384,11 +384,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 new ("User-Agent", $"HHDMApiClientWrapper {Assembly.GetExecutingAssembly().GetName().Version} {apiAddAttachedFileResponse.UserId}"),
             };
 
-            // A failed upload is reported as UploadFailed with all inputs kept, so the same call
+            // A failed upload is reported as FailedToUpload with all inputs kept, so the same call
             // can be repeated later.
             var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
             if(!uploadResult)
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UploadFailed, apiAddAttachedFileResponse, tyreSpecificationId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, tyreSpecificationId, collectionName, collectionItemId, filePath);
 
             return await SetTyreSpecificationCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, tyreSpecificationId, collectionName, collectionItemId);
         }
@@ -405,7 +405,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             // This result keeps the collection name and item id but not the file path, since only
             // the state update needs repeating.
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.UpdateServerStateFailed, apiAddAttachedFileResponse, tyreSpecificationId, collectionName, collectionItemId, null);
+            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, tyreSpecificationId, collectionName, collectionItemId, null);
         }
         #endregion
     }

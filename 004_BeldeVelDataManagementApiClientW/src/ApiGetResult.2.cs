@@ -5,7 +5,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
     public class ApiGetResult<T>
     {
 
-        public ApiGetResult(T returnValue, bool success, HttpStatusCode statusCode, string message)
+        public ApiGetResult(T returnValue, bool success, HttpStatusCode statusCode, string message = null)
         {
             ReturnValue = returnValue;
             Success = success;

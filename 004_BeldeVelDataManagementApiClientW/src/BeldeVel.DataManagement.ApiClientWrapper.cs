@@ -257,7 +257,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         public async Task<bool> UpdateCarAttachment(string accountId, string carId, string attachedFileId, UpdateModel updateModel)
         {
             // PUT to the single attachment path. SetCarAttachmentServerStateToCompleted relies on
-            // this call, and a false result from it is what becomes the FailedToUpdateServerState
+            // this call, and a false result from it is what becomes the FailedToUpdateServerStatus
             // status.
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Put, $"Cars/{carId}/Attachments/{attachedFileId}", updateModel);
             return response.IsSuccessStatusCode;
@@ -276,7 +276,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             // Collection-item counterpart of UpdateCarAttachment, used by
             // SetCarCollectionItemAttachmentServerStateToCompleted; a false result here becomes
-            // FailedToUpdateServerState.
+            // FailedToUpdateServerStatus.
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Put, $"Cars/{carId}/Collections/{collectionName}/{collectionItemId}/Attachments/{attachedFileId}", updateModel);
             return response.IsSuccessStatusCode;
         }
@@ -306,7 +306,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (updateServerStateResult)
                 return new AddAttachmentResult(eAddAttachmentStatus.Success);
             else
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerState, apiAddAttachedFileResponse, carId, null);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, carId, null);
         }
 
         /// <summary>
@@ -337,7 +337,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (updateServerStateResult)
                 return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
             else
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerState, apiAddAttachedFileResponse, carId, collectionName, collectionItemId, null);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpdateServerStatus, apiAddAttachedFileResponse, carId, collectionName, collectionItemId, null);
         }
 
         /// <summary>
@@ -365,7 +365,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // the file path so that a retry re-sends the file and then sets the state.
             if (!uploadResult)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUploadFile, apiAddAttachedFileResponse, carId, filePath);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, carId, filePath);
             }
 
             // The attachment state is updated only after the upload reports success, and the
@@ -397,12 +397,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             if (!uploadResult)
             {
                 // The failure result stores every location field plus the file path, which is
-                // exactly what the FailedToUploadFile branch of RetryCarCollectionItemAttachment
+                // exactly what the FailedToUpload branch of RetryCarCollectionItemAttachment
                 // reads back.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUploadFile, apiAddAttachedFileResponse, carId, collectionName, collectionItemId, filePath);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, carId, collectionName, collectionItemId, filePath);
             }
 
-            // This is reached only after a successful upload, so a FailedToUpdateServerState
+            // This is reached only after a successful upload, so a FailedToUpdateServerStatus
             // result always means the file was already sent.
             return await SetCarCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, carId, collectionName, collectionItemId);
         }
@@ -439,7 +439,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // This failure result carries no prepare response or path, which is why the Retry
                 // methods refuse this status.
-                return new AddAttachmentResult(eAddAttachmentStatus.FailedToPrepareUpload);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -507,7 +507,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 // No prepare response is stored, so this status cannot be retried and the caller
                 // must start over.
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToPrepareUpload);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await response.Content.ReadAsStringAsync();
@@ -541,14 +541,14 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Retries a car attachment file upload. Only ever makes one attempt.
-        /// Can only be called if the previous attempt has the status FailedToUploadFile or FailedToUpdateServerState.
+        /// Can only be called if the previous attempt has the status FailedToUpload or FailedToUpdateServerStatus.
         /// </summary>
         /// <param name="accountId">ID of the account the car belongs to.</param>
         /// <param name="addAttachmentResult">The result of a previous AddAttachmentToCar or RetryCarAttachment call.</param>
         public async Task<AddAttachmentResult> RetryCarAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
-            // The stored status decides which step to resume. FailedToUploadFile re-sends the file
-            // from its stored path and then sets the state, while FailedToUpdateServerState only
+            // The stored status decides which step to resume. FailedToUpload re-sends the file
+            // from its stored path and then sets the state, while FailedToUpdateServerStatus only
             // repeats the state update. The returned result can be fed back into this method if it
             // fails again.
             switch (addAttachmentResult.AddAttachmentStatus)
@@ -558,12 +558,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
                 // Without a prepare response there is no upload URL or attachment id to reuse; the
                 // whole AddAttachmentToCar call has to be repeated.
-                case eAddAttachmentStatus.FailedToPrepareUpload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.FailedToUploadFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     // EntityId holds the car id that the failed upload stored in its result.
                     return await UploadCarAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailedToUpdateServerState:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // Skips the upload, since this status is only produced after the file was
                     // sent, and sends the state PUT again.
                     return await SetCarAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
@@ -575,7 +575,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Retries a car collection item attachment file upload. Only ever makes one attempt.
-        /// Can only be called if the previous attempt has the status FailedToUploadFile or FailedToUpdateServerState.
+        /// Can only be called if the previous attempt has the status FailedToUpload or FailedToUpdateServerStatus.
         /// </summary>
         /// <param name="accountId">ID of the account the car belongs to.</param>
         /// <param name="addAttachmentResult">The result of a previous AddAttachmentToCarCollectionItem or RetryCarCollectionItemAttachment call.</param>
@@ -587,13 +587,13 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.FailedToPrepareUpload:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.FailedToUploadFile:
+                case eAddAttachmentStatus.FailedToUpload:
                     // All location fields and the path come back from the failed result, so the
                     // retry targets the same item and file as the first attempt.
                     return await UploadCarCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.FailedToUpdateServerState:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                     // Only the state update is repeated, using the location stored in the result.
                     return await SetCarCollectionItemAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
                 default:

@@ -21,7 +21,7 @@ namespace BeldeVel.DataManagement.Api.Models
         {
             AddAttachmentStatus = addAttachmentStatus;
         }
-        public AddAttachmentResult(eAddAttachmentStatus addAttachmentStatus, ApiAddAttachedFileResponse apiAddAttachedFileResponse, string entityId, string filePath)
+        public AddAttachmentResult(eAddAttachmentStatus addAttachmentStatus, ApiAddAttachedFileResponse apiAddAttachedFileResponse, string entityId, string filePath = null)
         {
             AddAttachmentStatus = addAttachmentStatus;
             ApiAddAttachedFileResponse = apiAddAttachedFileResponse;
@@ -48,7 +48,7 @@ namespace BeldeVel.DataManagement.Api.Models
         {
         }
 
-        public AddCollectionItemAttachmentResult(eAddAttachmentStatus addAttachmentStatus, ApiAddAttachedFileResponse apiAddAttachedFileResponse, string entityId, string collectionName, string collectionItemId, string filePath) : base(addAttachmentStatus, apiAddAttachedFileResponse, entityId, filePath)
+        public AddCollectionItemAttachmentResult(eAddAttachmentStatus addAttachmentStatus, ApiAddAttachedFileResponse apiAddAttachedFileResponse, string entityId, string collectionName, string collectionItemId, string filePath = null) : base(addAttachmentStatus, apiAddAttachedFileResponse, entityId, filePath)
         {
             CollectionName = collectionName;
             CollectionItemId = collectionItemId;

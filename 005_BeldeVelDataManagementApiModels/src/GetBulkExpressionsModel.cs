@@ -27,8 +27,8 @@ namespace BeldeVel.DataManagement.Api.Models {
         public string Scope { get; set; }
         public string Name { get; set; }
         /// <summary>
-        /// Stays Numeric unless a caller or the five-argument constructor sets it.
+        /// Stays Unitless unless a caller or the five-argument constructor sets it.
         /// </summary>
-        public eDimension Dimension { get; set; } = eDimension.Numeric;
+        public eDimension Dimension { get; set; } = eDimension.Unitless;
     }
 }

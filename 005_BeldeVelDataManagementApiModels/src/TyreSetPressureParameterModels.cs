@@ -21,12 +21,12 @@ namespace BeldeVel.DataManagement.Api.Models {
 
     public class AddParameterModel {
         public string Name { get; set; }
-        public ePropertyType PropertyType { get; set; } = ePropertyType.Decimal;
+        public ePropertyType PropertyType { get; set; } = ePropertyType.Double;
         public string DisplayName { get; set; }
         public bool CopyToNewEntity { get; set; } = false;
         public string ExampleValue { get; set; } = null;
         public string DefaultValue { get; set; } = null;
-        public eDimension Dimension { get; set; } = eDimension.Numeric;
+        public eDimension Dimension { get; set; } = eDimension.Unitless;
         public string Unit { get; set; } = null;
         /// <summary>
         /// Nullable so that an unset value differs from zero. Both nullable settings stay null
@@ -55,11 +55,11 @@ namespace BeldeVel.DataManagement.Api.Models {
         /// </summary>
         public string ResultUnit { get; set; }
         /// <summary>
-        /// Defaults to FloatingPoint when the caller does not choose a return type.
+        /// Defaults to Double when the caller does not choose a return type.
         /// </summary>
-        public eEquationNodeReturnTypes IntendedReturnType { get; set; } = eEquationNodeReturnTypes.FloatingPoint;
+        public eEquationNodeReturnTypes IntendedReturnType { get; set; } = eEquationNodeReturnTypes.Double;
         public string DisplayUnit { get; set; }
-        public eDimension Dimension { get; set; } = eDimension.Numeric;
+        public eDimension Dimension { get; set; } = eDimension.Unitless;
         public int? DisplayDecimalPlaces { get; set; }
         public double? ChangeTrackingTolerance { get; set; }
         public bool IsProtected { get; set; }

@@ -195,7 +195,7 @@ public static class NetworkFunctions
     /// propagate as exceptions.
     /// </summary>
     public static async Task<bool> UploadFileWithProgressAndCompressionAsync(
-        string targetUrl,
+        this string targetUrl,
         string sourceFile,
         List<KeyValuePair<string, string>>? headers = null)
     {

@@ -47,7 +47,7 @@ namespace BeldeVel.DataManagement.Api.Models.Mileage
                 Name,
                 MileageRecord.From(Initial, false),
                 MileageRecord.From(Total, Total.IsPredictive),
-                new Dictionary<string, MileageRecordOfSessionCar>(SessionCars.Select(x => new KeyValuePair<string, MileageRecordOfSessionCar>(x.Key, x.Value.Clone())))
+                SessionCars.ToDictionary(x => x.Key, x => x.Value.Clone())
             );
 
             return result;

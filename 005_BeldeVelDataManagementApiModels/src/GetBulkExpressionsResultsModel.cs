@@ -25,6 +25,6 @@ namespace BeldeVel.DataManagement.Api.Models {
         public bool IsValid { get; set; }
         public string Name { get; set; }
         public string ReturnUnit { get; set; }
-        public eDimension Dimension { get; set; } = eDimension.Numeric;
+        public eDimension Dimension { get; set; } = eDimension.Unitless;
     }
 }

@@ -12,7 +12,7 @@ using NodaTime;
 
 namespace BeldeVel.DataManagement.Api.Models.Mileage
 {
-    public class MileagesResult : BaseMileagesResult
+    public partial class MileagesResult : BaseMileagesResult
     {
         public List<ItemMileage> PartItemMileages { get; set; } = [];
         public List<ItemMileage> AssemblyIterationMileages { get; set; } = [];

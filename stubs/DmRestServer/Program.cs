@@ -192,6 +192,9 @@ class DmStore
         var filters = q.Where(p => !NotFilters.Contains(p.Key, StringComparer.OrdinalIgnoreCase));
         switch (s.Length, method)
         {
+            case (1, "GET") when s[0].EndsWith("Datas") && filters.Any():
+                // A data record (EventDatas, SessionDatas, EventCarDatas...) is one per parent: made when first asked for.
+                return new(200, Out(list.FirstOrDefault(e => Linked(e, filters)) ?? Create(account, s[0], q, []), q));
             case (1, "GET"):
                 return new(200, new JArray(list.Where(e => Linked(e, filters)).Select(e => Out(e, q))));
             case (1, "POST"):
@@ -379,8 +382,8 @@ class DmStore
 
     JObject ItemMileage(string account, JObject item)
     {
-        var links = (item["Associations"] as JArray ?? []).Select(a => a["Ids"]!).ToList();
-        var runs = Kind(account, "RunSheets").Where(r => links.Any(a => (string?)a["CarId"] == Str(r, "CarId") && (a["EventId"] == null || (string?)a["EventId"] == Str(r, "EventId"))));
+        var links = Links(item).Where(a => Str(a, "CarId") != null).ToList();
+        var runs = Kind(account, "RunSheets").Where(r => links.Any(a => Str(a, "CarId") == Str(r, "CarId") && (Str(a, "EventId") is not string ev || ev == Str(r, "EventId"))));
         var initial = Record(Num(item, "InitialLaps"), Num(item, "InitialMileage"), Num(item, "InitialHours"));
         var total = (JObject)initial.DeepClone();
         var sessionCars = new JArray();
@@ -497,20 +500,25 @@ class DmStore
             }
         foreach (var p in body.Properties().Where(p => p.Name.Contains("AssociationsTo") && p.Value is JArray { Count: > 0 }).ToList())
         {
-            var links = e["Associations"] as JArray ?? (JArray)(e["Associations"] = new JArray());
+            // EventCarAssociationsToAdd [{EventId, CarId, ParameterUpdates}] keeps links under Associations.AssociatedEventCars.
+            var scopes = e["Associations"] as JObject ?? (JObject)(e["Associations"] = new JObject());
+            var scope = "Associated" + p.Name[..p.Name.IndexOf("AssociationsTo", StringComparison.Ordinal)] + "s";
+            var links = scopes[scope] as JArray ?? (JArray)(scopes[scope] = new JArray());
             foreach (var a in p.Value.OfType<JObject>())
             {
-                var ids = new JObject(a.Properties().Where(x => x.Name.EndsWith("Id") && x.Value.Type == JTokenType.String));
-                var link = links.OfType<JObject>().FirstOrDefault(x => JToken.DeepEquals(x["Ids"], ids));
+                var ids = a.Properties().Where(x => x.Name.EndsWith("Id") && x.Value.Type == JTokenType.String).ToList();
+                var link = links.OfType<JObject>().FirstOrDefault(x => ids.All(i => Str(x, i.Name) == (string?)i.Value));
                 if (p.Name.EndsWith("ToRemove")) link?.Remove();
                 else
                 {
-                    if (link == null) links.Add(link = new JObject { ["Ids"] = ids, ["Parameters"] = new JObject() });
+                    if (link == null) links.Add(link = new JObject { ["Id"] = Guid.NewGuid().ToString(), ["Parameters"] = new JObject(ids.Select(i => new JProperty(i.Name, i.Value))) });
                     Apply(link, a);
                 }
             }
         }
     }
+
+    static IEnumerable<JObject> Links(JObject e) => (e["Associations"] as JObject)?.Properties().SelectMany(p => p.Value.OfType<JObject>()) ?? [];
 
     List<JObject> Kind(string account, string kind)
     {
@@ -551,7 +559,7 @@ class DmStore
     /// <summary>True when the entity's parameters, or one of its associations, hold every key/value pair.</summary>
     static bool Linked(JObject e, IEnumerable<KeyValuePair<string, string>> pairs) =>
         pairs.All(p => Str(e, p.Key) == p.Value)
-        || (e["Associations"] as JArray ?? []).Any(a => pairs.All(p => (string?)((JObject)a["Ids"]!).GetValue(p.Key, Ic) == p.Value));
+        || Links(e).Any(a => pairs.All(p => Str(a, p.Key) == p.Value));
 
     static JObject Out(JObject e, Dictionary<string, string> q)
     {

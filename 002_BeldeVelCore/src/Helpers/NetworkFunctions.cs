@@ -245,7 +245,9 @@ public static class NetworkFunctions
 
             foreach (var kvp in _headers)
             {
-                request.Headers.Add(kvp.Key, kvp.Value);
+                // .NET Framework refuses User-Agent in Headers: it must go through the property.
+                if (kvp.Key == "User-Agent" && request is HttpWebRequest http) http.UserAgent = kvp.Value;
+                else request.Headers.Add(kvp.Key, kvp.Value);
             }
 
             request.Timeout = _timeoutMinutes * 60 * 1000;

@@ -6,14 +6,15 @@
  * - Auth: an ApiKey header holding a GUID or "guid|guid", or "Authorization: Bearer <token>"; anything else gets 401.
  * - Entities {Id, DefinitionId, Parameters, Collections, AttachedFiles}: GET/POST {E} (query keys such as eventId are
  *   stored as parameters EventId and filter lists), GET/PUT/DELETE {E}/{id}, PUT {E}/UpdateOrder, {E}/Search,
- *   {E}/ByName/{n}, {E}/ByNumber/{n}; UpdateModel ParameterUpdates, CollectionUpdateModels and *AssociationsTo*.
+ *   {E}/ByName/{n}, {E}/ByNumber/{n}; UpdateModel ParameterUpdates, CollectionUpdateModels and *AssociationsTo*
+ *   (kept as Associations.Associated{Scope}s links). A *Datas record (GET {E}Datas?eventId=..) is one per parent.
  * - Collections: {E}/{id}/Collections[/{name}[/{item}]] with ?itemId=, ?index= (padding), ?isClearCollection=.
  * - Attachments: {E}/{id}[/Collections/{n}/{item}]/Attachments: POST prepares and answers an upload Url on /_blob/{id};
  *   the PUT there must be an LZ4 frame; "ServerAttachedFileState"=2 is refused until the blob has come; GET of the
  *   SignedURL returns the stored LZ4 body.
  * - Computed: Accounts/GetAll, AccountOptions/{a}, Definitions/ByType|SetupForEventCar, EventCars (+/Load),
  *   EventCarDrivers, Setups/Bulk|JsonExport|EvaluateExpressions, Laps/BulkUpdate|GetBulkExpressions,
- *   RunSheets/GetBulkExpressions, IssueLists/ResetKey, Mileage/*.
+ *   RunSheets/GetBulkExpressions, IssueLists/ResetKey, Mileage/*. Not served: Graphs/*, RunSheets/ClearKpis.
  * - Mileage: a run is a RunSheets entity (EventId, SessionId, CarId, TyreSetId); its laps are Laps entities linked by
  *   RunId (LapTime in seconds); a lap is as long as the Length (m) of the event's DefaultTrackConfigurationId. A part
  *   item or assembly iteration runs on the cars (and events) of its associations; a tyre set on the runs naming it.

@@ -206,6 +206,8 @@ public class ApiClientJobsTests(DmRestServerFixture server) : IClassFixture<DmRe
         var bulk = new BulkUpdateModel { EntityUpdateModels = [new() { ItemId = lap1, ParameterUpdates = Updates(["LapTime", "101.5"]) }, new() { ItemId = lap2, ParameterUpdates = Updates(["LapTime", "99.8"]) }] };
         Assert.True(await _api.BulkUpdateLaps(_acct, "run-1", bulk));
         Assert.Equal(new[] { "101.5", "99.8" }, (await List("Laps?runId=run-1")).Select(l => P(l, "LapTime")));
+        var doubled = Ok(await _api.GetBulkLapExpressions(_acct, "run-1", new GetBulkExpressionsModel { Expressions = [new() { Name = "x2", Expression = "LapTime * 2" }] }));
+        Assert.Equal(203.0, Convert.ToDouble(Assert.Single(Assert.Single(doubled.EntityResults[lap1]).ExpressionResults).Result));
         bulk.EntityUpdateModels.Add(new() { ItemId = otherRun, ParameterUpdates = Updates(["LapTime", "1"]) });
         Assert.False(await _api.BulkUpdateLaps(_acct, "run-1", bulk));
         Assert.Null(P(Assert.Single(await List("Laps?runId=run-2")), "LapTime"));

@@ -245,7 +245,11 @@ public static class NetworkFunctions
 
             foreach (var kvp in _headers)
             {
-                request.Headers.Add(kvp.Key, kvp.Value);
+                // .NET Framework refuses User-Agent in Headers; it is set through its property.
+                if (request is HttpWebRequest httpRequest && kvp.Key == "User-Agent")
+                    httpRequest.UserAgent = kvp.Value;
+                else
+                    request.Headers.Add(kvp.Key, kvp.Value);
             }
 
             request.Timeout = _timeoutMinutes * 60 * 1000;

@@ -71,7 +71,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         }
 
         /// <summary>
-        /// Turns the confirm call's bool into a status. Success gives Completed with nothing else
+        /// Turns the confirm call's bool into a status. Success gives Success with nothing else
         /// attached. Failure gives FailedToUpdateServerStatus, which keeps the response and definition id so
         /// a retry can repeat just this PUT without uploading again.
         /// </summary>
@@ -142,7 +142,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, trackSectorDefinitionId, filePath);
             }
 
-            // The confirm step's result, either Completed or FailedToUpdateServerStatus, becomes this
+            // The confirm step's result, either Success or FailedToUpdateServerStatus, becomes this
             // method's result.
             return await SetTrackSectorDefinitionAttachmentServerStateToCompleted(apiAddAttachedFileResponse, trackSectorDefinitionId).ConfigureAwait(false);
         }
@@ -268,7 +268,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         }
 
         /// <summary>
-        /// Resumes a definition attachment from the step its status records. Completed and
+        /// Resumes a definition attachment from the step its status records. Success and
         /// FailedToAdd throw InvalidOperationException because there is nothing to resume. EntityId
         /// is read back as the definition id stored when the result was built.
         /// </summary>

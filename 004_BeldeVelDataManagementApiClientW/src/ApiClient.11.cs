@@ -262,7 +262,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         }
         /// <summary>
         /// Entry point of the add chain. Any exception from the checks below happens before any
-        /// request is sent, and a failed prepare POST returns Failure with no context, which the
+        /// request is sent, and a failed prepare POST returns FailedToAdd with no context, which the
         /// retry method refuses to resume.
         /// </summary>
         public async Task<AddAttachmentResult> AddAttachmentToIssueListCategory(string accountId, string issueListCategoryId, ApiPrepareUploadModel model, string filePath)
@@ -365,7 +365,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // Complete and Failure cannot be resumed: one has nothing left to do, and the
+                // Success and FailedToAdd cannot be resumed: one has nothing left to do, and the
                 // other holds no prepare response to continue from, so both throw.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");

@@ -318,7 +318,7 @@ public partial class ApiClient
 				brakePadId, null);
 		}
 		
-		// The Successful result carries no response data, so RetryBrakePadAttachment throws if it
+		// The Success result carries no response data, so RetryBrakePadAttachment throws if it
 		// is given this result.
 		return new AddAttachmentResult(eAddAttachmentStatus.Success);
 	}
@@ -384,7 +384,7 @@ public partial class ApiClient
 		}
 
 		// The state update is chained only after a successful upload. Its result, whether
-		// Successful or FailedToUpdateServerStatus, is returned unchanged.
+		// Success or FailedToUpdateServerStatus, is returned unchanged.
 		return await this.SetBrakePadAttachmentServerStateToCompleted(apiAddAttachedFileResponse, brakePadId);
 	}
 	

@@ -410,7 +410,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 }
             });
 
-            // SUCCESS carries no context, because nothing is left to retry.
+            // Success carries no context, because nothing is left to retry.
             if (updateServerStateResult)
             {
                 return new AddAttachmentResult(eAddAttachmentStatus.Success);

@@ -380,7 +380,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             {
                 model.FileName = System.IO.Path.GetFileName(filePath);
             }
-            // A rejected registration returns Failed with no response data, so there is nothing to
+            // A rejected registration returns FailedToAdd with no response data, so there is nothing to
             // resume from.
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
             if (!response.IsSuccessStatusCode)

@@ -173,7 +173,7 @@ public partial class ApiClient : IDisposable, IApiClient
 
     /// <summary>
     /// Uploads the local file to the URL returned by the add call and then chains into the state
-    /// update, so a Successful status from here means both steps finished.
+    /// update, so a Success status from here means both steps finished.
     /// </summary>
     private async Task<AddAttachmentResult> UploadPartItemAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse,
         string partItemId, string filePath)
@@ -376,7 +376,7 @@ public partial class ApiClient : IDisposable, IApiClient
     public async Task<AddAttachmentResult> RetryPartItemAttachment(string accountId, AddAttachmentResult addAttachmentResult)
     {
         // The status decides where the chain resumes. An upload failure uploads again and then
-        // updates the server state, while a state failure repeats only the PUT. Successful and
+        // updates the server state, while a state failure repeats only the PUT. Success and
         // FailedToAdd throw because there is nothing to resume, the latter
         // having no add response. Any other status value throws NotImplementedException.
         switch (addAttachmentResult.AddAttachmentStatus)

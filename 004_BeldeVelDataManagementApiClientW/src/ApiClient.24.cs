@@ -110,7 +110,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 			if (!response.IsSuccessStatusCode)
 			{
 				// Built with the status only, so it holds no response or ids. This is why the
-				// retry methods refuse the Failure status.
+				// retry methods refuse the FailedToAdd status.
 				return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 			}
 			
@@ -217,7 +217,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 				case eAddAttachmentStatus.Success:
 					throw new InvalidOperationException("Cannot retry a successful file attachment");
 				case eAddAttachmentStatus.FailedToAdd:
-					// A Failure result comes from a rejected prepare call and carries no upload
+					// A FailedToAdd result comes from a rejected prepare call and carries no upload
 					// URL, so the caller must start over with AddAttachmentToPlannedLap.
 					throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
 				case eAddAttachmentStatus.FailedToUpload:

@@ -25,7 +25,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
     {
         /// <summary>
         /// Registers a collection item attachment with a POST and passes the deserialized response
-        /// to the upload step. A rejected POST returns a bare Failed result with no upload details,
+        /// to the upload step. A rejected POST returns a bare FailedToAdd result with no upload details,
         /// and the retry method refuses to resume from that status.
         /// </summary>
         public async Task<AddCollectionItemAttachmentResult> AddAttachmentToIssueListWorkflowCollectionItem(string accountId, string issueListWorkflowId, string collectionName, string collectionItemId, ApiPrepareUploadModel model, string filePath)
@@ -79,7 +79,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             switch (addAttachmentResult.AddAttachmentStatus)
             {
-                // Success and Failed cannot be resumed: the first has nothing left to do and the
+                // Success and FailedToAdd cannot be resumed: the first has nothing left to do and the
                 // second never received upload details, so both throw.
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");

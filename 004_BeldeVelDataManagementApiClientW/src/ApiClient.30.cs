@@ -74,8 +74,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Success and FailedToAdd throw InvalidOperationException, and any other
-        /// unlisted status throws NotImplementedException, so only a result stopped at Started or
-        /// Uploaded can be passed in.
+        /// unlisted status throws NotImplementedException, so only a result stopped at FailedToUpload or
+        /// FailedToUpdateServerStatus can be passed in.
         /// </summary>
         public async Task<AddAttachmentResult> RetryAssemblyIterationAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {

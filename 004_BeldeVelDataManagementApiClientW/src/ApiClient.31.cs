@@ -67,8 +67,8 @@ public partial class ApiClient : IDisposable, IApiClient
 
 	/// <summary>
 	/// Uploads to the URL that the prepare call returned, then chains straight into the
-	/// server-state update. The result is therefore Completed, FailedToUpload or
-	/// FailedToUpdateServerStatus, never Failed.
+	/// server-state update. The result is therefore Success, FailedToUpload or
+	/// FailedToUpdateServerStatus, never FailedToAdd.
 	/// </summary>
 	private async Task<AddAttachmentResult> UploadSessionTypeAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string sessionTypeId, string filePath)
 	{
@@ -118,7 +118,7 @@ public partial class ApiClient : IDisposable, IApiClient
 	}
 
 	/// <summary>
-	/// Registers the attachment, then uploads and marks it. Failed is returned only when the
+	/// Registers the attachment, then uploads and marks it. FailedToAdd is returned only when the
 	/// registration POST itself fails. After that point every outcome can be resumed through
 	/// RetrySessionTypeAttachment.
 	/// </summary>
@@ -153,7 +153,7 @@ public partial class ApiClient : IDisposable, IApiClient
 		var addAttachmentResult = await this.AddAttachmentToSessionType(accountId, sessionTypeId, model, filePath);
 
 		// The retry delegate is valid only for FailedToUpload and FailedToUpdateServerStatus
-		// results, because RetrySessionTypeAttachment throws for Completed and Failed.
+		// results, because RetrySessionTypeAttachment throws for Success and FailedToAdd.
 		var result = await this.WaitForUpload<AddAttachmentResult>(addAttachmentResult, (async x => await this.RetrySessionTypeAttachment(accountId, x)));
 		return result;
 	}
@@ -199,8 +199,8 @@ public partial class ApiClient : IDisposable, IApiClient
 		switch (addAttachmentResult.AddAttachmentStatus)
 		{
 			case eAddAttachmentStatus.Success:
-				// Completed and Failed both throw, so a caller has to check the status before
-				// retrying. A Failed add can only be repeated by calling
+				// Success and FailedToAdd both throw, so a caller has to check the status before
+				// retrying. A FailedToAdd add can only be repeated by calling
 				// AddAttachmentToSessionType again.
 				throw new InvalidOperationException("Cannot retry a successful file attachment");
 

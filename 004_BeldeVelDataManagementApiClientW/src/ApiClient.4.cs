@@ -201,7 +201,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             // The status shows which stage stopped. FailedToUpload repeats the upload and
             // then the state update, and FailedToUpdateServerStatus repeats only the update.
-            // SUCCESS and FailedToAdd have nothing to resume, so they throw.
+            // Success and FailedToAdd have nothing to resume, so they throw.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
                 case eAddAttachmentStatus.Success:

@@ -361,7 +361,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Records on the server that the file transfer finished by updating the
-        /// ServerAttachedFileState parameter. On success it returns Completed. On failure it
+        /// ServerAttachedFileState parameter. On success it returns Success. On failure it
         /// returns FailedToUpdateServerStatus with the prepare response and iteration id but a null file path, so
         /// this update can be repeated without the file.
         /// </summary>

@@ -292,7 +292,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// Last step of an attachment upload: a single parameter update sets
         /// ServerAttachedFileState to "2". It uses the account id from the upload response, not the
-        /// caller's. Success maps to Completed. Failure returns
+        /// caller's. Success maps to Success. Failure returns
         /// FailedToUpdateServerStatus together with the upload response and manufacturer
         /// id, which is exactly what RetryCarManufacturerAttachment needs to call this method
         /// again.
@@ -473,7 +473,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// Resumes from the failed step using only the data stored in the result.
         /// FailedToUpload repeats the upload and then the state update;
-        /// FailedToUpdateServerStatus repeats only the state update. Completed and
+        /// FailedToUpdateServerStatus repeats only the state update. Success and
         /// FailedToAdd throw InvalidOperationException, because there is either nothing
         /// left to do or no upload response to resume from.
         /// </summary>

@@ -269,7 +269,7 @@ public partial class ApiClient
     /// <summary>
     /// Last stage of the add chain. It sends one parameter update setting ServerAttachedFileState
     /// to "2". The account id comes from the prepare response, not from the caller. On success the
-    /// result carries only the Added status. On failure it keeps the prepare response and assembly
+    /// result carries only the Success status. On failure it keeps the prepare response and assembly
     /// id, so RetryNamedAssemblyAttachment can resend just this update.
     /// </summary>
     private async Task<AddAttachmentResult> SetNamedAssemblyAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse,
@@ -554,7 +554,7 @@ public partial class ApiClient
     {
         switch (addAttachmentResult.AddAttachmentStatus)
         {
-            // Added has nothing left to do, and FailedToAdd has no prepare response to resume from,
+            // Success has nothing left to do, and FailedToAdd has no prepare response to resume from,
             // so both throw instead of sending anything.
             case eAddAttachmentStatus.Success: { throw new InvalidOperationException("Cannot retry a successful file attachment"); }
             case eAddAttachmentStatus.FailedToAdd: { throw new InvalidOperationException("Cannot retry a file attachment that failed to add"); }

@@ -306,7 +306,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
 
             // A failed registration yields no upload URL or attached file id, so the result
-            // carries only the Failed status, which the retry method refuses.
+            // carries only the FailedToAdd status, which the retry method refuses.
             if (!response.IsSuccessStatusCode)
                 return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
 
@@ -345,7 +345,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             var response = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
 
-            // A failed prepare returns only the Failed status, with no collection context or file
+            // A failed prepare returns only the FailedToAdd status, with no collection context or file
             // path stored.
             if (!response.IsSuccessStatusCode)
                 return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
@@ -369,7 +369,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             // Dispatches on the recorded status so only the failed step repeats.
             // FailedToUpload uploads again and then completes, while
-            // FailedToUpdateServerStatus only reissues the state PUT. Success and Failed throw
+            // FailedToUpdateServerStatus only reissues the state PUT. Success and FailedToAdd throw
             // InvalidOperationException, because either nothing is left to do or there is no
             // prepare response to resume from. Any other status throws NotImplementedException.
             switch (addAttachmentResult.AddAttachmentStatus)

@@ -352,7 +352,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 }
             });
 
-            // Success maps to a bare Successful result. Failure keeps the upload response and
+            // Success maps to a bare Success result. Failure keeps the upload response and
             // measurement id so a retry can redo just this step.
             if (updateServerStateResult)
             {
@@ -420,7 +420,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 return new AddAttachmentResult(eAddAttachmentStatus.FailedToUpload, apiAddAttachedFileResponse, tyreWearMeasurementId, filePath);
             }
 
-            // Whatever the server-state step returns, Successful or
+            // Whatever the server-state step returns, Success or
             // FailedToUpdateServerStatus, becomes this method's result.
             var updateServerStateResult = await SetTyreWearMeasurementAttachmentServerStateToCompleted(apiAddAttachedFileResponse, tyreWearMeasurementId);
 
@@ -498,7 +498,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
         /// <summary>
         /// Adds the attachment and passes the result to WaitForUpload with a retry delegate bound
-        /// to accountId. If that delegate is invoked on a Successful or FailedToAdd
+        /// to accountId. If that delegate is invoked on a Success or FailedToAdd
         /// result, the retry throws InvalidOperationException.
         /// </summary>
         public async Task<AddAttachmentResult> AddAttachmentToTyreWearMeasurementAndWaitForUpload(string accountId, string tyreWearMeasurementId, ApiPrepareUploadModel model, string filePath)

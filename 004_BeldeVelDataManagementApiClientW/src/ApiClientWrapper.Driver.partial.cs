@@ -446,7 +446,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         {
             // Dispatch follows the stored status. For example, an FailedToUpload result goes back
             // through UploadDriverAttachment, and on success that continues into the state update,
-            // so it can end as SUCCESS or FailedToUpdateServerStatus.
+            // so it can end as Success or FailedToUpdateServerStatus.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
                 case eAddAttachmentStatus.Success:

@@ -171,23 +171,23 @@ public class TelemetryConnectionStatusDisplay : ConnectionStatusDisplay
         // DisplayAttribute is returned.
         ErrorMessage = socketConnectionStatus.GetAttributeFromEnum<DisplayAttribute>()?.Name;
         eDMIConnectionStatus oldState = ConnectionStatus;
-        // Example: Reconnecting after StartupComplete changes Connected to Connecting, so the
-        // light turns yellow and Refresh runs; a second Reconnecting changes nothing.
+        // Example: Connecting after Connected changes the light from green to yellow and Refresh
+        // runs; a second Connecting changes nothing.
         switch (socketConnectionStatus)
         {
-            case eSocketConnectionStatus.StartupComplete:
+            case eSocketConnectionStatus.Connected:
                 ConnectionStatus = eDMIConnectionStatus.Connected;
                 break;
-            case eSocketConnectionStatus.Unknown:
-            case eSocketConnectionStatus.FailedToInit:
-            case eSocketConnectionStatus.Closed:
-            case eSocketConnectionStatus.FailedToConnect:
-            case eSocketConnectionStatus.FailedToReconnect:
+            case eSocketConnectionStatus.NotConnected:
+            case eSocketConnectionStatus.ConnectionFailedOnDataReceive:
+            case eSocketConnectionStatus.ConnectionFailedToInitiate:
+            case eSocketConnectionStatus.TimedOut:
+            case eSocketConnectionStatus.TimeOutRetryFailed:
+            case eSocketConnectionStatus.ErrorFromServer:
+            case eSocketConnectionStatus.ErrorFromServerRetryFailed:
                 ConnectionStatus = eDMIConnectionStatus.NotConnected;
                 break;
-            case eSocketConnectionStatus.Init:
             case eSocketConnectionStatus.Connecting:
-            case eSocketConnectionStatus.Reconnecting:
                 ConnectionStatus = eDMIConnectionStatus.Connecting;
                 break;
         }
@@ -221,19 +221,19 @@ public class DMConnectionStatusDisplay : ConnectionStatusDisplay
             ErrorMessage = socketConnectionStatus.GetAttributeFromEnum<DisplayAttribute>()?.Name;
             switch (socketConnectionStatus)
             {
-                case eSocketConnectionStatus.StartupComplete:
+                case eSocketConnectionStatus.Connected:
                     ConnectionStatus = eDMIConnectionStatus.Connected;
                     break;
-                case eSocketConnectionStatus.Unknown:
-                case eSocketConnectionStatus.FailedToInit:
-                case eSocketConnectionStatus.Closed:
-                case eSocketConnectionStatus.FailedToConnect:
-                case eSocketConnectionStatus.FailedToReconnect:
+                case eSocketConnectionStatus.NotConnected:
+                case eSocketConnectionStatus.ConnectionFailedOnDataReceive:
+                case eSocketConnectionStatus.ConnectionFailedToInitiate:
+                case eSocketConnectionStatus.TimedOut:
+                case eSocketConnectionStatus.TimeOutRetryFailed:
+                case eSocketConnectionStatus.ErrorFromServer:
+                case eSocketConnectionStatus.ErrorFromServerRetryFailed:
                     ConnectionStatus = eDMIConnectionStatus.NotConnected;
                     break;
-                case eSocketConnectionStatus.Init:
                 case eSocketConnectionStatus.Connecting:
-                case eSocketConnectionStatus.Reconnecting:
                     ConnectionStatus = eDMIConnectionStatus.Connecting;
                     break;
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
+using BeldeVel.Core.Helpers;
 using BeldeVel.Core.NETStandard.Extensions;
 using BeldeVel.Core.NETStandard.Helpers;
 using BeldeVel.Core.NETStandard.Logging;

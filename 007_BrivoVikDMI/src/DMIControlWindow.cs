@@ -253,7 +253,7 @@ namespace BrivoVik.DMI
             _telemetryCarStateManager = aTelemetryCarStateManager;
 
 
-            csd_Telemetry.UpdateStatusDisplay(eSocketConnectionStatus.Disconnected);
+            csd_Telemetry.UpdateStatusDisplay(eSocketConnectionStatus.NotConnected);
 
             _telemetryCarStateManager.TelemetryConnectionStatusChanged += _telemetryCarStateManager_TelemetryConnectionStatusChanged;
             _telemetryCarStateManager.CarTelemetryRowUpdated += _telemetryCarStateManager_CarTelemetryRowUpdated;

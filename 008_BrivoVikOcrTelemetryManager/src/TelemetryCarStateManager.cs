@@ -67,13 +67,14 @@ namespace BrivoVik.OcrTelemetryManager
             TelemetryConnectionStatusChanged?.Invoke(this, e);
         }
 
-        private void _telemetrySocket_HandleDataReceived(object sender, string e)
+        private void _telemetrySocket_HandleDataReceived(object sender, ReadOnlyMemory<byte> data)
         {
+            string e = Encoding.UTF8.GetString(data.ToArray());
             string[] lines = e.Split(new[] { "\r\n" }, StringSplitOptions.None);
             foreach (var line in lines)
             {
                 JObject message = JObject.Parse(line);
-                if (JsonHelpers.MessageHasRequiredFields(message, "Cars"))
+                if (JsonHelpers.MessageHasRequiredFields(message, new[] { "Cars" }))
                 {
                     JObject cars = (JObject)message["Cars"];
                     foreach (var car in cars.Properties())
@@ -83,7 +84,7 @@ namespace BrivoVik.OcrTelemetryManager
                             string carId = car.Name;
                             ICarTelemetryRow row = GetRow(carId);
                             JObject carData = (JObject)car.Value;
-                            if (JsonHelpers.MessageHasRequiredFields(carData, "Channels"))
+                            if (JsonHelpers.MessageHasRequiredFields(carData, new[] { "Channels" }))
                             {
                                 JObject channels = (JObject)carData["Channels"];
                                 Dictionary<string, string> newChannelData = new Dictionary<string, string>();

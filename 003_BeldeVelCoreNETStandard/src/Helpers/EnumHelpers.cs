@@ -7,7 +7,7 @@ namespace BeldeVel.Core.NETStandard.Helpers;
 
 public static class EnumHelpers
 {
-    public static TAttribute GetAttributeFromEnum<TAttribute>(Enum value) where TAttribute : Attribute
+    public static TAttribute GetAttributeFromEnum<TAttribute>(this Enum value) where TAttribute : Attribute
     {
         var enumType = value.GetType();
 

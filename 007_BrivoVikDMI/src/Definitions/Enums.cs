@@ -1,0 +1,17 @@
+/*
+ * The timing program's enums that the DMI control names.
+ */
+namespace BrivoVik.Core.Definitions.Enums;
+
+public enum eTrackStatus
+{
+    Green
+}
+
+public enum eSoftwareStatus
+{
+}
+
+public enum eCarStatus
+{
+}

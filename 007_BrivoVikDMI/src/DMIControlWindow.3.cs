@@ -578,6 +578,12 @@ private async void btn_LoadEventCarData_Click(object sender, EventArgs e)
             components.Dispose();
         }
 
+        if (disposing)
+        {
+            Properties.Settings.Default.PropertyChanged -= Default_PropertyChanged;
+            CloseDmiServerCommunication();
+        }
+
         base.Dispose(disposing);
     }
 }

@@ -267,9 +267,12 @@ public partial class DMIControlWindow
         };
     }
 
+    /// <summary>Both lists need a selected car, which the grid has only once it shows its rows.</summary>
     private void Dgv_CarCorrelation_SelectionChanged(object sender, EventArgs e)
     {
         RefreshDriverCorrelationList();
+        if (_sessionNameCorrelationList.Count == 0)
+            RefreshSessionNameCorrelationList();
     }
 
     private void Dgv_DataError(object sender, DataGridViewDataErrorEventArgs e)

@@ -14,3 +14,5 @@ namespace BeldeVel.DataManagement.ApiClientWrapper.DifferenceDetails { }
 namespace BeldeVel.DataManagement.Client.Config { }
 namespace BeldeVel.DataManagement.Client.Authentication.Interfaces { }
 namespace BeldeVel.DataManagement.Client.Authentication.Enums { }
+namespace BeldeVel.DataManagement.Client.Authentication.Controllers { }
+namespace BeldeVel.DataManagement.Client.Authentication.Models { }

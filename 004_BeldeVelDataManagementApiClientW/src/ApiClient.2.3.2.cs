@@ -175,5 +175,42 @@ public partial class ApiClient
         return response.IsSuccessStatusCode;
     }
 
+    /// <remarks>Because the tyre set attachment record is the first thing saved to the DB (and then S3/azure), we have a chance to
+    /// make the attached file state from Pending to Completed if the upload succeeds.</remarks>
+    private async Task<AddAttachmentResult> SetTyreSetPressureAdjustmentAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string tyreSetPressureAdjustmentId)
+    {
+        // Then we send the file state update 
+        var updateServerStateResult = await UpdateTyreSetPressureAdjustmentAttachment(apiAddAttachedFileResponse.AccountId, tyreSetPressureAdjustmentId, apiAddAttachedFileResponse.AttachedFileId, new UpdateModel()
+        {
+            ParameterUpdates = new List<ParameterUpdateModel>()
+            {
+                new ParameterUpdateModel(nameof(ApiPrepareUploadModel.ServerAttachedFileState), "2")
+            }
+        });
+
+        if (!updateServerStateResult)
+        {
+            return new AddAttachmentResult(eAddAttachmentStatus.AwsUploadSuccessApiUpdateStateFailure, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, null);
+        }
+
+        return new AddAttachmentResult(eAddAttachmentStatus.Success);
+    }
+
+    private async Task<AddAttachmentResult> UploadTyreSetPressureAdjustmentAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string tyreSetPressureAdjustmentId, string filePath)
+    {
+        // finally we have to actually upload the zip file to s3 (or azure) and return the result
+        var headers = new List<KeyValuePair<string, string>>()
+        {
+            new KeyValuePair<string, string>("x-amz-tagging", "AccountId=" + apiAddAttachedFileResponse.AccountId + "&UserId=" + apiAddAttachedFileResponse.UserId),
+            new KeyValuePair<string, string>("User-Agent", $"CALLEDEXApiClientWrapper {System.Reflection.Assembly.GetExecutingAssembly().GetName().Version} {apiAddAttachedFileResponse.UserId}")
+        };
+        var uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
+        if (!uploadResult)
+        {
+            return new AddAttachmentResult(eAddAttachmentStatus.AwsUploadFailure, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, filePath);
+        }
+
+        return await SetTyreSetPressureAdjustmentAttachmentServerStateToCompleted(apiAddAttachedFileResponse, tyreSetPressureAdjustmentId);
+    }
     #endregion Attachments
 }

@@ -36,8 +36,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// Add a file to TyreSet. Uses a 3 part create, upload, update. The file is compressed using a streaming LZ4 compression. 
         /// If the 3rd step (update) of the add fails, the update into the service has to be done by the consuming application that can be called via the RetryTyreSetAttachment method.
         /// The returned <see cref="AddAttachmentResult"/> has the status field that can be used to determine what to do 
-        /// as a result of this operaion. If status is not <see cref="eAddAttachmentStatus.Failed"/> then the retry method can be used to 
-        /// attempt to retry from where the process failed. If status is <see cref="eAddAttachmentStatus.Failed"/> no retry is possible
+        /// as a result of this operaion. If status is not <see cref="eAddAttachmentStatus.FailedToAdd"/> then the retry method can be used to 
+        /// attempt to retry from where the process failed. If status is <see cref="eAddAttachmentStatus.FailedToAdd"/> no retry is possible
         /// using the retry method. Uses Streaming LZ4 compression. 
         /// </summary>
         public async Task<AddAttachmentResult> AddAttachmentToTyreSet(string accountId, string tyreSetId, ApiPrepareUploadModel model, string filePath)
@@ -62,12 +62,12 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // the state update depend on.
             HttpResponseMessage result = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
 
-            // A failed prepare yields Failed with no response data attached, which is why both
+            // A failed prepare yields FailedToAdd with no response data attached, which is why both
             // retry methods throw for that status: there is no URL or attached file id to resume
             // from, and the caller must start a fresh add.
             if (!result.IsSuccessStatusCode)
             {
-                return new AddAttachmentResult(eAddAttachmentStatus.Failed);
+                return new AddAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await result.Content.ReadAsStringAsync();
@@ -84,7 +84,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// Add a file to TyreSet and wait for upload to complete. Uses a 3 part create, upload, update. The file is compressed using a streaming LZ4 compression.
         /// If the 3rd step (update) of the add fails, the partial result will be retried until it succeeds.
-        /// The returned <see cref="AddAttachmentResult"/> will be <see cref="eAddAttachmentStatus.Success"/> or <see cref="eAddAttachmentStatus.Failed"/>.
+        /// The returned <see cref="AddAttachmentResult"/> will be <see cref="eAddAttachmentStatus.Success"/> or <see cref="eAddAttachmentStatus.FailedToAdd"/>.
         /// Uses Streaming LZ4 compression. Only use this if you don't require retry messaging from the api, otherwise use the
         /// regular call and the retry call.
         /// </summary>
@@ -95,8 +95,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             AddAttachmentResult addAttachmentResult = await AddAttachmentToTyreSet(accountId, tyreSetId, model, filePath);
 
             // The lambda binds accountId so that WaitForUpload only has to supply the current
-            // result x. RetryTyreSetAttachment throws for Success and Failed, so the delegate only
-            // suits results in the Waiting or PartiallyComplete states.
+            // result x. RetryTyreSetAttachment throws for Success and FailedToAdd, so the delegate only
+            // suits results in the FailedToUpload or FailedToUpdateServerStatus states.
             return await WaitForUpload(addAttachmentResult, x => RetryTyreSetAttachment(accountId, x));
         }
 
@@ -104,8 +104,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// Add a file to TyreSet collection item. Uses a 3 part create, upload, update. The file is compressed using a streaming LZ4 compression.
         /// If the 3rd step (update) of the add fails, the update into the service has to be done by the consuming application that can be called via the RetryTyreSetCollectionItemAttachment method.
         /// The returned <see cref="AddCollectionItemAttachmentResult"/> has the status field that can be used to determine what to do 
-        /// as a result of this operaion. If status is not <see cref="eAddAttachmentStatus.Failed"/> then the retry method can be used to 
-        /// attempt to retry from where the process failed. If status is <see cref="eAddAttachmentStatus.Failed"/> no retry is possible
+        /// as a result of this operaion. If status is not <see cref="eAddAttachmentStatus.FailedToAdd"/> then the retry method can be used to 
+        /// attempt to retry from where the process failed. If status is <see cref="eAddAttachmentStatus.FailedToAdd"/> no retry is possible
         /// using the retry method. Uses Streaming LZ4 compression.
         /// </summary>
         public async Task<AddCollectionItemAttachmentResult> AddAttachmentToTyreSetCollectionItem(string accountId, string tyreSetId, string collectionName, string collectionItemId,
@@ -126,11 +126,11 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             HttpResponseMessage result = await SendRequestWithJsonContent(accountId, HttpMethod.Post, url, model);
 
-            // The Failed result carries no collection name, item id or response, so nothing can be
+            // The FailedToAdd result carries no collection name, item id or response, so nothing can be
             // retried from it.
             if (!result.IsSuccessStatusCode)
             {
-                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Failed);
+                return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.FailedToAdd);
             }
 
             string responseString = await result.Content.ReadAsStringAsync();
@@ -147,7 +147,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <summary>
         /// Add a file to TyreSet collection item and wait for upload to complete. Uses a 3 part create, upload, update. The file is compressed using a streaming LZ4 compression.
         /// If the 3rd step (update) of the add fails, the partial result will be retried until it succeeds.
-        /// The returned <see cref="AddAttachmentResult"/> will be <see cref="eAddAttachmentStatus.Success"/> or <see cref="eAddAttachmentStatus.Failed"/>.
+        /// The returned <see cref="AddAttachmentResult"/> will be <see cref="eAddAttachmentStatus.Success"/> or <see cref="eAddAttachmentStatus.FailedToAdd"/>.
         /// Uses Streaming LZ4 compression. Only use this if you don't require retry messaging from the api, otherwise use the
         /// regular call and the retry call.
         /// </summary>
@@ -169,30 +169,30 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <returns>
         /// Returns the <see cref="AddAttachmentResult"/> which indicates if the AddAttached
         /// file operation succeeded, failed, or otherwize. If failed then the status field will be 
-        /// <see cref="eAddAttachmentStatus.Failed"/>, <see cref="eAddAttachmentStatus.Success"/> indictes a success.
+        /// <see cref="eAddAttachmentStatus.FailedToAdd"/>, <see cref="eAddAttachmentStatus.Success"/> indictes a success.
         /// Any other return value indicates this method should be retried. 
         /// Uses Streaming LZ4 compression.
         /// </returns>
         public async Task<AddAttachmentResult> RetryTyreSetAttachment(string accountId, AddAttachmentResult addAttachmentResult)
         {
-            // Dispatches on how far the add got. Success and Failed throw because there is nothing
-            // to resume. Waiting means the upload itself did not finish, so the file is sent again
-            // from the stored path. PartiallyComplete means the upload finished and only the state
+            // Dispatches on how far the add got. Success and FailedToAdd throw because there is nothing
+            // to resume. FailedToUpload means the upload itself did not finish, so the file is sent again
+            // from the stored path. FailedToUpdateServerStatus means the upload finished and only the state
             // update remains.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.Failed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.Waiting:
+                case eAddAttachmentStatus.FailedToUpload:
                     // EntityId holds the tyre set id. The stored response supplies the original
                     // upload URL and attached file id, so no new prepare call is made and no
                     // second attached file record is requested.
                     return await UploadTyreSetAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.PartiallyComplete:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 // Any status not matched above falls through to the same path as
-                // PartiallyComplete, including an undefined value cast from an integer, and only
+                // FailedToUpdateServerStatus, including an undefined value cast from an integer, and only
                 // repeats the state update.
                 default:
                     return await SetTyreSetAttachmentServerStateToCompleted(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId);
@@ -205,23 +205,23 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
         /// <returns>
         /// Returns the <see cref="AddAttachmentResult"/> which indicates if the AddAttached
         /// file operation succeeded, failed, or otherwize. If failed then the status field will be 
-        /// <see cref="eAddAttachmentStatus.Failed"/>, <see cref="eAddAttachmentStatus.Success"/> indictes a success.
+        /// <see cref="eAddAttachmentStatus.FailedToAdd"/>, <see cref="eAddAttachmentStatus.Success"/> indictes a success.
         /// Any other return value indicates this method should be retried.
         /// Uses Streaming LZ4 compression.
         /// </returns>
         public async Task<AddCollectionItemAttachmentResult> RetryTyreSetCollectionItemAttachment(string accountId, AddCollectionItemAttachmentResult addAttachmentResult)
         {
-            // Same dispatch as the tyre set retry. A Waiting result must still hold the collection
+            // Same dispatch as the tyre set retry. A FailedToUpload result must still hold the collection
             // name, item id and file path captured when the upload first failed.
             switch (addAttachmentResult.AddAttachmentStatus)
             {
                 case eAddAttachmentStatus.Success:
                     throw new InvalidOperationException("Cannot retry a successful file attachment");
-                case eAddAttachmentStatus.Failed:
+                case eAddAttachmentStatus.FailedToAdd:
                     throw new InvalidOperationException("Cannot retry a file attachment that failed to add");
-                case eAddAttachmentStatus.Waiting:
+                case eAddAttachmentStatus.FailedToUpload:
                     return await UploadTyreSetCollectionItemAttachment(addAttachmentResult.ApiAddAttachedFileResponse, addAttachmentResult.EntityId, addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId, addAttachmentResult.FilePath);
-                case eAddAttachmentStatus.PartiallyComplete:
+                case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 default:
                     // Only the state update is repeated, addressed by the stored tyre set id,
                     // collection name and item id.
@@ -594,104 +594,6 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             return result.IsSuccessStatusCode;
         }
 
-        /// <summary>
-        /// Third step of an adjustment attachment add. The account id comes from the prepare
-        /// response rather than from a caller argument, so it always matches the account the upload
-        /// was prepared under.
-        /// </summary>
-        private async Task<AddAttachmentResult> SetTyreSetPressureAdjustmentAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string tyreSetPressureAdjustmentId)
-        {
-            bool updateServerStateResult = await UpdateTyreSetPressureAdjustmentAttachment(apiAddAttachedFileResponse.AccountId, tyreSetPressureAdjustmentId,
-                apiAddAttachedFileResponse.AttachedFileId, new UpdateModel
-                {
-                    ParameterUpdates = new List<ParameterUpdateModel>
-                    {
-                        new ParameterUpdateModel("ServerAttachedFileState", "2")
-                    }
-                });
-
-            // On failure the result keeps the response and the adjustment id but has a null file
-            // path, because the file is already uploaded and a retry only needs to repeat this
-            // update.
-            if (updateServerStateResult) return new AddAttachmentResult(eAddAttachmentStatus.Success);
-
-            return new AddAttachmentResult(eAddAttachmentStatus.PartiallyComplete, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, null);
-        }
-
-        private async Task<AddCollectionItemAttachmentResult> SetTyreSetPressureAdjustmentCollectionItemAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string tyreSetPressureAdjustmentId, string collectionName, string collectionItemId)
-        {
-            // Collection item version of the completion step. The item is addressed by the
-            // adjustment id, collection name and item id, with the account and attached file ids
-            // taken from the prepare response.
-            bool updateServerStateResult = await UpdateTyreSetPressureAdjustmentCollectionItemAttachment(apiAddAttachedFileResponse.AccountId,
-                tyreSetPressureAdjustmentId, collectionName, collectionItemId, apiAddAttachedFileResponse.AttachedFileId, new UpdateModel
-                {
-                    ParameterUpdates = new List<ParameterUpdateModel>
-                    {
-                        new ParameterUpdateModel("ServerAttachedFileState", "2")
-                    }
-                });
-
-            if (updateServerStateResult) return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
-
-            // The collection name and item id are kept so that a repeat of this update can reach
-            // the same item; the file path is null because no upload remains.
-            return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.PartiallyComplete, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, collectionName, collectionItemId, null);
-        }
-
-        /// <summary>
-        /// Second step: uploads the local file to the URL from the prepare response. Two headers go
-        /// with it. A tagging header carries the account and user ids as
-        /// AccountId=...&amp;UserId=..., and a User-Agent joins a fixed client token, this
-        /// assembly's version and the user id.
-        /// </summary>
-        private async Task<AddAttachmentResult> UploadTyreSetPressureAdjustmentAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string tyreSetPressureAdjustmentId, string filePath)
-        {
-            List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>()
-            {
-                new KeyValuePair<string, string>("x-amz-tagging", "AccountId=" + apiAddAttachedFileResponse.AccountId + "&UserId=" + apiAddAttachedFileResponse.UserId),
-                new KeyValuePair<string, string>("User-Agent", $"CALLEDEXApiClientWrapper {Assembly.GetExecutingAssembly().GetName().Version} {apiAddAttachedFileResponse.UserId}")
-            };
-
-            // The upload helper reports its outcome as a bool, so a failed upload is turned into a
-            // status here and not raised as an exception by this method.
-            bool uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
-
-            // A failed upload returns Waiting with the file path kept, so a later attempt can read
-            // the file again from the same path. The file must still exist there at that time.
-            if (!uploadResult) return new AddAttachmentResult(eAddAttachmentStatus.Waiting, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, filePath);
-
-            // Once we get here, we've confirmed the upload is complete.
-            // At this point, we'll try to actually update the ServerAttachedFileState column of our newly
-            // created AttachedFile.
-            return await SetTyreSetPressureAdjustmentAttachmentServerStateToCompleted(apiAddAttachedFileResponse, tyreSetPressureAdjustmentId);
-        }
-
-        /// <summary>
-        /// Builds the same two upload headers as the adjustment-level upload; only the identifiers
-        /// stored in the result differ.
-        /// </summary>
-        private async Task<AddCollectionItemAttachmentResult> UploadTyreSetPressureAdjustmentCollectionItemAttachment(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string tyreSetPressureAdjustmentId,
-            string collectionName, string collectionItemId, string filePath)
-        {
-            List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>()
-            {
-                new KeyValuePair<string, string>("x-amz-tagging", "AccountId=" + apiAddAttachedFileResponse.AccountId + "&UserId=" + apiAddAttachedFileResponse.UserId),
-                new KeyValuePair<string, string>("User-Agent", $"CALLEDEXApiClientWrapper {Assembly.GetExecutingAssembly().GetName().Version} {apiAddAttachedFileResponse.UserId}")
-            };
-
-            bool uploadResult = await NetworkFunctions.UploadFileWithProgressAndCompressionAsync(apiAddAttachedFileResponse.Url, filePath, headers);
-
-            // Waiting keeps everything a later attempt needs to upload the file again and then
-            // complete it: the response, the adjustment id, the collection name, the item id and
-            // the file path.
-            if (!uploadResult) return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Waiting, apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, collectionName, collectionItemId, filePath);
-
-            // Once we get here, we've confirmed the upload is complete.
-            // At this point, we'll try to actually update the ServerAttachedFileState column of our newly
-            // created AttachedFile.
-            return await SetTyreSetPressureAdjustmentCollectionItemAttachmentServerStateToCompleted(apiAddAttachedFileResponse, tyreSetPressureAdjustmentId, collectionName, collectionItemId);
-        }
         #endregion
     }
 }

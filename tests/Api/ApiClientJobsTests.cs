@@ -248,11 +248,12 @@ public class ApiClientJobsTests(DmRestServerFixture server) : IClassFixture<DmRe
         Assert.Equal(disc.Id, Assert.Single(await List("BrakeDiscs?eventId=event-1&carId=car-1")).Id);
         var move = new AssociationUpdateModel { EventCarAssociationsToRemove = [new() { EventId = "event-1", CarId = "car-1" }], CarAssociationsToAdd = [new() { CarId = "car-2" }] };
         Assert.True(await _api.UpdateBrakeDisc(_acct, disc.Id, move));
-        Assert.Empty(await List("BrakeDiscs?carId=car-1"));
-        Assert.Equal(disc.Id, Assert.Single(await List("BrakeDiscs?carId=car-2")).Id);
-        var pad = await Post("BrakePads", new AssociationCreateModel { ParameterUpdates = Updates(["Name", "Pad 1"]), CarAssociationsToAdd = [new() { CarId = "car-1" }] });
         var byCar = new AssociatedModelSeachObject { AssociatedModelSearchMode = eAssociatedModelSearchMode.Car, AccountId = _acct, CarId = "car-1" };
+        Assert.Empty(Ok(await _api.SearchForBrakeDiscs(_acct, byCar, null)));
+        var pad = await Post("BrakePads", new AssociationCreateModel { ParameterUpdates = Updates(["Name", "Pad 1"]), CarAssociationsToAdd = [new() { CarId = "car-1" }] });
         Assert.Equal(pad, Assert.Single(Ok(await _api.SearchForBrakePads(_acct, byCar, null))).Id);
+        byCar.CarId = "car-2";
+        Assert.Equal(disc.Id, Assert.Single(Ok(await _api.SearchForBrakeDiscs(_acct, byCar, null))).Id);
         var brakeSet = Ok(await _api.AddBrakeSet(_acct, default, new AssociationCreateModel { ParameterUpdates = Updates(["Name", "Set A"]) }));
         Assert.True(await _api.DeleteBrakeSet(_acct, brakeSet.Id));
         Assert.False(await _api.DeleteBrakeSet(_acct, brakeSet.Id));
@@ -263,7 +264,14 @@ public class ApiClientJobsTests(DmRestServerFixture server) : IClassFixture<DmRe
     {
         var category = Ok(await _api.AddPartCategory(_acct, Create("Suspension")));
         Assert.Equal(category.Id, Assert.Single(Ok(await _api.GetAllPartCategories(_acct, null))).Id);
-        var part = await Post($"Parts?partCategoryId={category.Id}", Create("Wishbone"));
+        var part = Ok(await _api.AddPart(_acct, category.Id, Create("Wishbone"))).Id;
+        var upright = Ok(await _api.AddPart(_acct, category.Id, Create("Upright"))).Id;
+        Assert.True(await _api.UpdatePart(_acct, upright, Update("Material", "Ti")));
+        Assert.True(await _api.UpdateOrderOfParts(_acct, category.Id, new UpdateItemOrderModel { Ids = [upright, part] }));
+        var parts = await List($"Parts?partCategoryId={category.Id}");
+        Assert.Equal(new (string, string)[] { ("Upright", "Ti"), ("Wishbone", null) }, parts.Select(p => (P(p, "Name"), P(p, "Material"))));
+        Assert.True(await _api.DeletePart(_acct, upright));
+        Assert.Equal(part, Assert.Single(await List($"Parts?partCategoryId={category.Id}")).Id);
         var first = Ok(await _api.AddPartItem(_acct, part, Create("WB-001")));
         var second = Ok(await _api.AddPartItem(_acct, part, Create("WB-002")));
         Assert.True(await _api.UpdateOrderOfPartItems(_acct, part, new UpdateItemOrderModel { Ids = [second.Id, first.Id] }));
@@ -417,6 +425,26 @@ public class ApiClientJobsTests(DmRestServerFixture server) : IClassFixture<DmRe
         var onItem = await _api.AddAttachmentToCarModelCollectionItem(_acct, model.Id, "Revisions", item, new ApiPrepareUploadModel { CustomPropertyAttachedFileName = "Scans" }, file);
         Assert.Equal(eAddAttachmentStatus.Success, onItem.AddAttachmentStatus);
         Assert.Equal("2", Assert.Single(Ok(await _api.GetCarModelCollectionItemAttachmentsByName(_acct, model.Id, "Revisions", item, "Scans"))).ServerAttachedFileState);
+    }
+
+    [Fact]
+    public async Task TyreSetAttachmentsAreAddedAndWaitedFor()
+    {
+        var set = Ok(await _api.AddTyreSet(_acct, "event-1", "car-1", Create("Set 1")));
+        var file = TempFile("tread depths " + new string('d', 1000));
+        var added = await _api.AddAttachmentToTyreSetAndWaitForUpload(_acct, set.Id, new ApiPrepareUploadModel { CustomPropertyAttachedFileName = "Photos" }, file);
+        Assert.Equal(eAddAttachmentStatus.Success, added.AddAttachmentStatus);
+        var attachment = Assert.Single(Ok(await _api.GetTyreSetAttachmentsByName(_acct, set.Id, "Photos")));
+        Assert.Equal((Path.GetFileName(file), "2"), (attachment.FileName, attachment.ServerAttachedFileState));
+
+        Assert.True(await _api.AddTyreSetCollectionItem(_acct, set.Id, "Wheels", Create("FL")));
+        var item = Assert.Single(Assert.Single(Ok(await _api.GetAllTyreSetsForEventCar(_acct, "event-1", "car-1", null))).Collections["Wheels"]).Id;
+        var onItem = await _api.AddAttachmentToTyreSetCollectionItemAndWaitForUpload(_acct, set.Id, "Wheels", item, new ApiPrepareUploadModel { CustomPropertyAttachedFileName = "Scans" }, file);
+        Assert.Equal(eAddAttachmentStatus.Success, onItem.AddAttachmentStatus);
+        var stored = Assert.Single(Assert.Single(Assert.Single(Ok(await _api.GetAllTyreSetsForEventCar(_acct, "event-1", "car-1", null))).Collections["Wheels"]).AttachedFiles);
+        Assert.Equal("2", Assert.Single(Ok(await _api.GetTyreSetCollectionItemAttachmentsById(_acct, set.Id, "Wheels", item, [stored.Id]))).ServerAttachedFileState);
+        Assert.True(await _api.DeleteTyreSetCollectionItemAttachment(_acct, set.Id, "Wheels", item, stored.Id));
+        Assert.Empty(Ok(await _api.GetTyreSetCollectionItemAttachmentsById(_acct, set.Id, "Wheels", item, [stored.Id])));
     }
 
     [Fact]

@@ -223,4 +223,54 @@ public class SocketTests
             SynchronizationContext.SetSynchronizationContext(previous);
         }
     }
+
+    [Fact]
+    public async Task ServerQueueReleasesWholeMessagesPerClientInOrderOnItsTimer()
+    {
+        var port = FreePort();
+        using var server = StartServer(port, null);
+        var queue = new AsyncSocketServerQueue(100, server, "\n");
+        var ticks = new ConcurrentQueue<AsyncQueueTimerTickEventArgs>();
+        queue.AsyncQueueTimerTick += (_, e) => ticks.Enqueue(e);
+        using var client = new TcpClient("127.0.0.1", port);
+        var stream = client.GetStream();
+        stream.Write(Encoding.UTF8.GetBytes("a\nb\nc"), 0, 5);
+        await Until(() => ticks.Count == 2);
+        stream.Write(Encoding.UTF8.GetBytes("d\n"), 0, 2);
+        await Until(() => ticks.Count == 3);
+        Assert.Equal(new[] { "a", "b", "cd" }, ticks.Select(t => t.Data));
+        Assert.Single(ticks.Select(t => t.ClientId).Distinct());
+    }
+
+    [Fact]
+    public async Task ThrottledSenderDelaysTheSendThatFillsTheBatchWindow()
+    {
+        var sender = new ThrottledSender(new ServerSocketOptions { MaxBatchSizeInBytes = 10, SendTimerInterval = 400 });
+        var stream = new MemoryStream();
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        await sender.SendThrottledAsync(stream, new byte[6], CancellationToken.None);
+        var first = watch.ElapsedMilliseconds;
+        await sender.SendThrottledAsync(stream, new byte[6], CancellationToken.None);
+        Assert.True(first < 200, $"first send took {first} ms");
+        Assert.True(watch.ElapsedMilliseconds >= 350, $"second send took {watch.ElapsedMilliseconds} ms");
+        Assert.Equal(12, stream.Length);
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => sender.SendThrottledAsync(stream, new byte[1], new CancellationToken(true)));
+    }
+
+    [Fact]
+    public async Task BackoffThrottlerDelaysEachClientPastItsFreeRequestsUpToTheCeiling()
+    {
+        var throttler = new BeldeVel.Core.NETStandard.Helpers.BackoffThrottler(2, TimeSpan.FromSeconds(30), TimeSpan.FromMilliseconds(200), TimeSpan.FromMilliseconds(300), TimeSpan.FromMinutes(1));
+        async Task<long> Time(string client)
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            await throttler.ExecuteAsync(client, () => Task.CompletedTask);
+            return watch.ElapsedMilliseconds;
+        }
+        Assert.True(await Time("a") < 150 && await Time("a") < 150);
+        Assert.InRange(await Time("a"), 180, 290);
+        Assert.InRange(await Time("a"), 280, 600);
+        Assert.True(await Time("b") < 150);
+        await Assert.ThrowsAsync<ArgumentException>(() => throttler.ExecuteAsync(" ", () => Task.CompletedTask));
+    }
 }

@@ -1,0 +1,100 @@
+using System.Net;
+using BeldeVel.Core.NETFramework.Helpers;
+using BeldeVel.Core.NETStandard.FileSyncing;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace BeldeVel.Tests.Core;
+
+public class FileSyncTests
+{
+    /// <summary>
+    /// A remote tree (a.txt, sub/b.txt) with its dirInfo.json manifest, built with Md5FileSync.
+    /// </summary>
+    internal static string MakeRemote(string root)
+    {
+        Directory.CreateDirectory(Path.Combine(root, "sub"));
+        File.WriteAllText(Path.Combine(root, "a.txt"), "alpha");
+        File.WriteAllText(Path.Combine(root, "sub", "b.txt"), "beta");
+        var manifest = new MD5Directory { DirectoryName = "repo" };
+        Md5FileSync.Addfile(manifest, new string[0], "a.txt", Md5FileSync.GetMd5HashOfFile(Path.Combine(root, "a.txt")));
+        Md5FileSync.Addfile(manifest, new[] { "sub" }, "b.txt", Md5FileSync.GetMd5HashOfFile(Path.Combine(root, "sub", "b.txt")));
+        Assert.Equal(2, manifest.GetFileCount());
+        Assert.Equal(MD5Helpers.GetFileMD5CheckSum(Path.Combine(root, "a.txt")), manifest.ChildFiles.Single().FileMD5);
+        var json = JsonConvert.SerializeObject(manifest);
+        File.WriteAllText(Path.Combine(root, "dirInfo.json"), json);
+        return json;
+    }
+
+    internal static string TempDir()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "p003sync" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    [Fact]
+    public async Task HttpFileSyncFetchesOnlyMissingOrChangedFilesAndDeletesUntrackedOnes()
+    {
+        var remote = TempDir();
+        var local = TempDir();
+        MakeRemote(remote);
+        var port = SocketTests.FreePort();
+        var listener = new HttpListener();
+        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        listener.Start();
+        var requests = new List<string>();
+        var serving = Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = await listener.GetContextAsync(); } catch { return; }
+                var path = Path.Combine(remote, Uri.UnescapeDataString(context.Request.Url.AbsolutePath).Substring("/repo/".Length));
+                lock (requests) requests.Add(context.Request.Url.AbsolutePath);
+                if (File.Exists(path))
+                {
+                    var bytes = File.ReadAllBytes(path);
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                }
+                else context.Response.StatusCode = 404;
+                context.Response.Close();
+            }
+        });
+        try
+        {
+            Directory.CreateDirectory(Path.Combine(local, "sub"));
+            Directory.CreateDirectory(Path.Combine(local, "old"));
+            File.WriteAllText(Path.Combine(local, "a.txt"), "changed");
+            File.WriteAllText(Path.Combine(local, "sub", "b.txt"), "beta");
+            File.WriteAllText(Path.Combine(local, "stale.txt"), "x");
+            var sync = new HttpFileSync($"http://127.0.0.1:{port}/repo/", local);
+
+            var result = await sync.SyncAllFolders();
+            Assert.True(result.Success);
+            Assert.Equal(1, result.NumberOfFilesDownloaded);
+            Assert.Equal("alpha", File.ReadAllText(Path.Combine(local, "a.txt")));
+            Assert.False(File.Exists(Path.Combine(local, "stale.txt")));
+            Assert.False(Directory.Exists(Path.Combine(local, "old")));
+            lock (requests) Assert.DoesNotContain("/repo/sub/b.txt", requests);
+
+            Assert.Equal(0, (await sync.SyncAllFolders()).NumberOfFilesDownloaded);
+
+            File.Delete(Path.Combine(local, "sub", "b.txt"));
+            File.WriteAllText(Path.Combine(local, "a.txt"), "changed again");
+            Assert.True(await sync.SyncFile("b.txt"));
+            Assert.Equal("beta", File.ReadAllText(Path.Combine(local, "sub", "b.txt")));
+            Assert.Equal("changed again", File.ReadAllText(Path.Combine(local, "a.txt")));
+
+            var missing = await new HttpFileSync($"http://127.0.0.1:{port}/nothing", local).SyncAllFolders();
+            Assert.False(missing.Success);
+            Assert.Equal(0, missing.NumberOfFilesDownloaded);
+        }
+        finally
+        {
+            listener.Stop();
+            Directory.Delete(remote, true);
+            Directory.Delete(local, true);
+        }
+    }
+}

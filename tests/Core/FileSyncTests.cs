@@ -1,4 +1,7 @@
 using System.Net;
+using Amazon;
+using Amazon.S3;
+using Amazon.S3.Model;
 using BeldeVel.Core.NETFramework.Helpers;
 using BeldeVel.Core.NETStandard.FileSyncing;
 using Newtonsoft.Json;
@@ -95,6 +98,53 @@ public class FileSyncTests
             listener.Stop();
             Directory.Delete(remote, true);
             Directory.Delete(local, true);
+        }
+    }
+
+    private static string FindOnPath(string name) =>
+        (Environment.GetEnvironmentVariable("PATH") ?? "").Split(Path.PathSeparator).Select(d => Path.Combine(d, name)).FirstOrDefault(File.Exists);
+
+    /// <summary>
+    /// S3FileSync against moto's S3 server, started here on 127.0.0.1; the AWS SDK is pointed at it
+    /// through its AWS_ENDPOINT_URL_S3 setting.
+    /// </summary>
+    [SkippableFact]
+    public async Task S3FileSyncSyncsATreeFromABucket()
+    {
+        var motoServer = FindOnPath("moto_server");
+        Skip.If(motoServer == null, "moto_server is not on PATH");
+        var port = SocketTests.FreePort();
+        var endpoint = $"http://127.0.0.1:{port}";
+        using var moto = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(motoServer, $"-H 127.0.0.1 -p {port}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+        var remote = TempDir();
+        var local = Path.Combine(TempDir(), "repo");
+        var previous = Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL_S3");
+        try
+        {
+            using var s3 = new AmazonS3Client("key", "secret", new AmazonS3Config { ServiceURL = endpoint, ForcePathStyle = true, AuthenticationRegion = "us-east-1" });
+            await SocketTests.Until(() => { try { s3.PutBucketAsync("bucket").Wait(); return true; } catch { return false; } }, 30000);
+            MakeRemote(remote);
+            foreach (var file in Directory.GetFiles(remote, "*", SearchOption.AllDirectories))
+            {
+                var request = new PutObjectRequest { BucketName = "bucket", Key = "repo/" + file.Substring(remote.Length + 1).Replace('\\', '/'), FilePath = file };
+                request.Metadata.Add("title", "manifest");
+                await s3.PutObjectAsync(request);
+            }
+
+            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", endpoint);
+            var sync = new S3FileSync(local, "repo", "key", "secret", "bucket", RegionEndpoint.USEast1);
+            var result = await sync.SyncAllFolders();
+            Assert.True(result.Success);
+            Assert.Equal(2, result.NumberOfFilesDownloaded);
+            Assert.Equal("beta", File.ReadAllText(Path.Combine(local, "sub", "b.txt")));
+            Assert.False((await new S3FileSync(local, "repo", "key", "secret", "nobucket", RegionEndpoint.USEast1).SyncAllFolders()).Success);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", previous);
+            moto.Kill();
+            Directory.Delete(remote, true);
+            Directory.Delete(Path.GetDirectoryName(local), true);
         }
     }
 }

@@ -32,15 +32,15 @@ public class DelayedExecutor : IDisposable
     public void ExecuteWithDelayAsync(Func<Task> action)
     {
         _cancellationTokenSource?.Cancel();
-        _cancellationTokenSource = new CancellationTokenSource();
+        var cancellationTokenSource = _cancellationTokenSource = new CancellationTokenSource();
         Task.Run(async () =>
         {
             // Task.Delay throws TaskCanceledException when a later call cancels it; the exception
             // is caught so the superseded action just ends.
             try
             {
-                await Task.Delay(_delay, _cancellationTokenSource.Token).ConfigureAwait(false);
-                if (!_cancellationTokenSource.IsCancellationRequested) await action().ConfigureAwait(false);
+                await Task.Delay(_delay, cancellationTokenSource.Token).ConfigureAwait(false);
+                if (!cancellationTokenSource.IsCancellationRequested) await action().ConfigureAwait(false);
             }
             catch (TaskCanceledException)
             {

@@ -15,6 +15,9 @@
  * - Computed: Accounts/GetAll, AccountOptions/{a}, Definitions/ByType|SetupForEventCar, EventCars (+/Load),
  *   EventCarDrivers, Setups/Bulk|JsonExport|EvaluateExpressions, Laps/BulkUpdate|GetBulkExpressions,
  *   RunSheets/GetBulkExpressions, IssueLists/ResetKey, Mileage/*. Not served: Graphs/*, RunSheets/ClearKpis.
+ * - A GET of a championship, event, event car or track configuration carries its children as the client's models read
+ *   them (Events; Sessions and Cars; Drivers; TrackSectorDefinitions and TrackSpeedTrapDefinitions). A Laps/BulkUpdate
+ *   entry without ItemId updates the run's lap with its StintLapNumber, or adds it (the DMI's Api link sends laps so).
  * - Mileage: a run is a RunSheets entity (EventId, SessionId, CarId, TyreSetId); its laps are Laps entities linked by
  *   RunId (LapTime in seconds); a lap is as long as the Length (m) of the event's DefaultTrackConfigurationId. A part
  *   item or assembly iteration runs on the cars (and events) of its associations; a tyre set on the runs naming it.
@@ -164,9 +167,10 @@ class DmStore
             case ["Laps", "BulkUpdate"] when method == "PUT":
                 var laps = LapsOf(account, Q("runId"));
                 var updates = (body["EntityUpdateModels"] as JArray ?? []).OfType<JObject>().ToList();
-                var targets = updates.Select(u => laps.FirstOrDefault(l => (string?)l["Id"] == (string?)u["ItemId"])).ToList();
+                // An update without ItemId names its lap by its StintLapNumber parameter: that lap of the run, else a new one.
+                var targets = updates.Select(u => u["ItemId"] is { Type: JTokenType.String } ? laps.FirstOrDefault(l => (string?)l["Id"] == (string?)u["ItemId"]) : []).ToList();
                 if (targets.Contains(null)) return new(400);
-                for (int i = 0; i < updates.Count; i++) Apply(targets[i]!, updates[i]);
+                for (int i = 0; i < updates.Count; i++) Apply(targets[i]!.HasValues ? targets[i]! : LapByNumber(account, q, updates[i]), updates[i]);
                 return new(200);
             case ["Laps", "GetBulkExpressions"]:
                 return new(200, new JObject
@@ -197,7 +201,7 @@ class DmStore
                 // A data record (EventDatas, SessionDatas, EventCarDatas...) is one per parent: made when first asked for.
                 return new(200, Out(list.FirstOrDefault(e => Linked(e, filters)) ?? Create(account, s[0], q, []), q));
             case (1, "GET"):
-                return new(200, new JArray(list.Where(e => Linked(e, filters)).Select(e => Out(e, q))));
+                return new(200, new JArray(list.Where(e => Linked(e, filters)).Select(e => Nest(account, s[0], e, q))));
             case (1, "POST"):
                 return new(200, Out(Create(account, s[0], q, body), q));
             case (2, "PUT") when s[1] == "UpdateOrder":
@@ -220,7 +224,7 @@ class DmStore
         {
             switch (method)
             {
-                case "GET": return new(200, Out(entity, q));
+                case "GET": return new(200, Nest(account, s[0], entity, q));
                 case "PUT": Apply(entity, body); return new(200);
                 case "DELETE":
                     list.Remove(entity);
@@ -517,6 +521,33 @@ class DmStore
                 }
             }
         }
+    }
+
+    static readonly (string Parent, string Property, string Kind, string Key)[] Children =
+    [
+        ("Championships", "Events", "Events", "ChampionshipId"), ("Events", "Sessions", "Sessions", "EventId"),
+        ("Events", "Cars", "EventCars", "EventId"), ("EventCars", "Drivers", "EventCarDrivers", "EventId"),
+        ("TrackConfigurations", "TrackSectorDefinitions", "TrackSectorDefinitions", "TrackConfigurationId"),
+        ("TrackConfigurations", "TrackSpeedTrapDefinitions", "TrackSpeedTrapDefinitions", "TrackConfigurationId")
+    ];
+
+    /// <summary>The entity with the children the client's models carry: a championship its Events, an event its Sessions and
+    /// Cars (its event cars, each with its Drivers), a track configuration its sector and speed trap definitions.</summary>
+    JObject Nest(string account, string kind, JObject e, Dictionary<string, string> q)
+    {
+        var o = Out(e, q);
+        foreach (var c in Children.Where(c => c.Parent == kind))
+            o[c.Property] = new JArray(Kind(account, c.Kind).Where(x => kind == "EventCars"
+                ? Str(x, "EventId") == Str(e, "EventId") && Str(x, "CarId") == Str(e, "CarId")
+                : Str(x, c.Key) == (string?)e["Id"]).Select(x => Nest(account, c.Kind, x, [])));
+        return o;
+    }
+
+    JObject LapByNumber(string account, Dictionary<string, string> q, JObject update)
+    {
+        var number = (update["ParameterUpdates"] as JArray ?? []).FirstOrDefault(u => (string?)u["Name"] == "StintLapNumber")?["Value"];
+        return LapsOf(account, q["runId"]).FirstOrDefault(l => number != null && Str(l, "StintLapNumber") == (string?)number)
+            ?? Create(account, "Laps", q, []);
     }
 
     static IEnumerable<JObject> Links(JObject e) => (e["Associations"] as JObject)?.Properties().SelectMany(p => p.Value.OfType<JObject>()) ?? [];

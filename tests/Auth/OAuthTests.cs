@@ -97,6 +97,7 @@ public sealed class SignInServerFixture : IDisposable
     }
 }
 
+[Collection("Sign-in")]
 public class OAuthTests : IClassFixture<SignInServerFixture>
 {
     private readonly SignInServerFixture _server;

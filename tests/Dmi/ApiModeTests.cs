@@ -1,6 +1,9 @@
+using System.Collections.ObjectModel;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Windows.Forms;
+using System.Xml;
 using BeldeVel.Core.NETStandard.Communication;
 using BeldeVel.DataManagement.Api.Models;
 using BeldeVel.DataManagement.ApiClientWrapper;
@@ -8,7 +11,12 @@ using BeldeVel.DataManagement.Client.Authentication;
 using BeldeVel.DataManagement.DMI.Definitions.Messages;
 using BeldeVel.Tests.Api;
 using BeldeVel.Tests.Auth;
+using BrivoVik.Core.Definitions.UIUpdate.Implementations.Messages;
+using BrivoVik.DMI;
+using BrivoVik.DMI.Properties;
 using BrivoVik.DMI.ServerCommunication;
+using BrivoVik.DMI.Telemetry;
+using BrivoVik.OcrTelemetryManager;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using AuthenticationManager = BeldeVel.DataManagement.Client.Authentication.AuthenticationManager;
@@ -65,7 +73,7 @@ public class ApiModeTests(DmRestServerFixture server, SignInServerFixture signIn
     }
 
     [Fact]
-    public async Task ChampionshipTreeComesFromTheServerAndLapsAndPositionsArriveInIt()
+    public async Task LinkBuildsTheWholeTreeAndSendsLapsByRunAndLapNumber()
     {
         var api = server.Client(_key);
         Assert.True(await api.UpdateAccountOptions(_acct, new UpdateModel { ParameterUpdates = [new("Name", "Team Vik")] }));
@@ -101,7 +109,6 @@ public class ApiModeTests(DmRestServerFixture server, SignInServerFixture signIn
         link.SendMessages(
         [
             new HhtUpdateLapMessage(_acct, championship.Id, ev.Id, sessionId, car.Id, null, 1, 3, false, [new("LapTime", "101.5"), new("LapTrackStatusMarkerId", green.Id)]),
-            new HhtUpdatePositionMessage(_acct, championship.Id, ev.Id, sessionId, car.Id, 2),
             new HhtUpdateLapMessage(_acct, championship.Id, ev.Id, sessionId, car.Id, null, 1, 3, true, [new("FuelUsed", "2.4")])
         ]);
 
@@ -109,8 +116,65 @@ public class ApiModeTests(DmRestServerFixture server, SignInServerFixture signIn
         WaitFor(() => api.SendGenericGetRequest<List<ApiEntityModel>>(lapsRoute, _acct).Result.ReturnValue.Any(l => P(l, "FuelUsed") != null), "the lap");
         var lap = Assert.Single(Ok(await api.SendGenericGetRequest<List<ApiEntityModel>>(lapsRoute, _acct)));
         Assert.Equal(("101.5", "3", green.Id, "2.4"), (P(lap, "LapTime"), P(lap, "StintLapNumber"), P(lap, "LapTrackStatusMarkerId"), P(lap, "FuelUsed")));
-        var positions = Ok(await api.GetSessionDataForSession(_acct, sessionId, null)).Collections["Positions"];
-        Assert.Equal((car.Id, "2"), (P(positions[1], "CarId"), P(positions[1], "Position")));
+    }
+
+    [Fact]
+    public async Task ControlInApiModeFillsItsCombosFromTheServerAndSendsPositions()
+    {
+        var api = server.Client(_key);
+        Assert.True(await api.UpdateAccountOptions(_acct, new UpdateModel { ParameterUpdates = [new("Name", "Team Brivo")] }));
+        var championship = Ok(await api.AddChampionship(_acct, Create("Endurance")));
+        var configuration = Ok(await api.AddTrackConfiguration(_acct, "track-2", Create("Full")));
+        var ev = Ok(await api.AddEvent(_acct, championship.Id, "track-2", configuration.Id, Create("6 Hours")));
+        var sessionReply = await api.SendRequestWithJsonContent(_acct, HttpMethod.Post, $"Sessions?eventId={ev.Id}", Create("Race"));
+        var sessionId = (string)JObject.Parse(await sessionReply.Content.ReadAsStringAsync())["Id"];
+        var car = Ok(await api.AddCar(_acct, Create("Car", "Number", "7")));
+        Assert.True(await api.AddCarToEvent(_acct, ev.Id, car.Id, null));
+        UseApiKey(_key);
+        Settings.Default.ApiHost = $"http://127.0.0.1:{server.Port}";
+
+        // As the start program joins the control, with Api mode loaded from the project.
+        DMIControlWindow control = null;
+        Form form = null;
+        using var shown = new ManualResetEventSlim();
+        var ui = new Thread(() =>
+        {
+            var manager = new TelemetryCarStateManager(id => new CarTelemetryRow { CarId = id }, (_, _) => { });
+            control = new DMIControlWindow(manager, new ObservableCollection<string>());
+            form = new Form();
+            form.Controls.Add(control);
+            var project = new XmlDocument();
+            project.LoadXml("<DMIControl><ConnectionMode>Api</ConnectionMode></DMIControl>");
+            control.LoadFromXML(project.DocumentElement);
+            form.Shown += (_, _) => shown.Set();
+            Application.Run(form);
+        });
+        ui.SetApartmentState(ApartmentState.STA);
+        ui.Start();
+        try
+        {
+            Assert.True(shown.Wait(30000));
+            T OnUi<T>(Func<T> f) => (T)form.Invoke(f);
+            ComboBox Combo(string name) => (ComboBox)control.Controls.Find(name, true).Single();
+            WaitFor(() => OnUi(() => Combo("cmb_Championships").Items.OfType<ChampionshipInfo>().Any(x => x.AccountId == _acct)), "the championships");
+            OnUi(() => Combo("cmb_Championships").SelectedItem = Combo("cmb_Championships").Items.OfType<ChampionshipInfo>().Single(x => x.AccountId == _acct));
+            Assert.Equal("Team Brivo-Endurance", OnUi(() => ((ChampionshipInfo)Combo("cmb_Championships").SelectedItem).FullName));
+            Assert.Equal("6 Hours", OnUi(() => ((EventInfo)Combo("cmb_Events").SelectedItem).EventName));
+            Assert.Equal(sessionId, OnUi(() => ((SessionInfo)Combo("cmb_Sessions").SelectedItem).SessionId));
+
+            control.HandleUIUpdateMessage(new SessionStatusUIUpdateMessage { UserAppliedSessionName = "Race" });
+            OnUi(() => { control.StartSendTiming(true); return 0; });
+            control.HandleUIUpdateMessage(new PositionUIUpdateMessage { ItemID = "7", Position = 1 });
+
+            WaitFor(() => api.GetSessionDataForSession(_acct, sessionId, null).Result.ReturnValue.Collections.ContainsKey("Positions"), "the position");
+            var positions = Ok(await api.GetSessionDataForSession(_acct, sessionId, null)).Collections["Positions"];
+            Assert.Equal((car.Id, "1"), (P(Assert.Single(positions), "CarId"), P(positions[0], "Position")));
+        }
+        finally
+        {
+            form?.BeginInvoke(new Action(form.Close));
+            ui.Join(10000);
+        }
     }
 
     [Fact]

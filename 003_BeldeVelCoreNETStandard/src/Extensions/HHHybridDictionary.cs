@@ -57,7 +57,10 @@ public class HHHybridDictionary<TKey, TValue> : IDictionary<TKey, TValue>
 
     public bool ContainsKey(TKey key) => _dictionary?.ContainsKey(key) ?? IndexOfKey(key) >= 0;
 
-    public void CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex) => this.ToList().CopyTo(array, arrayIndex);
+    public void CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex)
+    {
+        foreach (var pair in this) array[arrayIndex++] = pair;
+    }
 
     public bool Remove(TKey key)
     {

@@ -147,4 +147,33 @@ public class FileSyncTests
             Directory.Delete(Path.GetDirectoryName(local), true);
         }
     }
+
+    [Fact]
+    public void FileHelpersSplitIntoMegabytePartsAndCompressWithLz4()
+    {
+        var dir = TempDir();
+        try
+        {
+            var data = new byte[2 * 1024 * 1024 + 100];
+            new Random(1).NextBytes(data);
+            var path = Path.Combine(dir, "data.bin");
+            File.WriteAllBytes(path, data);
+            var parts = BeldeVel.Core.NETStandard.Helpers.FileHelperFunctions.SplitFile(path, dir, 1);
+            Assert.Equal(new[] { "data.bin.part_001", "data.bin.part_002", "data.bin.part_003" }, parts.Select(Path.GetFileName));
+            Assert.Equal(data, parts.SelectMany(File.ReadAllBytes).ToArray());
+
+            var compressed = BeldeVel.Core.NETStandard.Helpers.FileHelperFunctions.CompressFile(path, "packed", dir);
+            Assert.Equal(Path.Combine(dir, "packed.lz4"), compressed);
+            using var decoded = K4os.Compression.LZ4.Streams.LZ4Stream.Decode(File.OpenRead(compressed));
+            var copy = new MemoryStream();
+            decoded.CopyTo(copy);
+            Assert.Equal(data, copy.ToArray());
+            Assert.True(BeldeVel.Core.NETStandard.Helpers.FileHelperFunctions.FileCanBeOpenedForWrite(path));
+            Assert.False(BeldeVel.Core.NETStandard.Helpers.FileHelperFunctions.FileCanBeOpenedForRead(Path.Combine(dir, "missing")));
+        }
+        finally
+        {
+            Directory.Delete(dir, true);
+        }
+    }
 }

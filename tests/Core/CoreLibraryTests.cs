@@ -4,6 +4,8 @@ using BeldeVel.Core.NETStandard.GeographicLib;
 using BeldeVel.Core.NETStandard.Graphing;
 using BeldeVel.Core.NETStandard.Helpers;
 using BeldeVel.Core.NETStandard.Monitoring;
+using BeldeVel.Core.NETStandard.Services;
+using BeldeVel.Core.NETStandard.Services.Interfaces;
 using BeldeVel.Core.NETStandard.Src;
 using NodaTime;
 using OxyPlot;
@@ -185,5 +187,47 @@ public class CoreLibraryTests
         Assert.Equal(new object[] { "yes", "plain" }, seen);
         Assert.Equal(1, raised);
         Assert.Throws<InvalidCastException>(() => command.CanExecute(5));
+    }
+
+    [Fact]
+    public async Task ThrottleTimerRunsOnceForManyFlagsAndOnlyWhenFlagged()
+    {
+        var timer = new SystemThreadingThrottleTimerService().GetTimer();
+        var runs = 0;
+        timer.SetInterval(50);
+        for (var i = 0; i < 5; i++) timer.SetFlag();
+        timer.Start(() => Interlocked.Increment(ref runs));
+        await Task.Delay(300);
+        Assert.Equal(1, runs);
+        timer.RunManually();
+        await Task.Delay(150);
+        Assert.Equal(2, runs);
+        timer.Stop();
+        timer.SetFlag();
+        await Task.Delay(150);
+        Assert.Equal(2, runs);
+    }
+
+    [Fact]
+    public void LapTimesFormatAndParseAndNamesAndColoursValidate()
+    {
+        var culture = System.Globalization.CultureInfo.InvariantCulture;
+        Assert.Equal("1:23.456", FormatHelpers.FormatDurationValue(83.4567, "LapTime", culture));
+        Assert.Equal("14:05:09", FormatHelpers.FormatDurationValue(50709.9, "DayTime", culture));
+        Assert.Equal("-00:00:05", FormatHelpers.FormatDurationValue(-5, "DayTimeAllowNegative", culture));
+        Assert.Equal("00:00:00", FormatHelpers.FormatDurationValue(-5, "DayTime", culture));
+        Assert.Equal(83.456, LapTimeHelper.ConvertTimeToDouble("1:23.456")!.Value, 6);
+        Assert.Null(LapTimeHelper.ConvertTimeToDouble("fast"));
+
+        Assert.Equal("Run2", StringManipulation.GetSequentialName("Run1", false, true));
+        Assert.Equal("NewItem", StringManipulation.GetSequentialName("Run/1", false, true));
+
+        Assert.True(ColourFunctionsNetStandard.IsStringValidColour("#A0b1C2"));
+        Assert.False(ColourFunctionsNetStandard.IsStringValidColour("#A0b1C"));
+        Assert.True(ColourFunctionsNetStandard.GetRandomColour().GetBrightness() <= 0.65);
+
+        RecyclableMemoryStreamManagerService.CreateDefault();
+        RecyclableMemoryStreamManagerService.CreateDefault();
+        Assert.Throws<InvalidOperationException>(() => RecyclableMemoryStreamManagerService.CreateSmall());
     }
 }

@@ -149,7 +149,7 @@ public class SocketTests
     public record Lap(string Car, double Seconds);
 
     [Fact]
-    public async Task WrapperReceivesGzippedJsonFramesSkipsHeartbeatsAndSendsTypedMessages()
+    public async Task WrapperReceivesGzippedJsonFramesSkipsHeartbeatsSendsTypedMessagesAndReconnects()
     {
         var port = FreePort();
         using var server = StartServer(port, "HB\n");
@@ -185,6 +185,10 @@ public class SocketTests
             await wrapper.SendDataAsync(new Lap("12", 88.5));
             await Until(() => received.Count == 1);
             Assert.Equal(new Lap("12", 88.5), received.Single());
+
+            // After a drop by the server the wrapper flushes and connects again by itself.
+            server.DisconnectClient(clients.Single());
+            await Until(() => clients.Count == 2 && wrapper.ConnectionStatus == eSocketConnectionStatus.Connected, 10000);
         }
         finally
         {

@@ -197,10 +197,11 @@ public class CoreLibraryTests
         timer.SetInterval(50);
         for (var i = 0; i < 5; i++) timer.SetFlag();
         timer.Start(() => Interlocked.Increment(ref runs));
+        Assert.True(SpinWait.SpinUntil(() => runs > 0, 5000));
         await Task.Delay(300);
         Assert.Equal(1, runs);
         timer.RunManually();
-        await Task.Delay(150);
+        Assert.True(SpinWait.SpinUntil(() => runs > 1, 5000));
         Assert.Equal(2, runs);
         timer.Stop();
         timer.SetFlag();

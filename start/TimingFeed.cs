@@ -7,6 +7,8 @@
  *   position CAR POSITION [class]                    a car's overall (or class) position
  *   lap CAR STINT STINTLAP LAPNUMBER [LAPID]         a completed lap
  *   pit CAR PITSTOPINDEX STINTLAPOFPITIN             a pit stop
+ *   weather SESSIONTIME DAYTIME AIRTEMP TRACKTEMP AIRPRESSURE HUMIDITY WINDSPEED WINDDIRECTION
+ *                                                    a weather measurement (times in seconds)
  *   wait MILLISECONDS                                pause before the next line
  */
 using System.Globalization;
@@ -59,10 +61,18 @@ public static class TimingFeed
                 };
             case "pit":
                 return new PitstopUIUpdateMessage { ItemID = aFields[1], PitStopIndex = Number(aFields[2]), StintLapNumberOfPitIn = Number(aFields[3]) };
+            case "weather":
+                return new WeatherUIUpdateMessage
+                {
+                    SessionTime = Decimal(aFields[1]), DayTime = Decimal(aFields[2]), AirTemperature = Decimal(aFields[3]), TrackTemperature = Decimal(aFields[4]),
+                    AirPressure = Decimal(aFields[5]), Humidity = Decimal(aFields[6]), WindSpeed = Decimal(aFields[7]), WindDirection = Decimal(aFields[8])
+                };
             default:
                 throw new FormatException($"Unknown timing feed line: {string.Join(" ", aFields)}");
         }
     }
 
     private static int Number(string aText) => int.Parse(aText, CultureInfo.InvariantCulture);
+
+    private static double Decimal(string aText) => double.Parse(aText, CultureInfo.InvariantCulture);
 }

@@ -427,7 +427,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
         ChampionshipInfo tChampionshipInfo = _selectedChampionship;
         EventInfo tEventInfo = _selectedEvent;
 
-        if (tChampionshipInfo == null || tEventInfo == null || dgv_CarCorrelation.SelectedCells.Count <= 0)
+        if (tChampionshipInfo == null || tEventInfo == null)
         {
             return;
         }

@@ -58,6 +58,9 @@ public partial class DMIControlWindow
                 ValidateEventName();
                 SelectSessionAutomatically();
                 break;
+            case WeatherUIUpdateMessage weatherMessage:
+                HandleWeatherUIUpdateMessage(weatherMessage);
+                break;
         }
     }
 
@@ -121,6 +124,19 @@ public partial class DMIControlWindow
         {
             MessageText = $"Automatic session selection found no DM session for \"{_sessionMsg?.UserAppliedSessionName}\", so sending the timing info has been stopped. Do you want to resume sending timing information to ZENDARIX DM?"
         }.Show(this);
+    }
+
+    /// <summary>Sends each weather measurement newer than the last one sent, while weather sending is on.</summary>
+    private void HandleWeatherUIUpdateMessage(WeatherUIUpdateMessage aMessage)
+    {
+        if (!SendWeatherInfo || _selectedSession == null || aMessage.SessionTime <= _lastWeatherTime)
+            return;
+
+        _lastWeatherTime = aMessage.SessionTime;
+        var championship = _selectedChampionship;
+        EnqueueMessageForBroadcast(new HhtUpdateWeatherMessage(championship.AccountId, championship.ChampionshipId, _selectedEvent.EventId,
+            _selectedSession.SessionId, aMessage.SessionTime, aMessage.DayTime, aMessage.AirTemperature, aMessage.TrackTemperature,
+            aMessage.AirPressure, aMessage.Humidity, aMessage.WindSpeed, aMessage.WindDirection));
     }
 
     private void SelectSessionAutomatically()
@@ -326,16 +342,19 @@ public partial class DMIControlWindow
     /// <summary>Shows each car's latest value of every telemetry parameter: a column per parameter, a row per car.</summary>
     private void _telemetryGridUpdateTimer_Tick(object sender, EventArgs e)
     {
+        dgv_Telemetry.Rows.Clear();
         if (_telemetryGridRequiresUpdate || dgv_Telemetry.Columns.Count == 0)
         {
             _telemetryGridRequiresUpdate = false;
+            // Sized once all columns are there: sizing as each column comes reads cells the grid has not made yet.
+            dgv_Telemetry.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
             dgv_Telemetry.Columns.Clear();
             dgv_Telemetry.Columns.Add("CarId", "Car");
             foreach (var parameter in _telemetryParameters)
                 dgv_Telemetry.Columns.Add(parameter, parameter);
+            dgv_Telemetry.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
         }
 
-        dgv_Telemetry.Rows.Clear();
         foreach (var car in _cars)
         {
             var cells = new List<object> { car.CarId };

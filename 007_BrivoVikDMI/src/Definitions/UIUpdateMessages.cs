@@ -1,6 +1,6 @@
 /*
  * The timing program's UI-update messages that the DMI control handles: a car's position, a completed
- * lap, a pit stop and the session status. The host hands each one to IUIUpdateControl.HandleUIUpdateMessage.
+ * lap, a pit stop, the session status and a weather measurement. The host hands each one to IUIUpdateControl.HandleUIUpdateMessage.
  * Only the members that the control reads are here.
  */
 using BrivoVik.Core.Definitions.UIUpdate.Interfaces;
@@ -39,4 +39,17 @@ public class PitstopUIUpdateMessage : IUIUpdateMessage
 public class SessionStatusUIUpdateMessage : IUIUpdateMessage
 {
     public string UserAppliedSessionName { get; set; }
+}
+
+/// <summary>A weather station measurement; SessionTime is the time of the measurement in the session.</summary>
+public class WeatherUIUpdateMessage : IUIUpdateMessage
+{
+    public double SessionTime { get; set; }
+    public double DayTime { get; set; }
+    public double? AirTemperature { get; set; }
+    public double? TrackTemperature { get; set; }
+    public double? AirPressure { get; set; }
+    public double? Humidity { get; set; }
+    public double? WindSpeed { get; set; }
+    public double? WindDirection { get; set; }
 }

@@ -143,7 +143,7 @@ public class AutoDmiParametersReadOnly : NotifyingParameters, ISaveableToXML
     });
 }
 
-/// <summary>The weather sending options: none is read yet (the weather job is not in the code).</summary>
+/// <summary>The weather sending options: the code reads none.</summary>
 public class WeatherParameters : ISaveableToXML
 {
     public void SaveToXML(XmlElement anElement) { }

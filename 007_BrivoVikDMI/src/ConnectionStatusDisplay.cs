@@ -107,6 +107,9 @@ public class ConnectionStatusDisplay : UserControl, INotifyPropertyChanged
     #region INotifyPropertyChanged Members
     public event PropertyChangedEventHandler PropertyChanged;
 
+    /// <summary>Raised with PropertyChanged for ErrorMessage: Mono's binding listens for this event, not PropertyChanged.</summary>
+    public event EventHandler ErrorMessageChanged;
+
     /// <summary>
     /// CallerMemberName fills in the calling property's name, so the ErrorMessage setter raises
     /// "ErrorMessage", the name the label binding listens for.
@@ -114,6 +117,8 @@ public class ConnectionStatusDisplay : UserControl, INotifyPropertyChanged
     protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
     {
         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        if (propertyName == nameof(ErrorMessage))
+            ErrorMessageChanged?.Invoke(this, EventArgs.Empty);
     }
     #endregion
 

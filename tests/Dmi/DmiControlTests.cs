@@ -114,9 +114,13 @@ public class DmiControlTests
     [InlineData(eSocketConnectionStatus.TimeOutRetryFailed, eDMIConnectionStatus.NotConnected, "Connection timeout retry failed")]
     public void TelemetryDisplayShowsEachSocketStatus(eSocketConnectionStatus status, eDMIConnectionStatus light, string text)
     {
-        using var display = new TelemetryConnectionStatusDisplay();
+        using var form = new Form();
+        var display = new TelemetryConnectionStatusDisplay();
+        form.Controls.Add(display);
+        form.Show();
+        display.UpdateStatusDisplay(eSocketConnectionStatus.Connecting);
         display.UpdateStatusDisplay(status);
-        Assert.Equal((light, text), (display.ConnectionStatus, display.ErrorMessage));
+        Assert.Equal((light, text, text), (display.ConnectionStatus, display.ErrorMessage, display.Controls[0].Text));
     }
 
     [Fact]

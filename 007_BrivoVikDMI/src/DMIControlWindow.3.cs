@@ -53,12 +53,12 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
     private void ValidateEventName()
     {
         var isValid = false;
-        if (string.IsNullOrWhiteSpace(tb_EventAllowString.Text))
+        if (string.IsNullOrWhiteSpace(EventAllowString))
         {
             isValid = true;
         }
-        else if (_sessionMsg != null && GetStringForComparison(_sessionMsg.UserAppliedSessionName)
-                .Contains(GetStringForComparison(tb_EventAllowString.Text)))
+        else if (_sessionMsg?.UserAppliedSessionName != null && GetStringForComparison(_sessionMsg.UserAppliedSessionName)
+                .Contains(GetStringForComparison(EventAllowString)))
         {
             isValid = true;
         }
@@ -576,6 +576,13 @@ private async void btn_LoadEventCarData_Click(object sender, EventArgs e)
         if (disposing && components != null)
         {
             components.Dispose();
+        }
+
+        if (disposing)
+        {
+            // The link and the settings outlive the control otherwise.
+            Properties.Settings.Default.PropertyChanged -= Default_PropertyChanged;
+            CloseDmiServerCommunication();
         }
 
         base.Dispose(disposing);

@@ -56,6 +56,6 @@ public sealed class DmServer : IDisposable
     {
         var championships = JsonSerializer.Deserialize<HhtChampionshipsInfoMessage>(File.ReadAllText(_dataFile), DataFileOptions);
         var text = JsonSerializer.Serialize<BaseHhtMessage>(championships, DmiMessageSerialization.JsonSerializerOptions) + Delimiter;
-        _server.SendData(new ReadOnlyMemoryOwner<byte>(Encoding.UTF8.GetBytes(text)), aClientId).GetAwaiter().GetResult();
+        _ = _server.SendData(new ReadOnlyMemoryOwner<byte>(Encoding.UTF8.GetBytes(text)), aClientId);
     }
 }

@@ -65,6 +65,7 @@ public class LocalDmiServerCommunication : IDMIServerCommunication
     {
         _closed = true;
         _reconnectTimer.Dispose();
+        _socket.ConnectionStatusChanged -= Socket_ConnectionStatusChanged;
         _socket.EndConnection();
     }
 

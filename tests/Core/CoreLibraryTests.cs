@@ -204,6 +204,7 @@ public class CoreLibraryTests
         Assert.True(SpinWait.SpinUntil(() => runs > 1, 5000));
         Assert.Equal(2, runs);
         timer.Stop();
+        await Task.Delay(100); // a tick already under way when Stop ran may still finish
         timer.SetFlag();
         await Task.Delay(150);
         Assert.Equal(2, runs);

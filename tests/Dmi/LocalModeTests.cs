@@ -47,10 +47,10 @@ public class LocalModeTests : IDisposable
         Assert.True(SpinWait.SpinUntil(condition, timeout), "Timed out waiting for " + what);
 
     /// <summary>A DM server stand-in on a free port; what it receives goes into the returned queue.</summary>
-    (DmServer.DmServer Server, ConcurrentQueue<BaseHhtMessage> Received, int Port) StartDmServer(int port = 0)
+    (global::DmServer.DmServer Server, ConcurrentQueue<BaseHhtMessage> Received, int Port) StartDmServer(int port = 0)
     {
         port = port == 0 ? FreePort() : port;
-        var server = new DmServer.DmServer(port, DataFile);
+        var server = new global::DmServer.DmServer(port, DataFile);
         var received = new ConcurrentQueue<BaseHhtMessage>();
         server.MessageReceived += (m, _) => received.Enqueue(m);
         // Started off the test's synchronization context, so the server's awaits don't wait for the blocked test thread.

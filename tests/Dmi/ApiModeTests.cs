@@ -109,13 +109,18 @@ public class ApiModeTests(DmRestServerFixture server, SignInServerFixture signIn
         link.SendMessages(
         [
             new HhtUpdateLapMessage(_acct, championship.Id, ev.Id, sessionId, car.Id, null, 1, 3, false, [new("LapTime", "101.5"), new("LapTrackStatusMarkerId", green.Id)]),
-            new HhtUpdateLapMessage(_acct, championship.Id, ev.Id, sessionId, car.Id, null, 1, 3, true, [new("FuelUsed", "2.4")])
+            new HhtUpdateLapMessage(_acct, championship.Id, ev.Id, sessionId, car.Id, null, 1, 3, true, [new("FuelUsed", "2.4")]),
+            new HhtUpdateWeatherMessage(_acct, championship.Id, ev.Id, sessionId, 60, 36000, 21.5, 30, null, 55, 3, 180)
         ]);
 
         var lapsRoute = $"Laps?runId={sessionId}_{car.Id}_1";
         WaitFor(() => api.SendGenericGetRequest<List<ApiEntityModel>>(lapsRoute, _acct).Result.ReturnValue.Any(l => P(l, "FuelUsed") != null), "the lap");
         var lap = Assert.Single(Ok(await api.SendGenericGetRequest<List<ApiEntityModel>>(lapsRoute, _acct)));
         Assert.Equal(("101.5", "3", green.Id, "2.4"), (P(lap, "LapTime"), P(lap, "StintLapNumber"), P(lap, "LapTrackStatusMarkerId"), P(lap, "FuelUsed")));
+        var weatherRoute = $"AmbientMeasurements?eventId={ev.Id}";
+        WaitFor(() => api.SendGenericGetRequest<List<ApiEntityModel>>(weatherRoute, _acct).Result.ReturnValue?.Count > 0, "the weather");
+        var weather = Assert.Single(Ok(await api.SendGenericGetRequest<List<ApiEntityModel>>(weatherRoute, _acct)));
+        Assert.Equal(("21.5", "55", sessionId, null), (P(weather, "AirTemperature"), P(weather, "Humidity"), P(weather, "SessionId"), P(weather, "AirPressure")));
     }
 
     [Fact]

@@ -214,6 +214,9 @@ public class ApiDmiServerCommunication : IDMIServerCommunication
                     case HhtUpdatePositionMessage position:
                         sent = await SendPosition(position);
                         break;
+                    case HhtUpdateWeatherMessage weather:
+                        sent = await SendWeather(weather);
+                        break;
                     default:
                         _logger.WarnExt("{7C3D9E21-6A4B-4F8E-B2D5-0E9A1C7F4B63}", $"The DM API client has no call for {message.GetType().Name}; dropped");
                         continue;
@@ -237,6 +240,19 @@ public class ApiDmiServerCommunication : IDMIServerCommunication
 
         var model = new BulkUpdateModel { EntityUpdateModels = new List<EntityUpdateModel> { new() { ParameterUpdates = updates } } };
         return _apiClient.BulkUpdateLaps(aLap.AccountId, $"{aLap.SessionId}_{aLap.CarId}_{aLap.RunIndex}", model);
+    }
+
+    private async Task<bool> SendWeather(HhtUpdateWeatherMessage aWeather)
+    {
+        var values = new Dictionary<string, double?>
+        {
+            ["SessionTime"] = aWeather.SessionTime, ["DayTime"] = aWeather.DayTime, ["AirTemperature"] = aWeather.AirTemperature,
+            ["TrackTemperature"] = aWeather.TrackTemperature, ["AirPressure"] = aWeather.AirPressure, ["Humidity"] = aWeather.Humidity,
+            ["WindSpeed"] = aWeather.WindSpeed, ["WindDirection"] = aWeather.WindDirection
+        };
+        var model = new CreateModel { ParameterUpdates = values.Where(x => x.Value.HasValue).Select(x => new ParameterUpdateModel(x.Key, x.Value.Value.ToString(CultureInfo.InvariantCulture))).ToList() };
+        model.ParameterUpdates.Add(new ParameterUpdateModel("SessionId", aWeather.SessionId));
+        return (await _apiClient.AddAmbientMeasurement(aWeather.AccountId, aWeather.EventId, model)).Success;
     }
 
     private async Task<bool> SendPosition(HhtUpdatePositionMessage aPosition)

@@ -94,7 +94,7 @@ public class ApiModeTests(DmRestServerFixture server, SignInServerFixture signIn
         HhtChampionshipsInfoMessage tree = null;
         WaitFor(() => (tree ??= link.TakeChampionshipsInfo()) != null, "the championship tree");
 
-        Assert.Equal(eSocketConnectionStatus.Connected, link.ConnectionStatus);
+        WaitFor(() => link.ConnectionStatus == eSocketConnectionStatus.Connected, "the link to connect");
         var championshipInfo = Assert.Single(tree.Championships, x => x.AccountId == _acct);
         Assert.Equal("Team Vik-GT Cup", championshipInfo.FullName);
         var eventInfo = Assert.Single(championshipInfo.Events);

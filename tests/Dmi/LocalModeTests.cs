@@ -216,6 +216,25 @@ public class LocalModeTests : IDisposable
         Assert.Contains("<KeyValue Key=\"sec-2\" Value=\"S2\" />", saved);
         Assert.Contains("<KeyValue Key=\"dr-3\" Value=\"C. Lund\" />", saved);
         Assert.Contains("<DMSessionId>se-2</DMSessionId><BrivoVikSessionName>Race 1</BrivoVikSessionName>", saved);
+
+        // The driver list follows the car selected in the grid.
+        var cars = h.Find<DataGridView>("dgv_CarCorrelation");
+        List<string> Drivers() => h.OnUi(() => h.Field<HHBindingList<DriverCorrelationItem>>("_driverCorrelationList").Select(x => x.DataManagementDriverId).ToList());
+        h.OnUi(() => cars.CurrentCell = cars.Rows[0].Cells[0]);
+        Assert.Equal(["dr-1", "dr-2"], Drivers());
+        h.OnUi(() => cars.CurrentCell = cars.Rows[1].Cells[0]);
+        Assert.Equal(["dr-3"], Drivers());
+
+        // An edit of a bound item, as the grid commits it, is saved.
+        var car = h.Car("car-12");
+        h.OnUi(() =>
+        {
+            h.Field<HHBindingList<DriverCorrelationItem>>("_driverCorrelationList").Single().BrivoVikDriverName = "Christer Lund";
+            car.BrivoVikCarId = "12B";
+        });
+        saved = h.Save();
+        Assert.Contains("<KeyValue Key=\"dr-3\" Value=\"Christer Lund\" />", saved);
+        Assert.Contains("<DataManagementCarId>car-12</DataManagementCarId><BrivoVikCarId>12B</BrivoVikCarId>", saved);
     }
 
     static ComboBox Find(Harness h, string name) => h.Find<ComboBox>(name);

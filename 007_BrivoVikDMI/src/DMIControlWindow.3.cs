@@ -566,9 +566,19 @@ private async void btn_LoadEventCarData_Click(object sender, EventArgs e)
     _logger.DebugExt("{125C1082-66DF-4A12-AD97-1C459B1247BD}", $"Done preloading event");
 }
 
+    /// <summary>Raised with PropertyChanged for the bound properties: Mono's binding listens for these events, not PropertyChanged.</summary>
+    public event EventHandler SendWeatherInfoChanged, EventAllowStringChanged, CommaSeparatedTelemetryChannelListChanged;
+
     protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
     {
         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        (propertyName switch
+        {
+            nameof(SendWeatherInfo) => SendWeatherInfoChanged,
+            nameof(EventAllowString) => EventAllowStringChanged,
+            nameof(CommaSeparatedTelemetryChannelList) => CommaSeparatedTelemetryChannelListChanged,
+            _ => null
+        })?.Invoke(this, EventArgs.Empty);
     }
 
     protected override void Dispose(bool disposing)

@@ -195,7 +195,7 @@ namespace BrivoVik.DMI
                 var channels = _commaSeparatedTelemetryChannelList.Split(',');
                 _telemetryChannelsToBlockInDm.Clear();
                 _telemetryChannelsToBlockInDm.AddRange(channels.Select(x => x.Trim()));
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("CommaSeparatedTelemetryChannelList"));
+                OnPropertyChanged("CommaSeparatedTelemetryChannelList");
             }
         }
 

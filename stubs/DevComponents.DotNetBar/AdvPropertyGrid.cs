@@ -1,7 +1,8 @@
 /*
  * Stand-in for DevComponents.DotNetBar.AdvPropertyGrid: the WinForms PropertyGrid with the members 007 uses.
  * The sort modes map onto the PropertyGrid's own; the grid-line colour is the PropertyGrid's line colour.
- * Like the original it has no help pane (007's Designer sizes the grids for their rows alone).
+ * Like the original it has no help pane (007's Designer sizes the grids for their rows alone), and it shows the
+ * selected object's values again when the object raises PropertyChanged.
  */
 using System;
 using System.ComponentModel;
@@ -73,6 +74,26 @@ public class AdvPropertyGrid : PropertyGrid, ISupportInitialize
                 return;
             }
         }
+    }
+
+    private INotifyPropertyChanged _notifyingObject;
+
+    protected override void OnSelectedObjectsChanged(EventArgs e)
+    {
+        if (_notifyingObject != null)
+            _notifyingObject.PropertyChanged -= SelectedObject_PropertyChanged;
+        _notifyingObject = SelectedObject as INotifyPropertyChanged;
+        if (_notifyingObject != null)
+            _notifyingObject.PropertyChanged += SelectedObject_PropertyChanged;
+        base.OnSelectedObjectsChanged(e);
+    }
+
+    private void SelectedObject_PropertyChanged(object sender, PropertyChangedEventArgs e)
+    {
+        if (InvokeRequired)
+            BeginInvoke(new Action(Refresh));
+        else
+            Refresh();
     }
 
     public void BeginInit() { }

@@ -248,10 +248,13 @@ public class LocalModeTests : IDisposable
         h.Feed(new SessionStatusUIUpdateMessage { UserAppliedSessionName = "Race 1" });
         h.OnUi(() => { h.Control.EventAllowString = "Qualifying"; h.Control.StartSendTiming(true); });
         Assert.Equal("Waiting for session start", h.OnUi(() => light.ErrorMessage));
+        // The switch and the allow-string box show the values set from code.
+        Assert.True(h.OnUi(() => h.Find<CheckBox>("chb_SendTiming").Checked));
         h.Feed(new PositionUIUpdateMessage { ItemID = "12", Position = 4 });
 
         h.Click("btn_CopySessionName");
         Assert.Equal("Race 1", h.Control.EventAllowString);
+        Assert.Equal("Race 1", h.OnUi(() => h.Find<TextBox>("tb_EventAllowString").Text));
         Assert.Equal("Active", h.OnUi(() => light.ErrorMessage));
         h.Feed(new PositionUIUpdateMessage { ItemID = "7", Position = 1 });
         Assert.Equal(("car-7", 1), (h.Next<HhtUpdatePositionMessage>().CarId, h.Next<HhtUpdatePositionMessage>().Position));

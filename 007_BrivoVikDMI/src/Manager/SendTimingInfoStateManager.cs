@@ -41,6 +41,9 @@ public class SendTimingInfoStateManager : INotifyPropertyChanged
 
     public event PropertyChangedEventHandler PropertyChanged;
 
+    /// <summary>Raised with PropertyChanged for SendTimingInfo: Mono's binding of the switch listens for this event, not PropertyChanged.</summary>
+    public event EventHandler SendTimingInfoChanged;
+
     private void Set<T>(ref T aField, T aValue, [CallerMemberName] string aPropertyName = null)
     {
         if (Equals(aField, aValue))
@@ -48,6 +51,8 @@ public class SendTimingInfoStateManager : INotifyPropertyChanged
         aField = aValue;
         UpdateState();
         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(aPropertyName));
+        if (aPropertyName == nameof(SendTimingInfo))
+            SendTimingInfoChanged?.Invoke(this, EventArgs.Empty);
     }
 
     private void UpdateState()

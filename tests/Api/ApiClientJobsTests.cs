@@ -10,6 +10,7 @@ using BeldeVel.DataManagement.ApiClientWrapper.Enums;
 using BeldeVel.DataManagement.Client.Authentication;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using BeldeVel.Tests.Core;
 using Xunit;
 using AuthenticationManager = BeldeVel.DataManagement.Client.Authentication.AuthenticationManager;
 
@@ -25,10 +26,7 @@ public sealed class DmRestServerFixture : IDisposable
         var binDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
         var configuration = Path.GetFileName(Path.GetDirectoryName(binDir));
         var dll = Path.GetFullPath(Path.Combine(binDir, "..", "..", "..", "..", "stubs", "DmRestServer", "bin", configuration, "net10.0", "DmRestServer.dll"));
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        Port = SocketTests.FreePort();
         _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --port {Port}") { UseShellExecute = false, RedirectStandardOutput = true, CreateNoWindow = true })!;
         if (_server.StandardOutput.ReadLine()?.Contains("listening") != true) throw new InvalidOperationException("DmRestServer did not start: " + dll);
     }

@@ -1,9 +1,9 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using BeldeVel.DataManagement.Api.Models;
 using BeldeVel.DataManagement.ApiClientWrapper;
 using BeldeVel.DataManagement.Client.Authentication;
+using BeldeVel.Tests.Core;
 using NodaTime;
 using Xunit;
 using AuthenticationManager = BeldeVel.DataManagement.Client.Authentication.AuthenticationManager;
@@ -23,10 +23,7 @@ public class ApiClientTests
     [Fact]
     public async Task RequestCarriesAccountKeyAndOptionsAndReplyIsReadWithNodaTimeAndTypeNames()
     {
-        var tcp = new TcpListener(IPAddress.Loopback, 0);
-        tcp.Start();
-        int port = ((IPEndPoint)tcp.LocalEndpoint).Port;
-        tcp.Stop();
+        int port = SocketTests.FreePort();
 
         using var listener = new HttpListener();
         listener.Prefixes.Add($"http://127.0.0.1:{port}/");

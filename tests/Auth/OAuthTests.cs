@@ -1,10 +1,8 @@
 using System.Diagnostics;
 using System.IO;
-using IPAddress = System.Net.IPAddress;
-using IPEndPoint = System.Net.IPEndPoint;
 using System.Net.Http;
-using System.Net.Sockets;
 using BeldeVel.DataManagement.Client.Authentication;
+using BeldeVel.Tests.Core;
 using Xunit;
 
 namespace BeldeVel.Tests.Auth;
@@ -30,10 +28,7 @@ public sealed class SignInServerFixture : IDisposable
         var dll = Directory.GetFiles(Path.Combine(root, "stubs/SignInServer/bin"), "SignInServer.dll", SearchOption.AllDirectories)
             .OrderBy(File.GetLastWriteTimeUtc).Last();
 
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        var port = SocketTests.FreePort();
         ApiHost = $"http://127.0.0.1:{port - 1}";
 
         Directory.CreateDirectory(_openerDirectory);

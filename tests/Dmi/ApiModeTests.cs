@@ -1,7 +1,5 @@
 using System.Collections.ObjectModel;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using System.Xml;
 using BeldeVel.Core.NETStandard.Communication;
@@ -11,6 +9,7 @@ using BeldeVel.DataManagement.Client.Authentication;
 using BeldeVel.DataManagement.DMI.Definitions.Messages;
 using BeldeVel.Tests.Api;
 using BeldeVel.Tests.Auth;
+using BeldeVel.Tests.Core;
 using BrivoVik.Core.Definitions.UIUpdate.Implementations.Messages;
 using BrivoVik.DMI;
 using BrivoVik.DMI.Properties;
@@ -191,11 +190,7 @@ public class ApiModeTests(DmRestServerFixture server, SignInServerFixture signIn
         Assert.Equal(eSocketConnectionStatus.NotConnected, link.ConnectionStatus);
 
         UseApiKey(_key);
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        var unreachable = Link($"http://127.0.0.1:{closedPort}");
+        var unreachable = Link($"http://127.0.0.1:{SocketTests.FreePort()}");
         WaitFor(() => unreachable.DMConnectionStatus == eDMIConnectionStatus.NotConnected, "NotConnected");
     }
 

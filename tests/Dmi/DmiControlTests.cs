@@ -9,6 +9,7 @@ using BrivoVik.DMI.Properties;
 using BrivoVik.DMI.ServerCommunication;
 using Xunit;
 using static BeldeVel.Tests.Dmi.DmiTestHelpers;
+using BeldeVel.Tests.Core;
 
 namespace BeldeVel.Tests.Dmi;
 
@@ -61,7 +62,7 @@ public class DmiControlTests
     [Fact]
     public void CorrelationFromTheDmServerIsSavedLoadedAndUsedToSendPositions()
     {
-        Settings.Default.LocalDmPort = FreePort();
+        Settings.Default.LocalDmPort = SocketTests.FreePort();
         using var server = new DmServer(Settings.Default.LocalDmPort);
 
         var (control, form) = ShowControl();

@@ -1,7 +1,5 @@
 using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
@@ -26,15 +24,6 @@ public class DmiCollection
 
 internal static class DmiTestHelpers
 {
-    internal static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
     /// <summary>Runs the UI message loop of this thread until the condition holds.</summary>
     internal static void PumpUntil(Func<bool> condition, int timeoutMs = 15000)
     {

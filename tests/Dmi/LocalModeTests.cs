@@ -2,13 +2,12 @@ using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using BeldeVel.Core.NETStandard.Communication;
 using BeldeVel.Core.NETStandard.Extensions;
+using BeldeVel.Tests.Core;
 using BeldeVel.DataManagement.DMI.Definitions.Messages;
 using BrivoVik.Core.Definitions.UIUpdate.Implementations.Messages;
 using BrivoVik.DMI;
@@ -34,22 +33,13 @@ public class LocalModeTests : IDisposable
     readonly List<IDisposable> _servers = [];
     readonly List<Harness> _harnesses = [];
 
-    static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
     static void WaitFor(Func<bool> condition, string what, int timeout = 20000) =>
         Assert.True(SpinWait.SpinUntil(condition, timeout), "Timed out waiting for " + what);
 
     /// <summary>A DM server stand-in on a free port; what it receives goes into the returned queue.</summary>
     (global::DmServer.DmServer Server, ConcurrentQueue<BaseHhtMessage> Received, int Port) StartDmServer(int port = 0)
     {
-        port = port == 0 ? FreePort() : port;
+        port = port == 0 ? SocketTests.FreePort() : port;
         var server = new global::DmServer.DmServer(port, DataFile);
         var received = new ConcurrentQueue<BaseHhtMessage>();
         server.MessageReceived += (m, _) => received.Enqueue(m);
@@ -355,7 +345,7 @@ public class LocalModeTests : IDisposable
         Assert.Equal("HH DM Connection:", h.OnUi(() => h.Find<Label>("lbl_DMConnection").Text));
 
         // Default_PropertyChanged: the link now goes to the second server, which is not up yet.
-        var port = FreePort();
+        var port = SocketTests.FreePort();
         h.OnUi(() => Settings.Default.LocalDmPort = port);
         WaitFor(() => h.OnUi(() => light.ConnectionStatus) == eDMIConnectionStatus.NotConnected, "the DM light to go off");
         h.Feed(new PositionUIUpdateMessage { ItemID = "7", Position = 5 });

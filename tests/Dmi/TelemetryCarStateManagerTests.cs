@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using BeldeVel.Core.NETStandard.Communication;
 using Xunit;
 using static BeldeVel.Tests.Dmi.DmiTestHelpers;
+using BeldeVel.Tests.Core;
 
 namespace BeldeVel.Tests.Dmi;
 
@@ -16,7 +17,7 @@ public class TelemetryCarStateManagerTests
     [Fact]
     public void TelemetryLinesFromTheSourceFillARowPerCar()
     {
-        var port = FreePort();
+        var port = SocketTests.FreePort();
         using var server = new ServerSocket(port, null, false, null, -1, 100, 50);
         var clients = new ConcurrentQueue<Guid>();
         server.ClientConnected += (_, e) => clients.Enqueue(e.ClientId);

@@ -1,4 +1,5 @@
 /*
+ * Stand-in for the timing program's definitions (the host program is not rebuilt).
  * The timing program's UI-update messages that the DMI control handles: a car's position, a completed
  * lap, a pit stop, the session status and a weather measurement. The host hands each one to IUIUpdateControl.HandleUIUpdateMessage.
  * Only the members that the control reads are here.

@@ -1,4 +1,5 @@
 /*
+ * Stand-in for the timing program's definitions (the host program is not rebuilt).
  * Types of the timing program's database layer that the DMI control only holds in fields it never uses.
  */
 namespace BrivoVik.Core.Definitions.Database

@@ -1,4 +1,5 @@
 /*
+ * Stand-in for the timing program's definitions (the host program is not rebuilt).
  * What the timing program (the host) knows of a plug-in control: it hands it UI-update messages
  * (IUIUpdateControl), shows it in a worksheet with its ribbon bars (IWorksheetControl) and stores it
  * in the project file (IProjectObject).

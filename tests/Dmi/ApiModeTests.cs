@@ -189,6 +189,10 @@ public class ApiModeTests(DmRestServerFixture server, SignInServerFixture signIn
         WaitFor(() => link.DMConnectionStatus == eDMIConnectionStatus.ApiKeyInvalid, "ApiKeyInvalid");
         Assert.Equal(eSocketConnectionStatus.NotConnected, link.ConnectionStatus);
 
+        UseApiKey($"{_key}|{_key}|extra");
+        var refused = Link($"http://127.0.0.1:{server.Port}");
+        WaitFor(() => refused.DMConnectionStatus == eDMIConnectionStatus.ApiKeyInvalid, "ApiKeyInvalid from a 401");
+
         UseApiKey(_key);
         var unreachable = Link($"http://127.0.0.1:{SocketTests.FreePort()}");
         WaitFor(() => unreachable.DMConnectionStatus == eDMIConnectionStatus.NotConnected, "NotConnected");

@@ -121,7 +121,7 @@ public class ApiDmiServerCommunication : IDMIServerCommunication
             return;
         if (!accounts.Success)
         {
-            SetStatus(eDMIConnectionStatus.NotConnected);
+            SetStatus(mode == eAuthenticationMode.ApiKey && accounts.StatusCode == System.Net.HttpStatusCode.Unauthorized ? eDMIConnectionStatus.ApiKeyInvalid : eDMIConnectionStatus.NotConnected);
             return;
         }
         if (DMConnectionStatus != eDMIConnectionStatus.Connected)

@@ -2,7 +2,7 @@
  * Stand-in for the data-management (DM) REST server that the REST client of part 004 (ApiClient) talks to; the real
  * server can't be had. Written from the requests the client builds: one generic in-memory store of entity JSON per
  * account (the AccountId header) and route kind (the first path segment), plus the few routes that compute.
- *   Start: dotnet DmRestServer.dll --port 5080     (listens on 127.0.0.1 only)
+ *   Start: dotnet DmRestServer.dll --port 5000     (listens on 127.0.0.1 only)
  * - Auth: an ApiKey header holding a GUID or "guid|guid", or "Authorization: Bearer <token>"; anything else gets 401.
  * - Entities {Id, DefinitionId, Parameters, Collections, AttachedFiles}: GET/POST {E} (query keys such as eventId are
  *   stored as parameters EventId and filter lists), GET/PUT/DELETE {E}/{id}, PUT {E}/UpdateOrder, {E}/Search,
@@ -33,7 +33,7 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-int port = 5080;
+int port = 5000;
 for (int i = 0; i + 1 < args.Length; i++)
     if (args[i] == "--port") port = int.Parse(args[i + 1], CultureInfo.InvariantCulture);
 

@@ -123,21 +123,4 @@ public class DmiControlTests
         display.UpdateStatusDisplay(status);
         Assert.Equal((light, text, text), (display.ConnectionStatus, display.ErrorMessage, display.Controls[0].Text));
     }
-
-    [Fact]
-    public void SendTimingLightFollowsSwitchSessionFilterAndDmLink()
-    {
-        using var display = new SendTimingConnectionStatusDisplay();
-        var manager = new BrivoVik.DMI.Manager.SendTimingInfoStateManager(display);
-        Assert.Equal((eDMIConnectionStatus.NotConnected, "Inactive"), (display.ConnectionStatus, display.ErrorMessage));
-
-        manager.SendTimingInfo = true;
-        Assert.Equal("Waiting for session start", display.ErrorMessage);
-        manager.SessionInfo = new SessionInfo("s1", "Race", default, null);
-        Assert.Equal("Enabling (waiting for DM connection)", display.ErrorMessage);
-        manager.SocketConnectionStatus = eSocketConnectionStatus.Connected;
-        Assert.Equal((eDMIConnectionStatus.Connected, "Active"), (display.ConnectionStatus, display.ErrorMessage));
-        manager.IsEventNameValid = false;
-        Assert.Equal((eDMIConnectionStatus.NotConnected, "Waiting for session start"), (display.ConnectionStatus, display.ErrorMessage));
-    }
 }

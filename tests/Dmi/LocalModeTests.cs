@@ -12,7 +12,6 @@ using BeldeVel.DataManagement.DMI.Definitions.Messages;
 using BrivoVik.Core.Definitions.UIUpdate.Implementations.Messages;
 using BrivoVik.DMI;
 using BrivoVik.DMI.CorrelationItems;
-using BrivoVik.DMI.Manager;
 using BrivoVik.DMI.Properties;
 using BrivoVik.DMI.ServerCommunication;
 using BrivoVik.DMI.Telemetry;
@@ -245,7 +244,7 @@ public class LocalModeTests : IDisposable
         h.Click("btn_CopySessionName");
         Assert.Equal("Race 1", h.Control.EventAllowString);
         Assert.Equal("Race 1", h.OnUi(() => h.Find<TextBox>("tb_EventAllowString").Text));
-        Assert.Equal("Active", h.OnUi(() => light.ErrorMessage));
+        Assert.Equal((eDMIConnectionStatus.Connected, "Active"), h.OnUi(() => (light.ConnectionStatus, light.ErrorMessage)));
         h.Feed(new PositionUIUpdateMessage { ItemID = "7", Position = 1 });
         Assert.Equal(("car-7", 1), (h.Next<HhtUpdatePositionMessage>().CarId, h.Next<HhtUpdatePositionMessage>().Position));
 
@@ -348,6 +347,7 @@ public class LocalModeTests : IDisposable
         var port = SocketTests.FreePort();
         h.OnUi(() => Settings.Default.LocalDmPort = port);
         WaitFor(() => h.OnUi(() => light.ConnectionStatus) == eDMIConnectionStatus.NotConnected, "the DM light to go off");
+        Assert.Equal("Enabling (waiting for DM connection)", h.OnUi(() => h.Find<SendTimingConnectionStatusDisplay>("csd_SendTiming").ErrorMessage));
         h.Feed(new PositionUIUpdateMessage { ItemID = "7", Position = 5 });
         h.Feed(new PositionUIUpdateMessage { ItemID = "12", Position = 6 });
 
@@ -376,23 +376,5 @@ public class LocalModeTests : IDisposable
         _harnesses.Add(second);
         second.WaitForSession();
         Assert.Equal(saved, second.Save());
-    }
-
-    [Fact]
-    public void SendTimingStateFollowsSwitchSessionEventNameAndLink()
-    {
-        var manager = new SendTimingInfoStateManager(new SendTimingConnectionStatusDisplay());
-        Assert.Equal(eSendTimingInfoState.Inactive, manager.State);
-        manager.SendTimingInfo = true;
-        Assert.Equal(eSendTimingInfoState.WaitingForSessionStart, manager.State);
-        manager.SessionInfo = new SessionInfo("se-1", "Race", default, null);
-        Assert.Equal(eSendTimingInfoState.EnablingSendTimingInfo, manager.State);
-        manager.SocketConnectionStatus = eSocketConnectionStatus.Connected;
-        Assert.Equal(eSendTimingInfoState.Active, manager.State);
-        manager.IsEventNameValid = false;
-        Assert.Equal(eSendTimingInfoState.WaitingForSessionStart, manager.State);
-        manager.IsEventNameValid = true;
-        manager.SendTimingInfo = false;
-        Assert.Equal(eSendTimingInfoState.Inactive, manager.State);
     }
 }

@@ -364,17 +364,23 @@ public class LocalModeTests : IDisposable
         var first = Start("""
             <DMIControl><ConnectionMode>Local</ConnectionMode><DMIMode>Automatic</DMIMode><SendTimingInfo>True</SendTimingInfo>
             <SendWeatherInfo>True</SendWeatherInfo><IsTelemetryModeEnabled>True</IsTelemetryModeEnabled><EventAllowString>Race</EventAllowString>
-            <CommaSeparatedTelemetryChannelList>Speed,Rpm</CommaSeparatedTelemetryChannelList></DMIControl>
+            <CommaSeparatedTelemetryChannelList>Speed,Rpm</CommaSeparatedTelemetryChannelList><SelectedSession>Race 1</SelectedSession>
+            <Cars2><CarPersistance><DataManagementCarId>car-12</DataManagementCarId><BrivoVikCarId>42</BrivoVikCarId><ReadFuelFromTelemetry>True</ReadFuelFromTelemetry></CarPersistance></Cars2>
+            <SessionNames><SessionNamePersistance><DMSessionId>se-2</DMSessionId><BrivoVikSessionName>Race 1</BrivoVikSessionName><StintOffset>3</StintOffset></SessionNamePersistance></SessionNames></DMIControl>
             """);
         var saved = first.Save();
         foreach (var part in new[] { "<DMIMode>Automatic</DMIMode>", "<SendTimingInfo>True</SendTimingInfo>", "<IsTelemetryModeEnabled>True</IsTelemetryModeEnabled>",
-                     "<BrivoVikCarId>3</BrivoVikCarId>", "<EventAllowString>Race</EventAllowString>",
-                     "<CommaSeparatedTelemetryChannelList>Speed,Rpm</CommaSeparatedTelemetryChannelList>", "<SelectedEvent>6 Hours of Example</SelectedEvent>" })
+                     "<BrivoVikCarId>42</BrivoVikCarId><ReadFuelFromTelemetry>True</ReadFuelFromTelemetry>", "<StintOffset>3</StintOffset>", "<EventAllowString>Race</EventAllowString>",
+                     "<CommaSeparatedTelemetryChannelList>Speed,Rpm</CommaSeparatedTelemetryChannelList>", "<SelectedEvent>6 Hours of Example</SelectedEvent>",
+                     "<SelectedSession>Race 1</SelectedSession>" })
             Assert.Contains(part, saved);
 
         var second = new Harness(saved, first.Received);
         _harnesses.Add(second);
         second.WaitForSession();
         Assert.Equal(saved, second.Save());
+        // The grids show the loaded pairing and run offset.
+        Assert.Equal(("42", 3), (second.Car("car-12").BrivoVikCarId,
+            second.OnUi(() => second.Field<HHBindingList<SessionNameCorrelationItem>>("_sessionNameCorrelationList").Single(x => x.DataManagementSessionId == "se-2").StintOffset)));
     }
 }

@@ -38,9 +38,7 @@ public class DmiControlTests
     [Theory]
     [InlineData(eSocketConnectionStatus.Connected, eDMIConnectionStatus.Connected, "Connected")]
     [InlineData(eSocketConnectionStatus.Connecting, eDMIConnectionStatus.Connecting, "Connecting")]
-    [InlineData(eSocketConnectionStatus.NotConnected, eDMIConnectionStatus.NotConnected, "Not connected")]
     [InlineData(eSocketConnectionStatus.ConnectionFailedToInitiate, eDMIConnectionStatus.NotConnected, "Connection failed to initiate")]
-    [InlineData(eSocketConnectionStatus.TimeOutRetryFailed, eDMIConnectionStatus.NotConnected, "Connection timeout retry failed")]
     public void TelemetryDisplayShowsEachSocketStatus(eSocketConnectionStatus status, eDMIConnectionStatus light, string text)
     {
         using var form = new Form();

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
-using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -14,7 +13,6 @@ using BrivoVik.DMI;
 using BrivoVik.DMI.CorrelationItems;
 using BrivoVik.DMI.Properties;
 using BrivoVik.DMI.ServerCommunication;
-using BrivoVik.DMI.Telemetry;
 using BrivoVik.OcrTelemetryManager;
 using Xunit;
 
@@ -107,14 +105,7 @@ public class LocalModeTests : IDisposable
             using var shown = new ManualResetEventSlim();
             UiThread.Value.BeginInvoke(new Action(() =>
             {
-                Manager = new TelemetryCarStateManager(id => new CarTelemetryRow { CarId = id }, (row, values) =>
-                {
-                    foreach (var value in values)
-                    {
-                        row.Values[value.Key] = double.Parse(value.Value, CultureInfo.InvariantCulture);
-                        if (!Parameters.Contains(value.Key)) Parameters.Add(value.Key);
-                    }
-                });
+                Manager = DmiTestHelpers.NewTelemetryManager(Parameters);
                 Control = new DMIControlWindow(Manager, Parameters);
                 _form = new Form { Width = 1360, Height = 800 };
                 _form.Controls.Add(Control);

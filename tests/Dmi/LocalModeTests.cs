@@ -246,6 +246,22 @@ public class LocalModeTests : IDisposable
         Assert.Single(h.Received.OfType<HhtUpdatePositionMessage>());
     }
 
+    /// <summary>In Automatic mode the timing program's session name picks the DM session; a name with none stops sending and asks to resume.</summary>
+    [Fact]
+    public void AutomaticModeSelectsTheSessionByNameAndAsksToResumeWhenNoneMatches()
+    {
+        var h = Start("<DMIControl><DMIMode>Automatic</DMIMode></DMIControl>");
+        var light = h.Find<SendTimingConnectionStatusDisplay>("csd_SendTiming");
+        h.OnUi(() => h.Control.StartSendTiming(true));
+        h.Feed(new SessionStatusUIUpdateMessage { UserAppliedSessionName = "race 1" });
+        Assert.Equal(("se-2", "Active"), (h.Session.SessionId, h.OnUi(() => light.ErrorMessage)));
+
+        h.Feed(new SessionStatusUIUpdateMessage { UserAppliedSessionName = "Qualifying" });
+        Assert.Equal("Inactive", h.OnUi(() => light.ErrorMessage));
+        h.OnUi(() => Application.OpenForms.OfType<DialogResultForm>().Single().Controls.Find("btn_Yes", false).OfType<Button>().Single().PerformClick());
+        Assert.Equal(("Active", 0), h.OnUi(() => (light.ErrorMessage, Application.OpenForms.OfType<DialogResultForm>().Count())));
+    }
+
     [Fact]
     public void TimingPositionsLapsAndPitStopsReachTheDmServerWithFuelConsumed()
     {

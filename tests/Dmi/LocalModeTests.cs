@@ -13,6 +13,8 @@ using BrivoVik.DMI;
 using BrivoVik.DMI.CorrelationItems;
 using BrivoVik.DMI.Properties;
 using BrivoVik.DMI.ServerCommunication;
+using BrivoVik.DMI.Start;
+using BrivoVik.DMI.TabParameters;
 using BrivoVik.OcrTelemetryManager;
 using Xunit;
 
@@ -76,7 +78,7 @@ public class LocalModeTests : IDisposable
     sealed class Harness : IDisposable
     {
         /// <summary>One UI thread for all the controls: Mono's Windows Forms shares one display connection between threads.</summary>
-        static readonly Lazy<Form> UiThread = new(() =>
+        public static readonly Lazy<Form> UiThread = new(() =>
         {
             Form hidden = null;
             using var ready = new ManualResetEventSlim();
@@ -389,5 +391,35 @@ public class LocalModeTests : IDisposable
         // The grids show the loaded pairing and run offset.
         Assert.Equal(("42", 3), (second.Car("car-12").BrivoVikCarId,
             second.OnUi(() => second.Field<HHBindingList<SessionNameCorrelationItem>>("_sessionNameCorrelationList").Single(x => x.DataManagementSessionId == "se-2").StintOffset)));
+
+        // The start saves the control to its --project file when the window closes, and the next start loads it.
+        var project = Path.GetTempFileName();
+        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../start/local-project.xml"), project, true);
+        T OnUi<T>(Func<T> f) => (T)Harness.UiThread.Value.Invoke(f);
+        T Field<T>(DMIControlWindow c, string name) => (T)typeof(DMIControlWindow).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c);
+        DMIControlWindow StartProgram() => OnUi(() =>
+        {
+            var form = Program.CreateWindow(["--project", project, "--telemetry-host", "127.0.0.1", "--telemetry-port", SocketTests.FreePort().ToString()]);
+            form.Show();
+            return form.Controls.OfType<DMIControlWindow>().Single();
+        });
+
+        var started = StartProgram();
+        WaitFor(() => OnUi(() => DmiTestHelpers.Find<CheckBox>(started, "chb_SendTiming").Checked), "the example project to load");
+        OnUi(() =>
+        {
+            Field<AutoDmiParametersReadOnly>(started, "_autoDmiParameters").DMIMode = eDMIMode.Manual;
+            started.StopSendTiming(true);
+            started.FindForm().Close();
+            return 0;
+        });
+        var file = File.ReadAllText(project);
+        Assert.Contains("<DMIMode>Manual</DMIMode>", file);
+        Assert.Contains("<SendTimingInfo>False</SendTimingInfo>", file);
+
+        var restarted = StartProgram();
+        WaitFor(() => OnUi(() => Field<TelemetryParametersReadOnly>(restarted, "_telemetryParametersSet").SendTelemetryOnPitIn), "the saved project to load");
+        Assert.Equal((eDMIMode.Manual, false), OnUi(() => (Field<AutoDmiParametersReadOnly>(restarted, "_autoDmiParameters").DMIMode, DmiTestHelpers.Find<CheckBox>(restarted, "chb_SendTiming").Checked)));
+        OnUi(() => { restarted.FindForm().Close(); return 0; });
     }
 }

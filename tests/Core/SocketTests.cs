@@ -146,6 +146,21 @@ public class SocketTests
         Assert.Equal(eSocketConnectionStatus.NotConnected, client.ConnectionStatus);
     }
 
+    [Fact]
+    public async Task ServerDeliversWhatClientsSentBeforeTheyClosed()
+    {
+        var port = FreePort();
+        using var server = StartServer(port, null);
+        var received = new ConcurrentQueue<string>();
+        var disconnected = 0;
+        server.MessageReceived += (_, e) => received.Enqueue(Encoding.UTF8.GetString(e.Message.ToArray()));
+        server.ClientDisconnected += (_, _) => Interlocked.Increment(ref disconnected);
+        for (var i = 0; i < 5; i++)
+            using (var client = new TcpClient("127.0.0.1", port)) client.GetStream().Write(Encoding.UTF8.GetBytes($"bye {i}\n"), 0, 6);
+        await Until(() => disconnected == 5);
+        Assert.Equal(Enumerable.Range(0, 5).Select(i => $"bye {i}\n"), received.OrderBy(m => m));
+    }
+
     public record Lap(string Car, double Seconds);
 
     [Fact]

@@ -469,7 +469,7 @@ public class ServerSocket : IDisposable
     }
 
     /// <summary>
-    /// Monitor timer callback. For each connected client it drains the queued data, raises
+    /// Monitor timer callback. For each client it drains the queued data, raises
     /// MessageReceived and then awaits MessageReceivedAsync, each with its own event args.
     /// Disconnected clients are collected and removed after the loop rather than during the
     /// enumeration.
@@ -488,25 +488,24 @@ public class ServerSocket : IDisposable
             {
                 var client = item.Value;
 
-                if (client.IsConnected)
-                {
-                    // The owner is disposed at the end of this iteration, after both handlers
-                    // return, so a handler that keeps Message past its call holds memory whose
-                    // owner is already disposed.
-                    using var message = client.GetQueuedData();
-                    if (message.Memory.Length > 0)
-                    {
-                        MessageReceived?.Invoke(this, new MessageReceivedEventArgs(client.Id, message.Memory, client.IpAddress));
-
-                        if (MessageReceivedAsync != null)
-                        {
-                            await MessageReceivedAsync.Invoke(this, new MessageReceivedEventArgs(client.Id, message.Memory, client.IpAddress));
-                        }
-                    }
-                }
-                else
+                // Checked first, so what a lost client read before closing is delivered below.
+                if (!client.IsConnected)
                 {
                     lostConnections.Add(client);
+                }
+
+                // The owner is disposed at the end of this iteration, after both handlers
+                // return, so a handler that keeps Message past its call holds memory whose
+                // owner is already disposed.
+                using var message = client.GetQueuedData();
+                if (message.Memory.Length > 0)
+                {
+                    MessageReceived?.Invoke(this, new MessageReceivedEventArgs(client.Id, message.Memory, client.IpAddress));
+
+                    if (MessageReceivedAsync != null)
+                    {
+                        await MessageReceivedAsync.Invoke(this, new MessageReceivedEventArgs(client.Id, message.Memory, client.IpAddress));
+                    }
                 }
             }
 

@@ -161,6 +161,31 @@ public class SocketTests
         Assert.Equal(Enumerable.Range(0, 5).Select(i => $"bye {i}\n"), received.OrderBy(m => m));
     }
 
+    [Fact]
+    public async Task SslTcpClientKeepsReadingAfterADataHandlerSlowerThanItsTimeout()
+    {
+        var certificate = MakeCertificate();
+        var port = FreePort();
+        using var server = StartServer(port, "HB\n", true, certificate);
+        // Mono's TLS trusts the PEM files here, named by OpenSSL's subject hash (of CN=localhost).
+        var trust = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "new-certs", "Trust");
+        var anchor = Path.Combine(Directory.CreateDirectory(trust).FullName, "ce275665.0");
+        File.WriteAllText(anchor, "-----BEGIN CERTIFICATE-----\n" + Convert.ToBase64String(certificate.RawData) + "\n-----END CERTIFICATE-----\n");
+        var client = new SslTcpClient(new SocketConnectionInformation("localhost", port, true), 1000, 0);
+        var calls = 0;
+        client.HandleDataReceived += (_, _) => { if (Interlocked.Increment(ref calls) == 1) Thread.Sleep(1600); };
+        try
+        {
+            Assert.True(client.ConnectToSocket());
+            await Until(() => calls > 1, 4000);
+        }
+        finally
+        {
+            client.EndConnection();
+            File.Delete(anchor);
+        }
+    }
+
     public record Lap(string Car, double Seconds);
 
     [Fact]

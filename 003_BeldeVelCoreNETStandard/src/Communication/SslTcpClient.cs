@@ -77,19 +77,19 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
 
     /// <summary>
     /// Heartbeat timer callback, also called from OnDataReceived when the peer closes the stream.
-    /// It marks the connection as timed out first, so the read callback stops. It then skips the
-    /// teardown if the client is already disconnected or a received chunk is being handled.
+    /// It returns at once if the client is already disconnected or a received chunk is being
+    /// handled; otherwise it marks the connection as timed out, so the read callback stops.
     /// </summary>
     private void ConnectionTimeout(object state)
     {
         _logger.TraceExt("{C5B241F2-F706-4616-A844-72403324FB44}", "Connection timed out.");
 
-        myIsConnectionTimedOut = true;
         if (myIsDisconnected || myIsReceivingData)
         {
             return;
         }
 
+        myIsConnectionTimedOut = true;
         EndConnection(true);
         ConnectionStatus = eSocketConnectionStatus.TimedOut;
 

@@ -269,6 +269,31 @@ public class SocketTests
     }
 
     [Fact]
+    public async Task RequestSenderAnswersASecondSend()
+    {
+        var port = FreePort();
+        using var server = StartServer(port, "HB\n");
+        server.MessageReceivedAsync += async (_, e) => await server.SendData(Bytes("re:" + Encoding.UTF8.GetString(e.Message.ToArray())), e.ClientId);
+        var previous = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+        try
+        {
+            var sender = new ClientSocketRequestSender(new SocketConnectionInformation("127.0.0.1", port, false), 5000, "\n", "HB");
+            foreach (var gear in new[] { "gear 5", "gear 6" })
+            {
+                var results = new ConcurrentQueue<ClientSocketRequestResult>();
+                await sender.Send(Encoding.UTF8.GetBytes(gear), results.Enqueue);
+                await Until(() => results.Count == 1);
+                Assert.Equal((eClientSocketRequestResultState.Completed, "re:" + gear), (results.Single().ClientSocketRequestResultState, Encoding.UTF8.GetString(results.Single().ReceivedData.ToArray())));
+            }
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(previous);
+        }
+    }
+
+    [Fact]
     public async Task ServerQueueReleasesWholeMessagesPerClientInOrderOnItsTimer()
     {
         var port = FreePort();

@@ -31,8 +31,8 @@ namespace BeldeVel.Core.NETStandard.Communication
         private readonly StringReceiveBuffer _stringReceiveBuffer;
         private readonly ReadOnlyMemory<byte> _heartbeatMessage;
         /// <summary>
-        /// Stays false until the first connect attempt has returned, so status changes raised while
-        /// connecting are ignored.
+        /// Stays false until this request's connect attempt has returned, so status changes raised
+        /// while connecting are ignored.
         /// </summary>
         private bool _hasConnected;
         private readonly SocketConnectionInformation _socketConnectionInformation;
@@ -108,6 +108,7 @@ namespace BeldeVel.Core.NETStandard.Communication
             await Cancel().ConfigureAwait(false);
 
             _receiveCallback = receiveCallback;
+            _hasConnected = false;
 
             _socket = new ClientSocketAsync(_socketConnectionInformation, _timeoutDuration);
             _socket.HandleDataReceived += _socket_DataReceived;

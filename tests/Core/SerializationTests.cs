@@ -91,6 +91,13 @@ public class SerializationTests
     }
 
     [Fact]
+    public void NetCoreBinderWritesTheCoreLibraryAsMscorlib()
+    {
+        new NetCoreSerializationBinder().BindToName(typeof(List<int>), out var assemblyName, out _);
+        Assert.Equal("mscorlib", assemblyName);
+    }
+
+    [Fact]
     public void JsonHelpersCheckRequiredFieldsAndRoundTripWithoutNulls()
     {
         var message = JObject.Parse("{\"Cars\":{},\"Time\":1}");

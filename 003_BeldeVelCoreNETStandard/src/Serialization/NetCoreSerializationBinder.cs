@@ -27,7 +27,7 @@ namespace BeldeVel.Core.NETStandard.Serialization
     public override void BindToName(Type serializedType, out string? assemblyName, out string? typeName)
     {
       base.BindToName(serializedType, out assemblyName, out typeName);
-      if (assemblyName == _coreLibrary)
+      if (serializedType.Assembly.GetName().Name == _coreLibrary)
         assemblyName = FrameworkCoreLibrary;
       typeName = typeName?.Replace(_coreLibrary, FrameworkCoreLibrary);
     }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using BeldeVel.Core.Helpers;
 using BeldeVel.Core.Logging;
 using NLog;
@@ -29,6 +30,26 @@ public class CoreHelpersTests
         Assert.Equal("1", true.ToStringInvariant());
         Assert.Null(double.NaN.ToStringInvariant());
         Assert.Equal("1.5", 1.5.ToStringInvariant());
+    }
+
+    private enum Gear : byte { Sixth = 6 }
+
+    [Fact]
+    public void ToStringInvariantIgnoresTheCurrentCulture()
+    {
+        var previous = CultureInfo.CurrentCulture;
+        var time = new DateTime(2026, 5, 1, 10, 20, 30).AddTicks(1234560);
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
+            Assert.Equal(new[] { "2026-05-01 10:20:30.123456", "1.25", "1.25", "6" }, new object[] { time, 1.25f, 1.25m, Gear.Sixth }.Select(v => v.ToStringInvariant()));
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            Assert.Equal("2026-05-01 10:20:30.123456", time.ToStringInvariant());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = previous;
+        }
     }
 
     [Fact]

@@ -48,11 +48,11 @@ public static class PropertyHelper
         }
         else if (obj is DateTime x)
         {
-            return x.ToString("yyyy-MM-dd HH:mm:ss.ffffff");
+            return x.ToString("yyyy-MM-dd HH:mm:ss.ffffff", CultureInfo.InvariantCulture);
         }
         else if (obj is Enum)
         {
-            return ((int)obj).ToString();
+            return Convert.ToString(Convert.ChangeType(obj, Enum.GetUnderlyingType(obj.GetType())), CultureInfo.InvariantCulture);
         }
         else if (obj is TimeSpan)
         {
@@ -60,7 +60,7 @@ public static class PropertyHelper
         }
         else
         {
-            return obj.ToString();
+            return Convert.ToString(obj, CultureInfo.InvariantCulture);
         }
     }
 

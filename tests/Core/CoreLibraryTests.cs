@@ -1,3 +1,4 @@
+using System.Globalization;
 using BeldeVel.Core.NETStandard.Caching;
 using BeldeVel.Core.NETStandard.Collections;
 using BeldeVel.Core.NETStandard.GeographicLib;
@@ -231,5 +232,20 @@ public class CoreLibraryTests
         RecyclableMemoryStreamManagerService.CreateDefault();
         RecyclableMemoryStreamManagerService.CreateDefault();
         Assert.Throws<InvalidOperationException>(() => RecyclableMemoryStreamManagerService.CreateSmall());
+    }
+
+    [Fact]
+    public void LapTimeFormatUsesTheCultureItIsGiven()
+    {
+        var previous = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Assert.Equal("1:35.123", FormatHelpers.FormatDurationValue(95.1234, "LapTime", CultureInfo.InvariantCulture));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = previous;
+        }
     }
 }

@@ -55,7 +55,7 @@ public static class FormatHelpers {
     public static ConvertSpecialFormatReturn ConvertSpecialFormats(
         string format, double value, CultureInfo culture) {
         if (format == "LapTime") {
-            return new ConvertSpecialFormatReturn(true, LapTimeStrings.ConvertSecondsToTruncatedStringTimeFormat(value));
+            return new ConvertSpecialFormatReturn(true, LapTimeStrings.ConvertSecondsToTruncatedStringTimeFormat(value, culture: culture));
         }
 
         if (format == "DayTime") {

@@ -101,6 +101,26 @@ public class FileSyncTests
         }
     }
 
+    [Fact]
+    public async Task HttpFileSyncKeepsALocalFileWhoseDownloadFails()
+    {
+        var remote = TempDir();
+        var local = TempDir();
+        try
+        {
+            MakeRemote(remote);
+            File.Delete(Path.Combine(remote, "a.txt"));
+            File.WriteAllText(Path.Combine(local, "a.txt"), "mine");
+            Assert.False((await new HttpFileSync(new Uri(remote).AbsoluteUri, local).SyncAllFolders()).Success);
+            Assert.Equal("mine", File.ReadAllText(Path.Combine(local, "a.txt")));
+        }
+        finally
+        {
+            Directory.Delete(remote, true);
+            Directory.Delete(local, true);
+        }
+    }
+
     private static string FindOnPath(string name) =>
         (Environment.GetEnvironmentVariable("PATH") ?? "").Split(Path.PathSeparator).Select(d => Path.Combine(d, name)).FirstOrDefault(File.Exists);
 

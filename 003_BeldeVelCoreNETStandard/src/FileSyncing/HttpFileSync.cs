@@ -22,8 +22,8 @@ namespace BeldeVel.Core.NETStandard.FileSyncing
         {
             using (WebClient client = new WebClient())
             {
-                using (Stream outFile = File.Create(filePath))
                 using (Stream responseStream = await client.OpenReadTaskAsync(url))
+                using (Stream outFile = File.Create(filePath))
                 {
                     await responseStream.CopyToAsync(outFile);
                     outFile.Close();

@@ -214,8 +214,11 @@ public class CoreLibraryTests
     [Fact]
     public void LapTimesFormatAndParseAndNamesAndColoursValidate()
     {
-        var culture = System.Globalization.CultureInfo.InvariantCulture;
-        Assert.Equal("1:23.456", FormatHelpers.FormatDurationValue(83.4567, "LapTime", culture));
+        var culture = CultureInfo.InvariantCulture;
+        var previous = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { Assert.Equal("1:23.456", FormatHelpers.FormatDurationValue(83.4567, "LapTime", culture)); }
+        finally { CultureInfo.CurrentCulture = previous; }
         Assert.Equal("14:05:09", FormatHelpers.FormatDurationValue(50709.9, "DayTime", culture));
         Assert.Equal("-00:00:05", FormatHelpers.FormatDurationValue(-5, "DayTimeAllowNegative", culture));
         Assert.Equal("00:00:00", FormatHelpers.FormatDurationValue(-5, "DayTime", culture));
@@ -232,20 +235,5 @@ public class CoreLibraryTests
         RecyclableMemoryStreamManagerService.CreateDefault();
         RecyclableMemoryStreamManagerService.CreateDefault();
         Assert.Throws<InvalidOperationException>(() => RecyclableMemoryStreamManagerService.CreateSmall());
-    }
-
-    [Fact]
-    public void LapTimeFormatUsesTheCultureItIsGiven()
-    {
-        var previous = CultureInfo.CurrentCulture;
-        try
-        {
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            Assert.Equal("1:35.123", FormatHelpers.FormatDurationValue(95.1234, "LapTime", CultureInfo.InvariantCulture));
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = previous;
-        }
     }
 }

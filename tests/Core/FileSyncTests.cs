@@ -89,6 +89,11 @@ public class FileSyncTests
             Assert.Equal("beta", File.ReadAllText(Path.Combine(local, "sub", "b.txt")));
             Assert.Equal("changed again", File.ReadAllText(Path.Combine(local, "a.txt")));
 
+            // A download that fails leaves the local file as it was.
+            File.Delete(Path.Combine(remote, "a.txt"));
+            Assert.False((await sync.SyncAllFolders()).Success);
+            Assert.Equal("changed again", File.ReadAllText(Path.Combine(local, "a.txt")));
+
             var missing = await new HttpFileSync($"http://127.0.0.1:{port}/nothing", local).SyncAllFolders();
             Assert.False(missing.Success);
             Assert.Equal(0, missing.NumberOfFilesDownloaded);
@@ -96,26 +101,6 @@ public class FileSyncTests
         finally
         {
             listener.Stop();
-            Directory.Delete(remote, true);
-            Directory.Delete(local, true);
-        }
-    }
-
-    [Fact]
-    public async Task HttpFileSyncKeepsALocalFileWhoseDownloadFails()
-    {
-        var remote = TempDir();
-        var local = TempDir();
-        try
-        {
-            MakeRemote(remote);
-            File.Delete(Path.Combine(remote, "a.txt"));
-            File.WriteAllText(Path.Combine(local, "a.txt"), "mine");
-            Assert.False((await new HttpFileSync(new Uri(remote).AbsoluteUri, local).SyncAllFolders()).Success);
-            Assert.Equal("mine", File.ReadAllText(Path.Combine(local, "a.txt")));
-        }
-        finally
-        {
             Directory.Delete(remote, true);
             Directory.Delete(local, true);
         }

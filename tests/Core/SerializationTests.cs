@@ -88,11 +88,6 @@ public class SerializationTests
         Assert.Contains("System.Private.CoreLib", coreJson);
         Assert.Equal(new List<int> { 5 }, Newtonsoft.Json.JsonConvert.DeserializeObject(coreJson, mapped));
         Assert.Contains("mscorlib", Newtonsoft.Json.JsonConvert.SerializeObject(new List<int> { 5 }, mapped));
-    }
-
-    [Fact]
-    public void NetCoreBinderWritesTheCoreLibraryAsMscorlib()
-    {
         new NetCoreSerializationBinder().BindToName(typeof(List<int>), out var assemblyName, out _);
         Assert.Equal("mscorlib", assemblyName);
     }

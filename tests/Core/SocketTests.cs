@@ -257,35 +257,16 @@ public class SocketTests
             Assert.Equal(eClientSocketRequestResultState.Completed, reply.ClientSocketRequestResultState);
             Assert.Equal("re:ping", Encoding.UTF8.GetString(reply.ReceivedData.ToArray()));
 
+            // Sending again replaces the earlier request and is answered too.
+            var second = new ConcurrentQueue<ClientSocketRequestResult>();
+            await sender.Send(Encoding.UTF8.GetBytes("pong"), second.Enqueue);
+            await Until(() => second.Count == 1);
+            Assert.Equal((eClientSocketRequestResultState.Completed, "re:pong"), (second.Single().ClientSocketRequestResultState, Encoding.UTF8.GetString(second.Single().ReceivedData.ToArray())));
+
             var failed = new ConcurrentQueue<ClientSocketRequestResult>();
             await nowhere.Send(Encoding.UTF8.GetBytes("ping"), failed.Enqueue);
             await Until(() => failed.Count == 1);
             Assert.Equal(eClientSocketRequestResultState.CouldNotConnect, failed.Single().ClientSocketRequestResultState);
-        }
-        finally
-        {
-            SynchronizationContext.SetSynchronizationContext(previous);
-        }
-    }
-
-    [Fact]
-    public async Task RequestSenderAnswersASecondSend()
-    {
-        var port = FreePort();
-        using var server = StartServer(port, "HB\n");
-        server.MessageReceivedAsync += async (_, e) => await server.SendData(Bytes("re:" + Encoding.UTF8.GetString(e.Message.ToArray())), e.ClientId);
-        var previous = SynchronizationContext.Current;
-        SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-        try
-        {
-            var sender = new ClientSocketRequestSender(new SocketConnectionInformation("127.0.0.1", port, false), 5000, "\n", "HB");
-            foreach (var gear in new[] { "gear 5", "gear 6" })
-            {
-                var results = new ConcurrentQueue<ClientSocketRequestResult>();
-                await sender.Send(Encoding.UTF8.GetBytes(gear), results.Enqueue);
-                await Until(() => results.Count == 1);
-                Assert.Equal((eClientSocketRequestResultState.Completed, "re:" + gear), (results.Single().ClientSocketRequestResultState, Encoding.UTF8.GetString(results.Single().ReceivedData.ToArray())));
-            }
         }
         finally
         {

@@ -143,7 +143,9 @@ public class LocalModeTests : IDisposable
             button.PerformClick();
         });
 
-        public T Field<T>(string name) => (T)typeof(DMIControlWindow).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Control);
+        public T Field<T>(string name) => Field<T>(Control, name);
+
+        public static T Field<T>(DMIControlWindow control, string name) => (T)typeof(DMIControlWindow).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
 
         public void WaitForSession() => WaitFor(() => OnUi(() => Find<ComboBox>("cmb_Sessions").SelectedItem != null), "the DM session");
 
@@ -396,7 +398,6 @@ public class LocalModeTests : IDisposable
         var project = Path.GetTempFileName();
         File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../start/local-project.xml"), project, true);
         T OnUi<T>(Func<T> f) => (T)Harness.UiThread.Value.Invoke(f);
-        T Field<T>(DMIControlWindow c, string name) => (T)typeof(DMIControlWindow).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c);
         DMIControlWindow StartProgram() => OnUi(() =>
         {
             var form = Program.CreateWindow(["--project", project, "--telemetry-host", "127.0.0.1", "--telemetry-port", SocketTests.FreePort().ToString()]);
@@ -408,7 +409,7 @@ public class LocalModeTests : IDisposable
         WaitFor(() => OnUi(() => DmiTestHelpers.Find<CheckBox>(started, "chb_SendTiming").Checked), "the example project to load");
         OnUi(() =>
         {
-            Field<AutoDmiParametersReadOnly>(started, "_autoDmiParameters").DMIMode = eDMIMode.Manual;
+            Harness.Field<AutoDmiParametersReadOnly>(started, "_autoDmiParameters").DMIMode = eDMIMode.Manual;
             started.StopSendTiming(true);
             started.FindForm().Close();
             return 0;
@@ -418,8 +419,8 @@ public class LocalModeTests : IDisposable
         Assert.Contains("<SendTimingInfo>False</SendTimingInfo>", file);
 
         var restarted = StartProgram();
-        WaitFor(() => OnUi(() => Field<TelemetryParametersReadOnly>(restarted, "_telemetryParametersSet").SendTelemetryOnPitIn), "the saved project to load");
-        Assert.Equal((eDMIMode.Manual, false), OnUi(() => (Field<AutoDmiParametersReadOnly>(restarted, "_autoDmiParameters").DMIMode, DmiTestHelpers.Find<CheckBox>(restarted, "chb_SendTiming").Checked)));
+        WaitFor(() => OnUi(() => Harness.Field<TelemetryParametersReadOnly>(restarted, "_telemetryParametersSet").SendTelemetryOnPitIn), "the saved project to load");
+        Assert.Equal((eDMIMode.Manual, false), OnUi(() => (Harness.Field<AutoDmiParametersReadOnly>(restarted, "_autoDmiParameters").DMIMode, DmiTestHelpers.Find<CheckBox>(restarted, "chb_SendTiming").Checked)));
         OnUi(() => { restarted.FindForm().Close(); return 0; });
     }
 }

@@ -2,9 +2,7 @@
  * Adds credentials to outgoing requests. It first validates them: an API key must be one GUID, or
  * two GUIDs joined by '|', and OAuth mode goes through the shared static
  * OAuthAuthenticationManager, which may sign the user in or renew the token. The bearer token is
- * read from this instance's settings, but sign-in and renewal write to
- * OAuthAuthenticationManager.AuthenticationSettings, so a fresh token is only sent when both refer
- * to the same settings object.
+ * read from OAuthAuthenticationManager.AuthenticationSettings, where sign-in and renewal write it.
  */
 using System.Net.Http.Headers;
 
@@ -44,7 +42,7 @@ public class AuthenticationManager
         switch (AuthenticationSettings.AuthenticationMode)
         {
             case eAuthenticationMode.OAuth:
-                httpRequestMessage.Headers.Add("Authorization", $"Bearer {AuthenticationSettings.AccessToken}");
+                httpRequestMessage.Headers.Add("Authorization", $"Bearer {OAuthAuthenticationManager.AuthenticationSettings.AccessToken}");
                 break;
             case eAuthenticationMode.ApiKey:
                 httpRequestMessage.Headers.Add("ApiKey", AuthenticationSettings.ApiKey);

@@ -223,17 +223,19 @@ public class OAuthAuthenticationManagerV2
             // authorization response parameters.
             var formData = context.Request.RawUrl;
             var response = context.Response;
-            // The success page is written and the stream closed before the token exchange, so the
-            // browser page does not reflect the exchange's result.
-            var buffer = Encoding.UTF8.GetBytes(GetSuccessHtml());
+            // Validates the response against state and exchanges the code for tokens.
+            var result = await client.ProcessResponseAsync(formData!, state, cancellationToken: cts.Token).ConfigureAwait(false);
+            // The page is written after the token exchange, so the browser page reflects the
+            // exchange's result.
+            var buffer = Encoding.UTF8.GetBytes(result.IsError
+                ? "<!DOCTYPE html><html><head><meta charset='utf-8'><title>Authentication Failed</title></head><body>Authentication failed. You can now close this window and return to Data Management.</body></html>"
+                : GetSuccessHtml());
             response.ContentLength64 = buffer.Length;
             response.ContentType = "text/html";
             response.StatusCode = 200;
             var responseOutput = response.OutputStream;
             await responseOutput.WriteAsync(buffer.AsMemory(0, buffer.Length), cts.Token).ConfigureAwait(false);
             responseOutput.Close();
-            // Validates the response against state and exchanges the code for tokens.
-            var result = await client.ProcessResponseAsync(formData!, state, cancellationToken: cts.Token).ConfigureAwait(false);
             if (result.IsError)
             {
                 ClearApiAuthenticationSettings();

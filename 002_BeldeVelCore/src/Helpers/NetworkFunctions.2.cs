@@ -75,7 +75,8 @@ namespace BeldeVel.Core.Helpers
                 if (timeoutSeconds is not null)
                 {
                     using var tokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds.Value));
-                    (await _httpClient.GetAsync(aURL, tokenSource.Token)).EnsureSuccessStatusCode();
+                    using var response = await _httpClient.GetAsync(aURL, tokenSource.Token);
+                    response.EnsureSuccessStatusCode();
                 }
                 else
                 {
@@ -166,7 +167,7 @@ namespace BeldeVel.Core.Helpers
             string sourceFile,
             List<KeyValuePair<string, string>> headers = null)
         {
-            var webClient = new PatientWebClientWithStreams(new Uri(targetUrl), headers);
+            using var webClient = new PatientWebClientWithStreams(new Uri(targetUrl), headers);
             return await webClient.StartUploadAsync(sourceFile);
         }
         #endregion
@@ -273,9 +274,9 @@ namespace BeldeVel.Core.Helpers
 
             public async Task<bool> StartUploadAsync(string filePath)
             {
+                using var fileStream = File.OpenRead(filePath);
                 var networkStream = await OpenWriteTaskAsync(_address, "PUT");
                 {
-                    using var fileStream = File.OpenRead(filePath);
                     return WriteToNetworkStream(networkStream, fileStream, false, false);
                 }
             }
@@ -284,11 +285,11 @@ namespace BeldeVel.Core.Helpers
             {
                 try
                 {
-                    var fileSize = (int)sourceStream.Length;
-                    int bufferSize = Math.Max(fileSize / 10 / 2, 1); //FileSize / 10 (steps) / 2 (Factor because 10% = 20% w/ compression)
+                    var fileSize = sourceStream.Length;
+                    int bufferSize = (int)Math.Max(Math.Min(fileSize / 10 / 2, int.MaxValue), 1); //FileSize / 10 (steps) / 2 (Factor because 10% = 20% w/ compression)
                     byte[] buf = new byte[bufferSize];
                     int read = 0;
-                    int progress = 0;
+                    long progress = 0;
 
                     //we are stingy so we want to load big files progressively into the ram
                     using (var lz4Stream = LZ4Stream.Encode(networkStream))
@@ -383,11 +384,11 @@ namespace BeldeVel.Core.Helpers
                         return;
                     }
 
-                    int fileSize = int.Parse(ResponseHeaders["Content-Length"]);
-                    int bufferSize = Math.Max(fileSize / 10 / 2, 1); //FileSize / 10 (steps) / 2 (Factor because seems to work better)
+                    long.TryParse(ResponseHeaders["Content-Length"], out long fileSize);
+                    int bufferSize = fileSize > 0 ? (int)Math.Max(Math.Min(fileSize / 10 / 2, int.MaxValue), 1) : Environment.SystemPageSize; //FileSize / 10 (steps) / 2 (Factor because seems to work better)
                     byte[] buf = new byte[bufferSize];
                     int read = 0;
-                    int progress = 0;
+                    long progress = 0;
 
                     //we are stingy so we want to load big files progressively into the ram
                     using (var fileStream = File.Create(_targetFile))
@@ -401,7 +402,7 @@ namespace BeldeVel.Core.Helpers
 
                                 //Code is based on experience so that the progress appears linear
                                 progress += (int)(read / 1.666);
-                                var percent = Math.Min((int)(((double)progress / fileSize) * 100), 100);
+                                var percent = fileSize > 0 ? Math.Min((int)(((double)progress / fileSize) * 100), 100) : 0;
 
                                 var eventArgs = (DownloadProgressChangedEventArgs)typeof(DownloadProgressChangedEventArgs).GetConstructor(
                                     BindingFlags.NonPublic | BindingFlags.Instance,

@@ -40,10 +40,10 @@ namespace BeldeVel.Core.Helpers
             {
                 return ((int)(object)e).ToString();
             }
-            if(obj is TimeSpan)
+            if(obj is TimeSpan span)
             {
                 //timespans are not used, so this line is never really hit
-                return TimeSpan.Zero.ToString(@"c");
+                return span.ToString(@"c", CultureInfo.InvariantCulture);
             }
             return obj.ToString();
         }

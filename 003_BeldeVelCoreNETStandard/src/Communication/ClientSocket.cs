@@ -229,6 +229,7 @@ namespace BeldeVel.Core.NETStandard.Communication
                     ResetHeartbeatTimer();
                 }
                 _myIsDisconnected = false;
+                _myIsConnectionTimedOut = false;
 
                 WaitForData();
 
@@ -264,6 +265,7 @@ namespace BeldeVel.Core.NETStandard.Communication
             catch (SocketException se)
             {
                 _logger.TraceExt("{43725B48-1555-4396-88BD-D42CDAA12225}", "Connection failed: " + se.Message);
+                _myDataClientSocket.Close();
 
                 ConnectionStatus = eSocketConnectionStatus.ConnectionFailedToInitiate;
 
@@ -272,6 +274,7 @@ namespace BeldeVel.Core.NETStandard.Communication
             catch (Exception ex)
             {
                 _logger.TraceExt("{9C3E41F3-8B6D-4782-9E5F-755052F05EF8}", "Connection failed: " + ex.Message);
+                _myDataClientSocket.Close();
 
                 ConnectionStatus = eSocketConnectionStatus.ConnectionFailedToInitiate;
 
@@ -371,8 +374,8 @@ namespace BeldeVel.Core.NETStandard.Communication
                     {
                         _logger.Info(ex, "{CFC56A4F-1F43-4827-AEF4-D9573AF6C448}", "Error shutting down the socket");
                     }
-                    _myDataClientSocket.Close();
                 }
+                _myDataClientSocket?.Close();
 
                 _myConnectionStatus = eSocketConnectionStatus.NotConnected;
             }
@@ -396,7 +399,7 @@ namespace BeldeVel.Core.NETStandard.Communication
 
             try
             {
-                _myAsynResult = _myDataClientSocket.BeginReceive(_receiveBuffer, 0, _receiveBuffer.Length, SocketFlags.None, _pfnCallBack, null);
+                _myAsynResult = _myDataClientSocket.BeginReceive(_receiveBuffer, 0, _receiveBuffer.Length, SocketFlags.None, _pfnCallBack, _myDataClientSocket);
             }
             catch (Exception ex)
             {
@@ -435,6 +438,19 @@ namespace BeldeVel.Core.NETStandard.Communication
                         ConnectionTimeout(null);
                         return;
                     }
+                }
+                else
+                {
+                    _myIsReceivingData = false;
+                    try
+                    {
+                        (asyn.AsyncState as Socket)?.EndReceive(asyn);
+                    }
+                    catch (Exception ex)
+                    {
+                        _logger.Debug(ex, "{CCE8B15F-FB14-4A01-94EA-6C5D3BD8BCF2}", "Receive error during disconnect ignored");
+                    }
+                    return;
                 }
             }
             catch (SocketException ex)

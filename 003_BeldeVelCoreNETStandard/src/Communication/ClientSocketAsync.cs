@@ -93,6 +93,7 @@ namespace BeldeVel.Core.NETStandard.Communication
                     if (!await GetSslStreamAsync()
                         .ConfigureAwait(false))
                     {
+                        _tcpClient?.Close();
                         await SetConnectionStatusAsync(eSocketConnectionStatus.ConnectionFailedToInitiate)
                             .ConfigureAwait(false);
                         return false;
@@ -270,6 +271,7 @@ namespace BeldeVel.Core.NETStandard.Communication
             catch (Exception e)
             {
                 _logger.Debug(e, "{0C4C7B44-7AE8-4F00-B966-607F32C341A9}", "Error authenticating SSL stream");
+                sllStream.Dispose();
                 // CreateConnectionAsync sets this same status again, and TrySetConnectionStatus
                 // ignores the repeat, so only one event is raised.
                 await SetConnectionStatusAsync(eSocketConnectionStatus.ConnectionFailedToInitiate)
@@ -458,7 +460,11 @@ namespace BeldeVel.Core.NETStandard.Communication
                     }
 
                     // Handle a string response or binary response
-                    HandleDataReceived?.Invoke(this, _receiveBuffer.Slice(0, iRx).ToArray());
+                    var dataHandler = HandleDataReceived;
+                    if (dataHandler != null)
+                    {
+                        await dataHandler(this, _receiveBuffer.Slice(0, iRx).ToArray()).ConfigureAwait(false);
+                    }
 
                 }
                 catch (OperationCanceledException) // This exception is ok as it was caused by the token being cancelled.

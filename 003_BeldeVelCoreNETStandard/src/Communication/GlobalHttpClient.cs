@@ -9,13 +9,17 @@ namespace BeldeVel.Core.NETStandard.Communication
     public static class GlobalHttpClient
     {
         private static HttpClient _instance;
+        private static readonly object _lock = new object();
         public static HttpClient Instance
         {
             get
             {
-                if (_instance == null)
+                lock (_lock)
                 {
-                    Initialize(null);
+                    if (_instance == null)
+                    {
+                        Initialize(null);
+                    }
                 }
                 return _instance;
             }
@@ -23,20 +27,23 @@ namespace BeldeVel.Core.NETStandard.Communication
 
         public static void Initialize(HttpClientHandler httpClientHandler)
         {
-            if (_instance != null)
+            lock (_lock)
             {
-                // A second Initialize call, or one made after Instance was read, throws and keeps
-                // the existing client.
-                throw new System.InvalidOperationException("GlobalHttpClient is already initialized");
-            }
+                if (_instance != null)
+                {
+                    // A second Initialize call, or one made after Instance was read, throws and keeps
+                    // the existing client.
+                    throw new System.InvalidOperationException("GlobalHttpClient is already initialized");
+                }
 
-            if (httpClientHandler != null)
-            {
-                _instance = new HttpClient(httpClientHandler);
-            }
-            else
-            {
-                _instance = new HttpClient();
+                if (httpClientHandler != null)
+                {
+                    _instance = new HttpClient(httpClientHandler);
+                }
+                else
+                {
+                    _instance = new HttpClient();
+                }
             }
         }
     }

@@ -34,6 +34,8 @@ internal static class NetStandardPolyfills
         public static ulong Read(in ulong location) => (ulong)Interlocked.Read(ref Unsafe.As<ulong, long>(ref Unsafe.AsRef(in location)));
 
         public static ulong Exchange(ref ulong location, ulong value) => (ulong)Interlocked.Exchange(ref Unsafe.As<ulong, long>(ref location), (long)value);
+
+        public static ulong CompareExchange(ref ulong location, ulong value, ulong comparand) => (ulong)Interlocked.CompareExchange(ref Unsafe.As<ulong, long>(ref location), (long)value, (long)comparand);
     }
 
     extension(GC)

@@ -320,7 +320,15 @@ namespace BeldeVel.Core.NETStandard.Communication
         {
             // Only one sender waits at a time, so messages keep their order while the queue is
             // full.
-            await _sendOrderLock.WaitAsync(_cancellationTokenSource.Token);
+            try
+            {
+                await _sendOrderLock.WaitAsync(_cancellationTokenSource.Token);
+            }
+            catch (Exception ex) when (ex is OperationCanceledException || ex is ObjectDisposedException)
+            {
+                memoryOwner.Dispose();
+                return;
+            }
             try
             {
                 // we check if the queue is full to make sure the memoryOwner is dropped when the connection is lost while waiting for the queue to get some space.
@@ -336,9 +344,20 @@ namespace BeldeVel.Core.NETStandard.Communication
                 }
                 await SendDataInternal(memoryOwner);
             }
+            catch (Exception ex) when (ex is OperationCanceledException || ex is ObjectDisposedException)
+            {
+                memoryOwner.Dispose();
+            }
             finally
             {
-                _sendOrderLock.Release();
+                try
+                {
+                    _sendOrderLock.Release();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // ignore
+                }
             }
         }
 
@@ -352,8 +371,13 @@ namespace BeldeVel.Core.NETStandard.Communication
                 await _sendChannel.Writer.WriteAsync(memoryOwner, _cancellationTokenSource.Token);
                 // The peak is taken after the write, so it includes this message unless the writer
                 // loop has already taken it.
+                var currentSendQueueSizeInBytes = (ulong)Interlocked.Read(in _sendQueueSizeInBytes);
                 var maxRecordedSendQueueSizeInBytes = Interlocked.Read(in _maxRecordedSendQueueSizeInBytes);
-                Interlocked.Exchange(ref _maxRecordedSendQueueSizeInBytes, Math.Max(maxRecordedSendQueueSizeInBytes, (ulong)Interlocked.Read(in _sendQueueSizeInBytes)));
+                while (currentSendQueueSizeInBytes > maxRecordedSendQueueSizeInBytes
+                    && Interlocked.CompareExchange(ref _maxRecordedSendQueueSizeInBytes, currentSendQueueSizeInBytes, maxRecordedSendQueueSizeInBytes) != maxRecordedSendQueueSizeInBytes)
+                {
+                    maxRecordedSendQueueSizeInBytes = Interlocked.Read(in _maxRecordedSendQueueSizeInBytes);
+                }
             }
             catch (Exception ex) when (ex is OperationCanceledException || ex is ChannelClosedException)
             {

@@ -179,6 +179,9 @@ public class ServerSocket : IDisposable
         catch (Exception ex)
         {
             _logger.Debug(ex, "{193CBA7C-7F3B-4584-8300-AA6F70CCDC5F}","Error in StartServer on port {PortNumber}", SocketOptions.PortNumber);
+            _heartbeatTimer?.Dispose();
+            _monitorTimer?.Dispose();
+            _socketStatsTimer?.Dispose();
             return false;
         }
     }

@@ -388,7 +388,7 @@ namespace BeldeVel.Core.NETStandard.Extensions
             }
             lock (_lockObject)
             {
-                return _filteredLists[id].Collection;
+                return _filteredLists.TryGetValue(id, out var value) ? value.Collection : null;
             }
         }
 

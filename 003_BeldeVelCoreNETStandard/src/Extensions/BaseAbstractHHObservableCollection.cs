@@ -297,13 +297,13 @@ public abstract class BaseAbstractHHObservableCollection<T> : BaseAbstractReadOn
 
         if (!someRemoved) return;
 
-        _originalList = newList;
-
         // The bulk removal is reported as one Reset pair; OnItemRemovedFromOriginalList is not
         // called on this path.
         if (RaiseCollectionChangedEvents) {
             RaiseBeforeCollectionChangedEvent(NotifyCollectionChangedAction.Reset);
         }
+
+        _originalList = newList;
 
         this.OnCountPropertyChanged();
         this.OnIndexerPropertyChanged();
@@ -615,34 +615,38 @@ public abstract class BaseAbstractHHObservableCollection<T> : BaseAbstractReadOn
 
         RaiseCollectionChangedEvents = false;
         int i = 0;
-        while (i < keys.Count()) {
-            // Single throws InvalidOperationException when no item, or more than one, has the key
-            // keys[i].
-            var currentItem = Single(x => EqualityComparer<TKey>.Default.Equals(keySelector(x), keys[i]));
+        try {
+            while (i < keys.Count()) {
+                // Single throws InvalidOperationException when no item, or more than one, has the key
+                // keys[i].
+                var currentItem = Single(x => EqualityComparer<TKey>.Default.Equals(keySelector(x), keys[i]));
 
-            bool moved = false;
-            // Until the first move, the position is checked directly so
-            // BeforeCollectionChanged(Reset) is raised exactly once, right before the first
-            // misplaced item. Trace with [B,A,C] and keys for A, B, C: at i=0, A is at 1, so
-            // Before fires and A moves to 0, giving [A,B,C]. At i=1 and i=2, MoveInternal finds
-            // nothing to do. One Reset follows and true is returned.
-            if (resetFired == false) {
-                var oldIndex = _originalList.IndexOf(currentItem);
-                if (oldIndex != i) {
-                    RaiseBeforeCollectionChangedEvent(NotifyCollectionChangedAction.Reset);
-                    moved = MoveInternal(currentItem, i, oldIndex);
+                bool moved = false;
+                // Until the first move, the position is checked directly so
+                // BeforeCollectionChanged(Reset) is raised exactly once, right before the first
+                // misplaced item. Trace with [B,A,C] and keys for A, B, C: at i=0, A is at 1, so
+                // Before fires and A moves to 0, giving [A,B,C]. At i=1 and i=2, MoveInternal finds
+                // nothing to do. One Reset follows and true is returned.
+                if (resetFired == false) {
+                    var oldIndex = _originalList.IndexOf(currentItem);
+                    if (oldIndex != i) {
+                        RaiseBeforeCollectionChangedEvent(NotifyCollectionChangedAction.Reset);
+                        moved = MoveInternal(currentItem, i, oldIndex);
+                    }
                 }
-            }
-            else {
-                moved = MoveInternal(currentItem, i);
-            }
+                else {
+                    moved = MoveInternal(currentItem, i);
+                }
 
-            if (!resetFired & moved)
-                resetFired = true;
+                if (!resetFired & moved)
+                    resetFired = true;
 
-            i++;
+                i++;
+            }
         }
-        RaiseCollectionChangedEvents = true;
+        finally {
+            RaiseCollectionChangedEvents = true;
+        }
         if (!resetFired) return false;
         RaiseResetEvent();
         return true;

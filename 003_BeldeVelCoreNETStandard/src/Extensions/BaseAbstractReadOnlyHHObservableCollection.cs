@@ -381,7 +381,7 @@ public abstract class BaseAbstractReadOnlyHHObservableCollection<T> : IReadOnlyH
     }
 
     /// <summary>
-    /// Compares slot by slot by reference: [A,B] against [B,A] differs at index 0, while the same
+    /// Compares slot by slot by reference (value types by value): [A,B] against [B,A] differs at index 0, while the same
     /// items in the same slots count as unchanged even if their contents changed.
     /// </summary>
     protected static bool IsListChanged(List<T> list, List<T> orderedList)
@@ -391,7 +391,7 @@ public abstract class BaseAbstractReadOnlyHHObservableCollection<T> : IReadOnlyH
         }
 
         for (int i = 0; i < list.Count; i++) {
-            if (!ReferenceEquals(list[i], orderedList[i])) {
+            if (typeof(T).IsValueType ? !EqualityComparer<T>.Default.Equals(list[i], orderedList[i]) : !ReferenceEquals(list[i], orderedList[i])) {
                 return true;
             }
         }

@@ -146,11 +146,11 @@ public class FilteredHHObservableCollection<T> : IDisposable, IReadOnlyHHObserva
                     foreach (T item in e.NewItems)
                     {
                         // Items failing the matcher are skipped and do not advance itemIndex, so
-                        // accepted items are placed one after another from NewStartingIndex,
-                        // clamped to the view's count.
+                        // accepted items are placed one after another from the view position
+                        // matching NewStartingIndex, clamped to the view's count.
                         if (_filterMatcher(item))
                         {
-                            int index = e.NewStartingIndex + itemIndex;
+                            int index = _originalList.Take(e.NewStartingIndex).Count(_filterMatcher) + itemIndex;
                             if (index > _filteredList.Count)
                                 index = _filteredList.Count;
 
@@ -230,13 +230,9 @@ public class FilteredHHObservableCollection<T> : IDisposable, IReadOnlyHHObserva
                     if (_filterMatcher == null || _filterMatcher(item))
                         _filteredList.Add(item);
                 }
-                // Indexer and Count notifications are raised only for a real Reset; other actions
-                // rebuilt here raise just the before and reset events.
-                if (e.Action == NotifyCollectionChangedAction.Reset)
-                {
-                    OnIndexerPropertyChanged();
-                    OnCountPropertyChanged();
-                }
+                // Indexer and Count notifications are raised for every action rebuilt here.
+                OnIndexerPropertyChanged();
+                OnCountPropertyChanged();
                 RaiseResetEvent();
                 break;
         }

@@ -270,13 +270,8 @@ public class SortedViewedHHObservableCollection<SortKeyType, FilterKeyType, List
 		// Update sortkeys in all collections
 		var (originalIndex, newIndex) = ((SortedHHObservableCollection<SortKeyType, ListItemType>)(object)_backingList).HandleKeyUpdated(updatedItem, false);
 		// When the index is unchanged, any new key has already been stored in place, so no event
-		// is raised and the filtered lists are left alone.
-		if (originalIndex == newIndex)
-		{
-			return;
-		}
-
-		if (RaiseCollectionChangedEvents)
+		// is raised, but the filtered lists still refresh their cached keys.
+		if (originalIndex != newIndex && RaiseCollectionChangedEvents)
 		{ 	
 			RaiseBeforeCollectionChangedEvent(NotifyCollectionChangedAction.Move);
 		}
@@ -297,7 +292,7 @@ public class SortedViewedHHObservableCollection<SortKeyType, FilterKeyType, List
 			}
 		}
 
-		if (RaiseCollectionChangedEvents)
+		if (originalIndex != newIndex && RaiseCollectionChangedEvents)
 		{
 			// The event reports the indexes from the backing list, not from any filtered list.
 			RaiseCollectionChangedEvent(new HHNotifyCollectionChangedEventArgs<ListItemType>(NotifyCollectionChangedAction.Move, updatedItem, newIndex, originalIndex));

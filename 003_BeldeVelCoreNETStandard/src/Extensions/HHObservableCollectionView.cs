@@ -90,6 +90,9 @@ public class HHObservableCollectionView<T>
 
     bool ShouldRemoveItem(T item)
     {
+        if (_filterMatcher == null)
+            return false;
+
         if (_filterMatcher.FilterState == eFilterState.RejectAll)
             return true;
 
@@ -104,6 +107,9 @@ public class HHObservableCollectionView<T>
         // In the Filter state a change to a property not listed in Properties is ignored; e.g.
         // with Properties ["Name"], an update to "Price" is skipped. Updates are always skipped
         // under RejectAll.
+        if (_filterMatcher == null)
+            return false;
+
         if (_filterMatcher.FilterState == eFilterState.Filter && !_filterMatcher.Properties.Contains(propertyName))
             return true;
 
@@ -136,7 +142,8 @@ public class HHObservableCollectionView<T>
         Collection.RaiseBeforeCollectionChangedEvent(NotifyCollectionChangedAction.Add);
         Collection.RaiseCollectionChangedEvents = false;
         Collection.Clear();
-        HandleItemsAddedToMainList(fullList);
+        if (fullList != null)
+            HandleItemsAddedToMainList(fullList);
         Collection.RaiseCollectionChangedEvents = true;
         Collection.RaiseAddEvent(itemAdded);
     }

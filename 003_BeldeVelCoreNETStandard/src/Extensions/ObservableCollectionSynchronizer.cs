@@ -39,7 +39,10 @@ public class ObservableCollectionSynchronizer<TList, TEntry>
 
    public void Close()
    {
-      _sourceList.CollectionChanged -= _sourceList_CollectionChanged;
+      if (_sourceList is not null)
+      {
+         _sourceList.CollectionChanged -= _sourceList_CollectionChanged;
+      }
    }
 
    public void ChangeSourceList(TList newSourceList)
@@ -64,6 +67,7 @@ public class ObservableCollectionSynchronizer<TList, TEntry>
       switch (e.Action)
       {
          case NotifyCollectionChangedAction.Add:
+            int insertIndex = e.NewStartingIndex;
             foreach (TEntry item in e.NewItems)
             {
                // An index of -1 means the source did not report a position, so the item is
@@ -74,7 +78,7 @@ public class ObservableCollectionSynchronizer<TList, TEntry>
                }
                else
                {
-                  _targetList.Insert(e.NewStartingIndex, item);
+                  _targetList.Insert(insertIndex++, item);
                }
             }
 

@@ -124,6 +124,7 @@ namespace BeldeVel.Core.NETStandard.FileSyncing
             {
                 var childDir = new MD5Directory { DirectoryName = Path.GetFileName(dir) };
                 GetDirectoryList(dir, childDir);
+                md5Directory.ChildDirectories.Add(childDir);
             }
 
             //Process files

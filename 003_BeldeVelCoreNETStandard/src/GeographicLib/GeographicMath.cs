@@ -28,11 +28,11 @@ namespace BeldeVel.Core.NETStandard.GeographicLib
         }
 
         /// <summary>
-        ///  An angle reduced modulo 360&deg;, with 180&deg; mapped to -180&deg;.
+        ///  An angle reduced to [-180&deg;, 180&deg;), so 180&deg; maps to -180&deg; and 270&deg; to -90&deg;.
         /// </summary>
         /// <param name="x">in degrees.</param>
         /// <returns></returns>
-        public static double AngNormalize(double x) => (x %= 360) == 180 ? -180 : x;
+        public static double AngNormalize(double x) => (x %= 360) >= 180 ? x - 360 : x < -180 ? x + 360 : x;
 
         /// <summary>
         /// s is the rounded sum and t receives the rounding error, so s + t equals u + v exactly;

@@ -107,6 +107,7 @@ public class BackoffThrottler
     {
         private int _requestCount;
         private DateTime _windowStart;
+        private readonly object _sync = new();
 
         public int RequestCount => Interlocked.CompareExchange(ref _requestCount, 0, 0);
 
@@ -116,12 +117,15 @@ public class BackoffThrottler
             // _windowStart begins at DateTime.MinValue, so the first call always opens a window.
             // After that, a call arriving more than one window after the start resets the count to
             // zero before counting itself.
-            if (now - _windowStart > window)
+            lock (_sync)
             {
-                _windowStart = now;
-                Interlocked.Exchange(ref _requestCount, 0);
+                if (now - _windowStart > window)
+                {
+                    _windowStart = now;
+                    Interlocked.Exchange(ref _requestCount, 0);
+                }
+                Interlocked.Increment(ref _requestCount);
             }
-            Interlocked.Increment(ref _requestCount);
         }
 
         public void UpdateLastSeen()

@@ -85,7 +85,7 @@ public static class FileHelperFunctions
     {
         List<string> splitFileList = new();
         string fileName = Path.GetFileName(filePath);
-        int splitByte = partSize * 1024 * 1024;
+        long splitByte = (long)partSize * 1024 * 1024;
 
         const int BUFFER_SIZE = 1024;
         byte[] buffer = new byte[BUFFER_SIZE];
@@ -97,7 +97,7 @@ public static class FileHelperFunctions
             // if file is empty, create a single empty part file
             if (inputStream.Length == 0)
             {
-                string partFileName = string.Format($"{fileName}.part_{num + 1:000}");
+                string partFileName = $"{fileName}.part_{num + 1:000}";
                 string outputFilePath = Path.Combine(outputPath, partFileName);
                 using var tempStream = File.Create(outputFilePath);
                 return new List<string> { outputFilePath };
@@ -105,15 +105,15 @@ public static class FileHelperFunctions
 
             while (inputStream.Position < inputStream.Length)
             {
-                string partFileName = string.Format($"{fileName}.part_{num + 1:000}");
+                string partFileName = $"{fileName}.part_{num + 1:000}";
                 string outputFilePath = Path.Combine(outputPath, partFileName);
 
                 using (FileStream outputStream = new FileStream(outputFilePath, FileMode.Create))
                 {
-                    int bytesWritten = splitByte;
+                    long bytesWritten = splitByte;
                     int count = 0;
 
-                    while (bytesWritten > 0 && (count = inputStream.Read(buffer, 0, Math.Min(bytesWritten, BUFFER_SIZE))) > 0)
+                    while (bytesWritten > 0 && (count = inputStream.Read(buffer, 0, (int)Math.Min(bytesWritten, BUFFER_SIZE))) > 0)
                     {
                         outputStream.Write(buffer, 0, count);
                         bytesWritten -= count;

@@ -45,7 +45,7 @@ public static class FormatHelpers {
             return asTimespan.ToString();
         }
 
-        if (value < 0) {
+        if (value < 0 && formatString?.Length > 1) {
             return $"-{valueAsString}";
         }
 

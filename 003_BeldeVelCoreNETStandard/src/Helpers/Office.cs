@@ -8,6 +8,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 
@@ -20,13 +21,13 @@ public class Office
     // ReSharper restore InconsistentNaming
 
     [DllImport("kernel32.dll", CharSet = CharSet.Auto)]
-    private static extern uint RegOpenKeyEx(UIntPtr hKey, string lpSubKey, uint ulOptions, int samDesired, out int phkResult);
+    private static extern uint RegOpenKeyEx(UIntPtr hKey, string lpSubKey, uint ulOptions, int samDesired, out UIntPtr phkResult);
 
     [DllImport("Advapi32.dll")]
-    private static extern uint RegCloseKey(int hKey);
+    private static extern uint RegCloseKey(UIntPtr hKey);
 
     [DllImport("advapi32.dll")]
-    private static extern int RegQueryValueEx(int hKey, string lpValueName, int lpReserved, ref uint lpType, StringBuilder lpData, ref uint lpcbData);
+    private static extern int RegQueryValueEx(UIntPtr hKey, string lpValueName, int lpReserved, ref uint lpType, StringBuilder lpData, ref uint lpcbData);
 
     /// <summary>
     /// Maps major version keys to display names; the legacy probe only tries these keys, so a
@@ -57,9 +58,9 @@ public class Office
     private string? GetVersionNumber(string key)
     {
         string? versionNumberString = null;
-        foreach (string version in _latestVersions.Keys)
+        foreach (string version in _latestVersions.Keys.Reverse())
         {
-            // Stops at the first key, in dictionary enumeration order, whose InstallRoot key
+            // Stops at the first key, in reverse dictionary enumeration order, whose InstallRoot key
             // opens; GetValueFromKey gives null only when opening fails, so the Path value itself
             // is not checked.
             if (GetValueFromKey(key + version + @"\Excel\InstallRoot", "Path") != null)
@@ -73,7 +74,8 @@ public class Office
 
     private static string? GetVersionNumberClickToRun(string key)
     {
-        return GetValueFromKey(key + @"\ClickToRun\Configuration", "ClientVersionToReport");
+        var version = GetValueFromKey(key + @"\ClickToRun\Configuration", "ClientVersionToReport");
+        return string.IsNullOrEmpty(version) ? null : version;
     }
 
     public string? GetVersion()
@@ -156,7 +158,7 @@ public class Office
     /// </summary>
     private static string? GetValueFromKey(string key, string prop)
     {
-        var retVal = 0;
+        var retVal = UIntPtr.Zero;
         try
         {
             var regOpenResult = RegOpenKeyEx(HKEY_LOCAL_MACHINE, key, 0, 0x0101, out retVal);
@@ -172,7 +174,7 @@ public class Office
         {
             // Closing sits in finally so the early return still releases the handle; 0 means no
             // key was opened.
-            if (retVal != 0) { _ = RegCloseKey(retVal); }
+            if (retVal != UIntPtr.Zero) { _ = RegCloseKey(retVal); }
         }
     }
 }

@@ -28,36 +28,39 @@ namespace BeldeVel.Core.NETStandard.Monitoring
 
     public void TimerElasped(object state)
     {
-      try
+      lock (_contentionDurationsNs)
       {
-        if (_contentionDurationsNs.Any())
+        try
         {
-          var aveDurationMs = _contentionDurationsNs.Average() / 1e6;
-          var maxDurationMs = _contentionDurationsNs.Max() / 1e6;
-          var minDurationMs = _contentionDurationsNs.Min() / 1e6;
-          var totalDurationMs = _contentionDurationsNs.Sum() / 1e6;
-
-          _logger.DebugExt("{C51FAAB3-0F24-44DB-B4F6-206D4AC5281B}",
-            $"Thread contentions: # contentions: {_contentionDurationsNs.Count}");
-
-          _logger.DebugExt("{C1924354-D3B8-4EC7-8EBE-5502BE50D10B}",
-            $"Thread contentions: ↓Min ↑Max ΔAvg ∑Sum contention durations (ms): ↓{minDurationMs} ↑{maxDurationMs} Δ{aveDurationMs} ∑{totalDurationMs}");
-
-          if (_recordMetrics)
+          if (_contentionDurationsNs.Any())
           {
-            _metrics.Metric("ThreadContentionCount", _contentionDurationsNs.Count);
-            _metrics.Metric("ThreadContentionTotalMs", totalDurationMs);
-            _metrics.Metric("ThreadContentionMaxDurationMs", maxDurationMs);
+            var aveDurationMs = _contentionDurationsNs.Average() / 1e6;
+            var maxDurationMs = _contentionDurationsNs.Max() / 1e6;
+            var minDurationMs = _contentionDurationsNs.Min() / 1e6;
+            var totalDurationMs = _contentionDurationsNs.Sum() / 1e6;
+
+            _logger.DebugExt("{C51FAAB3-0F24-44DB-B4F6-206D4AC5281B}",
+              $"Thread contentions: # contentions: {_contentionDurationsNs.Count}");
+
+            _logger.DebugExt("{C1924354-D3B8-4EC7-8EBE-5502BE50D10B}",
+              $"Thread contentions: ↓Min ↑Max ΔAvg ∑Sum contention durations (ms): ↓{minDurationMs} ↑{maxDurationMs} Δ{aveDurationMs} ∑{totalDurationMs}");
+
+            if (_recordMetrics)
+            {
+              _metrics.Metric("ThreadContentionCount", _contentionDurationsNs.Count);
+              _metrics.Metric("ThreadContentionTotalMs", totalDurationMs);
+              _metrics.Metric("ThreadContentionMaxDurationMs", maxDurationMs);
+            }
+
           }
-
         }
-      }
-      catch (Exception ex)
-      {
-        _logger.Error(ex, "{72C96FE7-1618-4CB3-AF78-5EE5D3E8AE00}", "Error logging thread contention events info");
-      }
+        catch (Exception ex)
+        {
+          _logger.Error(ex, "{72C96FE7-1618-4CB3-AF78-5EE5D3E8AE00}", "Error logging thread contention events info");
+        }
 
-      _contentionDurationsNs.Clear();
+        _contentionDurationsNs.Clear();
+      }
 
       _timer.Change(_loggingSampleRateMs, Timeout.Infinite);
     }
@@ -70,7 +73,7 @@ namespace BeldeVel.Core.NETStandard.Monitoring
       }
 
       _instance = new ContentionEventListener(recordMetrics, loggingSampleRate);
-      _instance.EnableEvents(EventSource.GetSources().First(), EventLevel.Informational, EventKeywords.All);
+      _instance.EnableEvents(EventSource.GetSources().First(s => s.Name == "Microsoft-Windows-DotNETRuntime"), EventLevel.Informational, EventKeywords.All);
     }
 
     protected override void OnEventWritten(EventWrittenEventArgs eventData)
@@ -78,7 +81,10 @@ namespace BeldeVel.Core.NETStandard.Monitoring
       if (eventData.EventId == 91)
       {
         var durationNs = (double)eventData.Payload[2];
-        _contentionDurationsNs.Add(durationNs);
+        lock (_contentionDurationsNs)
+        {
+          _contentionDurationsNs.Add(durationNs);
+        }
       }
     }
   }

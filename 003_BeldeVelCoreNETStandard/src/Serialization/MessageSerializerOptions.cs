@@ -57,7 +57,7 @@ namespace BeldeVel.Core.NETStandard.Serialization
 
     public Type GetMessageType(string messageTypeString)
     {
-      return MessageTypes[messageTypeString];
+      return MessageTypes.TryGetValue(messageTypeString, out var messageType) ? messageType : null;
     }
 
     public string GetMessageTypeString(Type messageType)

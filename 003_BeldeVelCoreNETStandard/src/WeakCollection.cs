@@ -39,9 +39,9 @@ internal  sealed class WeakCollection<T> where T : class
     {
         for (var i = 0; i != _list.Count; i++)
         {
-            // Matches by reference and removes only the first live entry that is the same
-            // instance.
-            if (!_list[i].TryGetTarget(out var itemI) || itemI != item) continue;
+            // Matches by equality and removes only the first live entry that equals the given
+            // item.
+            if (!_list[i].TryGetTarget(out var itemI) || !EqualityComparer<T>.Default.Equals(itemI, item)) continue;
             _list.RemoveAt(i);
             return true;
         }

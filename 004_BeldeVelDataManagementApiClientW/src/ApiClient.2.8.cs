@@ -355,7 +355,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 }
             }
 
-            String urlParameters = String.Join("&", additionalParameters.Keys.Select(x => x + "=" + additionalParameters[x]));
+            String urlParameters = String.Join("&", additionalParameters.Keys.Select(x => Uri.EscapeDataString(x) + "=" + Uri.EscapeDataString(additionalParameters[x] ?? String.Empty)));
 
             return urlParameters;
         }

@@ -86,12 +86,12 @@ public partial class ApiClient
     /// </summary>
     public ApiClient(HttpClient httpClient, AuthenticationManager authenticationManager, ApiClientConfig? config)
     {
-        _apiEndpoint = config.ApiHost;
+        _apiEndpoint = config?.ApiHost;
 
         if (
             (
-                Uri.TryCreate(config.ApiHost, UriKind.Absolute, out var parsedHost) ||
-                Uri.TryCreate($"https://{config.ApiHost}", UriKind.Absolute, out parsedHost)
+                Uri.TryCreate(config?.ApiHost, UriKind.Absolute, out var parsedHost) ||
+                Uri.TryCreate($"https://{config?.ApiHost}", UriKind.Absolute, out parsedHost)
             ) &&
             parsedHost.Scheme == Uri.UriSchemeHttps
         )

@@ -46,9 +46,9 @@ namespace BeldeVel.DataManagement.Api.Models.Mileage {
             return obj is ItemMileage mileage &&
                    Id == mileage.Id &&
                    Name == mileage.Name &&
-                   Initial.Equals(mileage.Initial) &&
-                   Total.Equals(mileage.Total) &&
-                   SessionCars.SequenceEqual(mileage.SessionCars);
+                   Equals(Initial, mileage.Initial) &&
+                   Equals(Total, mileage.Total) &&
+                   (SessionCars == null ? mileage.SessionCars == null : mileage.SessionCars != null && SessionCars.SequenceEqual(mileage.SessionCars));
         }
 
         public override int GetHashCode() {
@@ -60,7 +60,7 @@ namespace BeldeVel.DataManagement.Api.Models.Mileage {
             hash.Add(Total);
 
             // Each session car is added in list order, matching the order-sensitive equality.
-            foreach(var st in SessionCars) {
+            foreach(var st in SessionCars ?? Enumerable.Empty<MileageRecordOfSessionCar>()) {
                 hash.Add(st);
             }
             return hash.ToHashCode();

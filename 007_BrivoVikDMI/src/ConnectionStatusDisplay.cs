@@ -279,11 +279,11 @@ public class SimpleConnectionStatusDisplay : ConnectionStatusDisplay
     public void UpdateStatusDisplay(bool isActive)
     {
         eDMIConnectionStatus oldState = ConnectionStatus;
-        // When active the message is left as it was, so "Inactive" from an earlier call stays on
-        // the label.
+        // Each branch sets both the status and the message, so the label matches the light.
         if (isActive)
         {
             ConnectionStatus = eDMIConnectionStatus.Connected;
+            ErrorMessage = "Active";
         }
         else
         {

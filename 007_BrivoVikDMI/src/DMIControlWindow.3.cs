@@ -222,7 +222,6 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
                         if (_blockTelemetryLookUp.ContainsKey(e.CarId) && _blockTelemetryLookUp[e.CarId])
                         {
                             _blockTelemetryLookUp[e.CarId] = false;
-                            return;
                         }
                         else if (_waitingInformation.ContainsKey(e.CarId) &&
                                  _waitingInformation[e.CarId].WaitingLapInformation != null)

@@ -84,7 +84,7 @@ public static class NetworkFunctions
             if(timeoutSeconds is not null)
             {
                 using var tokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds.Value));
-                var response = await GlobalHttpClient.GetAsync(aURL, tokenSource.Token);
+                using var response = await GlobalHttpClient.GetAsync(aURL, tokenSource.Token);
                 response.EnsureSuccessStatusCode();
             }
             else
@@ -199,7 +199,7 @@ public static class NetworkFunctions
         string sourceFile,
         List<KeyValuePair<string, string>>? headers = null)
     {
-        var client = new PatientWebClientWithStreams(new Uri(targetUrl), headers);
+        using var client = new PatientWebClientWithStreams(new Uri(targetUrl), headers);
         return await client.StartUploadAsync(sourceFile);
     }
 
@@ -310,12 +310,12 @@ public static class NetworkFunctions
 
         public async Task<bool> StartUploadAsync(string filePath)
         {
-            var networkStream = await OpenWriteTaskAsync(_address, "PUT");
 #if NET
             await using var sourceStream = File.OpenRead(filePath);
 #else
             using var sourceStream = File.OpenRead(filePath);
 #endif
+            var networkStream = await OpenWriteTaskAsync(_address, "PUT");
 
             return WriteToNetworkStream(networkStream, sourceStream, false, false);
         }
@@ -333,11 +333,11 @@ public static class NetworkFunctions
             {
                 using (var output = LZ4Stream.Encode(networkStream))
                 {
-                    var totalLength = (int)sourceStream.Length;
-                    var bgBufLen = Math.Max((totalLength / 10) / 2, 1);
+                    var totalLength = sourceStream.Length;
+                    var bgBufLen = (int)Math.Max(Math.Min((totalLength / 10) / 2, int.MaxValue), 1);
                     var buffer = new byte[bgBufLen];
                     var bytesRead = 0;
-                    var totalRead = 0;
+                    var totalRead = 0L;
 
                     do
                     {
@@ -414,8 +414,9 @@ public static class NetworkFunctions
 
         /// <summary>
         /// Takes the server's Content-Length, the compressed size, as both the basis of the buffer
-        /// size and the progress total; a missing or non-numeric header throws and is reported as
-        /// the download's Error. The target file is created or overwritten before decoding starts.
+        /// size and the progress total; without a usable header, as in a chunked reply, the buffer is
+        /// one memory page and the progress stays 0. The target file is created or overwritten
+        /// before decoding starts.
         /// Each chunk's decoded byte count divided by 1.666 is added to the count. With
         /// Content-Length 600,000 the buffer is 30,000 bytes and a full chunk adds 18,007, about 3
         /// percent, and the result is capped at 100.
@@ -431,13 +432,13 @@ public static class NetworkFunctions
                     return;
                 }
 
-                var totalLength = int.Parse(ResponseHeaders["Content-Length"]);
+                long.TryParse(ResponseHeaders["Content-Length"], out var totalLength);
 
-                var bgBufLen = Math.Max((totalLength / 10) / 2, 1);
+                var bgBufLen = totalLength > 0 ? (int)Math.Max(Math.Min((totalLength / 10) / 2, int.MaxValue), 1) : Environment.SystemPageSize;
 
                 var buffer = new byte[bgBufLen];
 
-                var totalReadBytes = 0;
+                var totalReadBytes = 0L;
 
                 using (var fs = File.Create(_targetFile))
                 {
@@ -452,7 +453,7 @@ public static class NetworkFunctions
 
                             totalReadBytes += (int)(bytesRead / 1.666);
 
-                            var progress = Math.Min((int)((totalReadBytes / (double)totalLength) * 100), 100);
+                            var progress = totalLength > 0 ? Math.Min((int)((totalReadBytes / (double)totalLength) * 100), 100) : 0;
 
                             var progressArg = (DownloadProgressChangedEventArgs)typeof(DownloadProgressChangedEventArgs).GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new Type[] { typeof(int), typeof(object), typeof(long), typeof(long) }, null)
                                 .Invoke(new object[] { progress, null, 0, 0 });

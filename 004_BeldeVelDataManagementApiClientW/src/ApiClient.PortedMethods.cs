@@ -639,9 +639,9 @@ public partial class ApiClient : IDisposable, IApiClient
             }
         }
 
-        // Keys and values are joined without URL encoding, so they must not contain "&", "=" or
-        // other reserved characters.
-        var urlParameters = string.Join("&", additionalParameters.Keys.Select(x => x + "=" + additionalParameters[x]));
+        // Keys and values are URL-encoded, so "&", "=", "+" or spaces in them reach the server as
+        // they are.
+        var urlParameters = string.Join("&", additionalParameters.Keys.Select(x => Uri.EscapeDataString(x) + "=" + Uri.EscapeDataString(additionalParameters[x] ?? string.Empty)));
         return urlParameters;
     }
 

@@ -47,14 +47,14 @@ public class ApiClientTests
         var options = new ApiGetOptions
         {
             ParametersToInclude = new List<string> { "Name", "Number" },
-            AdditionalUrlParameters = new Dictionary<string, string> { { "championshipId", "ch1" } }
+            AdditionalUrlParameters = new Dictionary<string, string> { { "championshipId", "ch1" }, { "runName", "R&D 1+2" } }
         };
 
         var eventResult = await client.GetEventById("acc1", "e1", options);
         var mileagesResult = await client.GetAllMileages("acc1");
         await serving;
 
-        Assert.Equal("/Events/e1?parametersToInclude=Name,Number&championshipId=ch1", requests[0].Url);
+        Assert.Equal("/Events/e1?parametersToInclude=Name%2CNumber&championshipId=ch1&runName=R%26D%201%2B2", requests[0].Url);
         Assert.All(requests, r => Assert.Equal(("acc1", key), (r.AccountId, r.ApiKey)));
 
         Assert.True(eventResult.Success);

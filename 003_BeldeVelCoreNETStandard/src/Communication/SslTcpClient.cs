@@ -278,8 +278,8 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
 
     /// <summary>
     /// Marks the client disconnected and sets status NotConnected without raising
-    /// ConnectionStatusChanged. The streams are closed only if the TCP client reports a connection,
-    /// and close errors are logged and swallowed.
+    /// ConnectionStatusChanged. The streams are closed also when the TCP client no longer reports a
+    /// connection, and close errors are logged and swallowed.
     /// </summary>
     protected virtual void EndConnection(bool anEndFromTimeout)
     {
@@ -287,12 +287,11 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
         {
             myIsDisconnected = true;
 
-            // Make sure that the client is connected
-            if (myTcpClient is {Connected: true})
+            if (myTcpClient != null)
             {
                 try
                 {
-                    mySslStream.Close();
+                    mySslStream?.Close();
                     myTcpClient.Close();
                 }
                 catch (Exception e)

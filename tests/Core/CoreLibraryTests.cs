@@ -98,6 +98,7 @@ public class CoreLibraryTests
         Assert.True(new GeoCoords(10, 4).Easting > 500000);
         Assert.ThrowsAny<Exception>(() => new GeoCoords(89, 0));
         Assert.InRange(GpsPointHelpers.GetDistanceBetweenTwoPoints(0, 0, 1, 0), 110000, 112500);
+        Assert.Equal(0, GpsPointHelpers.GetDistanceBetweenTwoPoints(52.44, -1.02, 52.44, -1.02));
     }
 
     [Fact]
@@ -222,6 +223,7 @@ public class CoreLibraryTests
         Assert.Equal("14:05:09", FormatHelpers.FormatDurationValue(50709.9, "DayTime", culture));
         Assert.Equal("-00:00:05", FormatHelpers.FormatDurationValue(-5, "DayTimeAllowNegative", culture));
         Assert.Equal("00:00:00", FormatHelpers.FormatDurationValue(-5, "DayTime", culture));
+        Assert.Equal("-00:00:05", FormatHelpers.FormatDurationValue(-5, "c", culture));
         Assert.Equal(83.456, LapTimeHelper.ConvertTimeToDouble("1:23.456")!.Value, 6);
         Assert.Null(LapTimeHelper.ConvertTimeToDouble("fast"));
 

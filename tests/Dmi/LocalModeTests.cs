@@ -292,6 +292,19 @@ public class LocalModeTests : IDisposable
         h.Feed(new PitstopUIUpdateMessage { ItemID = "7", PitStopIndex = 1, StintLapNumberOfPitIn = 3 });
         var pitLap = h.Next<HhtUpdateLapMessage>(x => x.StintLapNumber == 3);
         Assert.Equal(("80", "12.5", 0), (Value(pitLap, "WaterTemp"), Value(pitLap, "OverallFuelUsed"), pitLap.RunIndex));
+
+        // After the pit-in the next lap change only lifts the block; the one after sends the row as it then stands.
+        void Update(double lap, double waterTemp) => h.OnUi(() =>
+        {
+            var values = h.Manager.TelemetryRows.Single(x => x.CarId == "7").Values;
+            (values["LapIndicator"], values["WaterTemp"]) = (lap, waterTemp);
+            typeof(DMIControlWindow).GetMethod("_telemetryCarStateManager_CarTelemetryRowUpdated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(h.Control, [null, new CarTelemetryRowUpdatedEventArgs("7")]);
+        });
+        Update(2, 85);
+        Update(2, 90);
+        Update(3, 95);
+        WaitFor(() => h.Received.OfType<HhtUpdateLapMessage>().Count() == 4, "the lap sent after the pit-in");
+        Assert.Equal("90", Value(h.Received.OfType<HhtUpdateLapMessage>().Last(), "WaterTemp"));
     }
 
     [Fact]
@@ -344,6 +357,8 @@ public class LocalModeTests : IDisposable
         h.Next<HhtUpdateWeatherMessage>(x => x.AirTemperature == 24);
         Thread.Sleep(500);
         Assert.Equal([21.5, 24.0], h.Received.OfType<HhtUpdateWeatherMessage>().Select(x => x.AirTemperature.Value));
+        h.OnUi(() => h.Control.SendWeatherInfo = true);
+        Assert.Equal("Active", h.OnUi(() => h.Find<SimpleConnectionStatusDisplay>("csd_sendWeather").ErrorMessage));
     }
 
     [Fact]

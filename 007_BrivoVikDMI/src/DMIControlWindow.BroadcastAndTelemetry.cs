@@ -266,8 +266,8 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             var session = _selectedSession;
             var eventInfo = _selectedEvent;
             
-            var dmCarId = _carCorrelationList.FirstOrDefault(x => x.BrivoVikCarId == aPreviousRow.CarId);
-            if (dmCarId == null)
+            var carCorrelationItem = _carCorrelationList.FirstOrDefault(x => x.BrivoVikCarId == aPreviousRow.CarId);
+            if (carCorrelationItem == null)
             {
                 return;
             }
@@ -299,31 +299,31 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
                 if (!_telemetryParametersSet.IgnoreOutingNumber)
                 {
                     stintNumber = GetFinalStintNumber((int)aPreviousRow.Values["OutingNumber"],
-                        dmCarId.StintOffset, false);
+                        carCorrelationItem.StintOffset, false);
                 }
 
-                dmCarId.CurrentStintNumber = stintNumber;
+                carCorrelationItem.CurrentStintNumber = stintNumber;
 
                 var stintLapNumber = (int)aPreviousRow.Values["LapIndicator"];
-                if (!dmCarId.OutingStartingLaps.ContainsKey(stintNumber) ||
-                    dmCarId.OutingStartingLaps[stintNumber] > stintLapNumber)
+                if (!carCorrelationItem.OutingStartingLaps.ContainsKey(stintNumber) ||
+                    carCorrelationItem.OutingStartingLaps[stintNumber] > stintLapNumber)
                 {
-                    dmCarId.OutingStartingLaps[stintNumber] = stintLapNumber;
+                    carCorrelationItem.OutingStartingLaps[stintNumber] = stintLapNumber;
                 }
                 
                 if (!_telemetryParametersSet.IgnoreOutingNumber)
                 {
-                    if (dmCarId.CurrentStintStartingLap != -1)
+                    if (carCorrelationItem.CurrentStintStartingLap != -1)
                     {
-                        stintLapNumber = stintLapNumber - dmCarId.CurrentStintStartingLap;
+                        stintLapNumber = stintLapNumber - carCorrelationItem.CurrentStintStartingLap;
                     }
                     else if (!_telemetryParametersSet.LapNumberResetEveryOuting)
                     {
-                        stintLapNumber = stintLapNumber - dmCarId.OutingStartingLaps[stintNumber];
+                        stintLapNumber = stintLapNumber - carCorrelationItem.OutingStartingLaps[stintNumber];
                     }
                 }
 
-                var lapStintOffset = GetFinalLapStintOffset(stintLapNumber, dmCarId.StintLapOffset);
+                var lapStintOffset = GetFinalLapStintOffset(stintLapNumber, carCorrelationItem.StintLapOffset);
                 if (_telemetryParametersSet.IgnoreOutingNumber)
                 {
                     if (_telemetryParametersSet.LapNumberResetEveryOuting)
@@ -343,9 +343,9 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
 
                 var lapMessage = new HhtUpdateLapMessage(championship.AccountId, championship.ChampionshipId,
                     eventInfo.EventId,
-                    session.SessionId, dmCarId.DataManagementCarId, null, stintNumber,
+                    session.SessionId, carCorrelationItem.DataManagementCarId, null, stintNumber,
                     lapStintOffset,
-                    dmCarId.ReadFuelFromTelemetry, updateProperties);
+                    carCorrelationItem.ReadFuelFromTelemetry, updateProperties);
 
                 EnqueueMessageForBroadcast(lapMessage);
                 return;
@@ -363,10 +363,10 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             var savedInformation = _waitingInformation[aPreviousRow.CarId];
             var message = new HhtUpdateLapMessage(championship.AccountId, championship.ChampionshipId,
                 eventInfo.EventId,
-                session.SessionId, dmCarId.DataManagementCarId, null,
+                session.SessionId, carCorrelationItem.DataManagementCarId, null,
                 savedInformation.WaitingLapInformation.StintNumber,
                 savedInformation.WaitingLapInformation.StintLapNumber,
-                dmCarId.ReadFuelFromTelemetry, updateProperties);
+                carCorrelationItem.ReadFuelFromTelemetry, updateProperties);
 
             EnqueueMessageForBroadcast(message);
             savedInformation.WaitingLapInformation = null;
@@ -408,14 +408,14 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             var eventInfo = _selectedEvent;
             var session = _selectedSession;
             
-            var dmCarId = _carCorrelationList.FirstOrDefault(x => x.BrivoVikCarId == pitMessage.ItemID);
-            if (dmCarId == null)
+            var carCorrelationItem = _carCorrelationList.FirstOrDefault(x => x.BrivoVikCarId == pitMessage.ItemID);
+            if (carCorrelationItem == null)
             {
                 return;
             }
             
-            var stintNumber = GetFinalStintNumber(pitMessage.PitStopIndex - 1, dmCarId.StintOffset, false);
-            var lapStintOffset = GetFinalLapStintOffset(pitMessage.StintLapNumberOfPitIn, dmCarId.StintLapOffset);
+            var stintNumber = GetFinalStintNumber(pitMessage.PitStopIndex - 1, carCorrelationItem.StintOffset, false);
+            var lapStintOffset = GetFinalLapStintOffset(pitMessage.StintLapNumberOfPitIn, carCorrelationItem.StintLapOffset);
             var telemetryRow = (CarTelemetryRow)_cars.FirstOrDefault(x => x.CarId == pitMessage.ItemID);
             if (telemetryRow == null)
             {
@@ -436,9 +436,9 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             
             var lapMessage = new HhtUpdateLapMessage(championship.AccountId, championship.ChampionshipId,
                 eventInfo.EventId,
-                session.SessionId, dmCarId.DataManagementCarId, null, stintNumber,
+                session.SessionId, carCorrelationItem.DataManagementCarId, null, stintNumber,
                 lapStintOffset,
-                dmCarId.ReadFuelFromTelemetry, updateProperties);
+                carCorrelationItem.ReadFuelFromTelemetry, updateProperties);
 
             EnqueueMessageForBroadcast(lapMessage);
         }
@@ -460,14 +460,14 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             var eventInfo = _selectedEvent;
             var session = _selectedSession;
             
-            var dmCarId = _carCorrelationList.FirstOrDefault(x => x.BrivoVikCarId == lapMessage.ItemID);
-            if (dmCarId == null)
+            var carCorrelationItem = _carCorrelationList.FirstOrDefault(x => x.BrivoVikCarId == lapMessage.ItemID);
+            if (carCorrelationItem == null)
             {
                 return;
             }
             
-            var stintNumber = GetFinalStintNumber(lapMessage.StintNumber, dmCarId.StintOffset, false);
-            var lapStintOffset = GetFinalLapStintOffset(lapMessage.StintLapNumber, dmCarId.StintLapOffset);
+            var stintNumber = GetFinalStintNumber(lapMessage.StintNumber, carCorrelationItem.StintOffset, false);
+            var lapStintOffset = GetFinalLapStintOffset(lapMessage.StintLapNumber, carCorrelationItem.StintLapOffset);
             var telemetryRow = (CarTelemetryRow)_cars.FirstOrDefault(x => x.CarId == lapMessage.ItemID);
             if (telemetryRow == null)
             {
@@ -475,7 +475,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             }
 
             var updateProperties = new List<UpdateProperty>();
-            if (dmCarId.ReadFuelFromTelemetry && dmCarId.CalculateFuelConsumptionFromFuelCounter &&
+            if (carCorrelationItem.ReadFuelFromTelemetry && carCorrelationItem.CalculateFuelConsumptionFromFuelCounter &&
                 telemetryRow.Values.TryGetValue("OverallFuelUsed", out double fuelUsed))
             {
                 if (!_previousFuelValues.ContainsKey(lapMessage.ItemID))
@@ -495,9 +495,9 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
                 {
                     var lapMessageFuel = new HhtUpdateLapMessage(championship.AccountId, championship.ChampionshipId,
                         eventInfo.EventId,
-                        session.SessionId, dmCarId.DataManagementCarId, null, stintNumber,
+                        session.SessionId, carCorrelationItem.DataManagementCarId, null, stintNumber,
                         lapStintOffset,
-                        dmCarId.ReadFuelFromTelemetry, updateProperties);
+                        carCorrelationItem.ReadFuelFromTelemetry, updateProperties);
                     
                     EnqueueMessageForBroadcast(lapMessageFuel);
                 }
@@ -529,9 +529,9 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
 
                     var lapMessageWaiting = new HhtUpdateLapMessage(championship.AccountId,
                         championship.ChampionshipId, eventInfo.EventId,
-                        session.SessionId, dmCarId.DataManagementCarId, null, stintNumber,
+                        session.SessionId, carCorrelationItem.DataManagementCarId, null, stintNumber,
                         lapStintOffset,
-                        dmCarId.ReadFuelFromTelemetry, updateProperties);
+                        carCorrelationItem.ReadFuelFromTelemetry, updateProperties);
                         
                     EnqueueMessageForBroadcast(lapMessageWaiting);
                     _waitingInformation[telemetryRow.CarId].WaitingTelemetryInformation.Clear();

@@ -180,10 +180,10 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 		private async Task<AddAttachmentResult> SetLapTrackStatusMarkersTrackConfigurationAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string lapTrackStatusMarkersTrackConfigurationId)
 		{
 			List<ParameterUpdateModel> parameterUpdates = new List<ParameterUpdateModel>() { new ParameterUpdateModel("ServerAttachedFileState", "2") };
-			UpdateModel uploadCompleteUpdateMode = new UpdateModel { ParameterUpdates = parameterUpdates };
+			UpdateModel uploadCompleteUpdateModel = new UpdateModel { ParameterUpdates = parameterUpdates };
 			// The account id and attached file id come from the add response, so this step needs
 			// nothing beyond that response and the configuration id.
-			bool updateServerStateResult = await UpdateLapTrackStatusMarkersTrackConfigurationAttachment(apiAddAttachedFileResponse.AccountId, lapTrackStatusMarkersTrackConfigurationId, apiAddAttachedFileResponse.AttachedFileId, uploadCompleteUpdateMode);
+			bool updateServerStateResult = await UpdateLapTrackStatusMarkersTrackConfigurationAttachment(apiAddAttachedFileResponse.AccountId, lapTrackStatusMarkersTrackConfigurationId, apiAddAttachedFileResponse.AttachedFileId, uploadCompleteUpdateModel);
 			if (updateServerStateResult)
 				return new AddAttachmentResult(eAddAttachmentStatus.Success);
 			// On failure the result keeps the add response and configuration id, which lets a
@@ -194,8 +194,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 		private async Task<AddCollectionItemAttachmentResult> SetLapTrackStatusMarkersTrackConfigurationCollectionItemAttachmentServerStateToCompleted(ApiAddAttachedFileResponse apiAddAttachedFileResponse, string lapTrackStatusMarkersTrackConfigurationId, string collectionName, string collectionItemId)
 		{
 			List<ParameterUpdateModel> parameterUpdates = new List<ParameterUpdateModel>() { new ParameterUpdateModel("ServerAttachedFileState", "2") };
-			UpdateModel uploadCompleteUpdateMode = new UpdateModel { ParameterUpdates = parameterUpdates };
-			bool updateServerStateResult = await UpdateLapTrackStatusMarkersTrackConfigurationCollectionItemAttachment(apiAddAttachedFileResponse.AccountId, lapTrackStatusMarkersTrackConfigurationId, collectionName, collectionItemId, apiAddAttachedFileResponse.AttachedFileId, uploadCompleteUpdateMode);
+			UpdateModel uploadCompleteUpdateModel = new UpdateModel { ParameterUpdates = parameterUpdates };
+			bool updateServerStateResult = await UpdateLapTrackStatusMarkersTrackConfigurationCollectionItemAttachment(apiAddAttachedFileResponse.AccountId, lapTrackStatusMarkersTrackConfigurationId, collectionName, collectionItemId, apiAddAttachedFileResponse.AttachedFileId, uploadCompleteUpdateModel);
 			if (updateServerStateResult)
 				return new AddCollectionItemAttachmentResult(eAddAttachmentStatus.Success);
 			// The result also carries collectionName and collectionItemId, so the collection-item

@@ -93,9 +93,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             var url = "BrakeDiscs/" + brakeDiscId;
 
 
-            // The cast makes the null argument bind to the SendRequest overload whose fourth
-            // parameter is HttpContent, so the DELETE is sent without a body.
-            var response = await SendRequest(accountId, HttpMethod.Delete, url, (HttpContent)null);
+            // The null fourth argument goes to the SendRequest overload whose fourth parameter
+            // is HttpContent, so the DELETE is sent without a body.
+            var response = await SendRequest(accountId, HttpMethod.Delete, url, null);
 
             return response.IsSuccessStatusCode;
 

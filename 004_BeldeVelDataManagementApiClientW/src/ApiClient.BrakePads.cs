@@ -121,9 +121,9 @@ public partial class ApiClient
 
 		var url = $"BrakePads/{brakePadId}";
 
-		// The cast to HttpContent picks the SendRequest overload that takes a body, and that body
+		// The null goes to the SendRequest overload that takes a body, and that body
 		// is null, so the DELETE is sent with no content.
-		var response = await SendRequest(accountId, HttpMethod.Delete, url, (HttpContent)null);
+		var response = await SendRequest(accountId, HttpMethod.Delete, url, null);
 
 		return response.IsSuccessStatusCode;
 	}

@@ -105,8 +105,8 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             var url = $"Categories/{categoryId}";
 
-            // The cast fixes which SendRequest overload the null content binds to.
-            var response = await SendRequest(accountId, HttpMethod.Delete, url, (HttpContent)null);
+            // The null content sends the DELETE with no body.
+            var response = await SendRequest(accountId, HttpMethod.Delete, url, null);
             return response.IsSuccessStatusCode;
         }
         /// <summary>

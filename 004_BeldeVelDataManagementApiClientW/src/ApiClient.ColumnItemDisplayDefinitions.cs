@@ -232,9 +232,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // Build the URL
             string url = "ColumnItemDisplaySectionDefinitions/{columnItemDisplaySectionDefinitionId}"
                 .Replace("{columnItemDisplaySectionDefinitionId}", columnItemDisplaySectionDefinitionId);
-            // The (HttpContent)null cast fixes which SendRequest overload the null binds to, so
+            // The null binds to the content parameter of SendRequest, so
             // the DELETE goes out with no content.
-            var response = await this.SendRequest(accountId, HttpMethod.Delete, url, (HttpContent)null);
+            var response = await this.SendRequest(accountId, HttpMethod.Delete, url, null);
 
             return response.IsSuccessStatusCode;
         }
@@ -375,7 +375,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // Build the URL
             string url = "ColumnItemDisplayBlockDefinitions/{columnItemDisplayBlockDefinitionId}"
                 .Replace("{columnItemDisplayBlockDefinitionId}", columnItemDisplayBlockDefinitionId);
-            var response = await this.SendRequest(accountId, HttpMethod.Delete, url, (HttpContent)null);
+            var response = await this.SendRequest(accountId, HttpMethod.Delete, url, null);
 
             return response.IsSuccessStatusCode;
         }
@@ -505,7 +505,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // Build the URL
             string url = "ColumnItemDisplayLineDefinitions/{columnItemDisplayLineDefinitionId}"
                 .Replace("{columnItemDisplayLineDefinitionId}", columnItemDisplayLineDefinitionId);
-            var response = await this.SendRequest(accountId, HttpMethod.Delete, url, (HttpContent)null);
+            var response = await this.SendRequest(accountId, HttpMethod.Delete, url, null);
 
             return response.IsSuccessStatusCode;
         }
@@ -644,7 +644,7 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             // Build the URL
             string url = "ColumnItemDisplayCellDefinitions/{columnItemDisplayCellDefinitionId}"
                 .Replace("{columnItemDisplayCellDefinitionId}", columnItemDisplayCellDefinitionId);
-            var response = await this.SendRequest(accountId, HttpMethod.Delete, url, (HttpContent)null);
+            var response = await this.SendRequest(accountId, HttpMethod.Delete, url, null);
 
             return response.IsSuccessStatusCode;
         }

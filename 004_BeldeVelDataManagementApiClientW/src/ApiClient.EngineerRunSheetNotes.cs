@@ -77,9 +77,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
 
             string url = $"EngineerRunSheetNotes/{engineerRunSheetNoteId}";
 
-            // The null is cast to HttpContent so the call binds to the SendRequest overload that
+            // The null binds to the content parameter of the SendRequest overload that
             // takes content, which sends a DELETE with no body.
-            var response = await SendRequest(accountId, HttpMethod.Delete, url, (HttpContent)null);
+            var response = await SendRequest(accountId, HttpMethod.Delete, url, null);
             return response.IsSuccessStatusCode;
         }
 

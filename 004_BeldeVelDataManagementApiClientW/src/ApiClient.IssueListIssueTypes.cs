@@ -162,9 +162,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
             }
             var url = $"IssueListIssueTypes/{issueListIssueTypeId}";
 
-            // The cast selects the SendRequest overload that takes HttpContent, so the DELETE goes
+            // The null goes to the SendRequest overload that takes HttpContent, so the DELETE goes
             // out with no body.
-            var response = await SendRequest(accountId, HttpMethod.Delete, url, (HttpContent)null);
+            var response = await SendRequest(accountId, HttpMethod.Delete, url, null);
 
             return response.IsSuccessStatusCode;
         }

@@ -130,9 +130,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 throw new ArgumentException($"Required parameter(s) cannot be null or empty: {nameof(accountId)}, {nameof(lapMarkersTrackConfigurationId)}");
             }
             var url = $"LapMarkersTrackConfigurations/{lapMarkersTrackConfigurationId}";
-            // The cast gives the null a type, so overload resolution picks the SendRequest
+            // The null binds to the content parameter of the SendRequest
             // overload that takes HttpContent and no body is sent.
-            var response = await SendRequest(accountId, HttpMethod.Delete, url, (HttpContent)null);
+            var response = await SendRequest(accountId, HttpMethod.Delete, url, null);
             return response.IsSuccessStatusCode;
         }
         public async Task<ApiGetResult<List<ApiAttachmentModel>>> GetLapMarkersTrackConfigurationAttachmentsById(string accountId, string lapMarkersTrackConfigurationId, IEnumerable<string> attachmentIds)

@@ -146,9 +146,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 throw new ArgumentException($"Required parameter(s) cannot be null or empty: accountId, lapTrackStatusMarkerId");
             }
             string url = $"LapTrackStatusMarkers/{lapTrackStatusMarkerId}";
-            // The (HttpContent)null cast selects the SendRequest overload that takes a content
+            // The null goes to the SendRequest overload that takes a content
             // argument, passing no content with the DELETE.
-            var response = await this.SendRequest(accountId, HttpMethod.Delete, url, (HttpContent)null);
+            var response = await this.SendRequest(accountId, HttpMethod.Delete, url, null);
             return response.IsSuccessStatusCode;
         }
         #endregion

@@ -197,9 +197,9 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 throw new System.ArgumentException("Required parameter(s) cannot be null or empty: accountId, tyreWearSheetId");
 
             string url = $"TyreWearSheets/{tyreWearSheetId}";
-            // The cast gives the null content a type, which fixes which SendRequest overload is
+            // The null content goes to the content parameter of the SendRequest overload that is
             // called.
-            var response = await SendRequest(accountId, HttpMethod.Delete, url, (HttpContent)null);
+            var response = await SendRequest(accountId, HttpMethod.Delete, url, null);
             return response.IsSuccessStatusCode;
         }
 

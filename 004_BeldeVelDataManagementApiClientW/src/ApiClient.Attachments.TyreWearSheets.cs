@@ -253,21 +253,21 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // when the upload failed.
                 case eAddAttachmentStatus.FailedToUpload:
                 {
-                    var addAttachmentResult1 =
+                    var uploadResult =
                         await UploadTyreWearSheetAttachment(addAttachmentResult.ApiAddAttachedFileResponse,
                             addAttachmentResult.EntityId, addAttachmentResult.FilePath);
 
-                    return addAttachmentResult1;
+                    return uploadResult;
                 }
 
                 // The file is already uploaded, so only the completion step is repeated.
                 case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 {
-                    var addAttachmentResult1 = await SetTyreWearSheetAttachmentServerStateToCompleted(
+                    var serverStateResult = await SetTyreWearSheetAttachmentServerStateToCompleted(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId);
 
-                    return addAttachmentResult1;
+                    return serverStateResult;
                 }
                 // Any status not listed above throws here.
                 default:
@@ -294,24 +294,24 @@ namespace BeldeVel.DataManagement.ApiClientWrapper
                 // Both the upload and the completion are redone with the stored URL and path.
                 case eAddAttachmentStatus.FailedToUpload:
                 {
-                    var addAttachmentResult1 = await UploadTyreWearSheetCollectionItemAttachment(
+                    var uploadResult = await UploadTyreWearSheetCollectionItemAttachment(
                         addAttachmentResult.ApiAddAttachedFileResponse,
                         addAttachmentResult.EntityId, addAttachmentResult.CollectionName,
                         addAttachmentResult.CollectionItemId,
                         addAttachmentResult.FilePath);
 
-                    return addAttachmentResult1;
+                    return uploadResult;
                 }
                 // Only the completion is redone, on the same item.
                 case eAddAttachmentStatus.FailedToUpdateServerStatus:
                 {
-                    var addAttachmentResult1 =
+                    var serverStateResult =
                         await SetTyreWearSheetCollectionItemAttachmentServerStateToCompleted(
                             addAttachmentResult.ApiAddAttachedFileResponse,
                             addAttachmentResult.EntityId,
                             addAttachmentResult.CollectionName, addAttachmentResult.CollectionItemId);
 
-                    return addAttachmentResult1;
+                    return serverStateResult;
                 }
                 default:
                     throw new NotImplementedException(

@@ -495,9 +495,9 @@ public partial class ApiClient : IDisposable, IApiClient
     /// </summary>
     public async Task<HttpResponseMessage> SendRequest(string accountId, HttpMethod method, string requestUri)
     {
-        // The cast picks the content overload over the timeout overload, so a null argument is not
-        // ambiguous.
-        return await SendRequest(accountId, method, requestUri, (HttpContent?)null);
+        // The null goes to the overload that takes only content, which passes it on with no
+        // timeout.
+        return await SendRequest(accountId, method, requestUri, null);
     }
 
     /// <summary>

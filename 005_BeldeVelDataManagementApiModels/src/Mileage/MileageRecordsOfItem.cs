@@ -60,8 +60,8 @@ namespace BeldeVel.DataManagement.Api.Models.Mileage {
             hash.Add(Total);
 
             // Each session car is added in list order, matching the order-sensitive equality.
-            foreach(var st in SessionCars ?? Enumerable.Empty<MileageRecordOfSessionCar>()) {
-                hash.Add(st);
+            foreach(var sessionCar in SessionCars ?? Enumerable.Empty<MileageRecordOfSessionCar>()) {
+                hash.Add(sessionCar);
             }
             return hash.ToHashCode();
         }

@@ -30,9 +30,7 @@ namespace BeldeVel.DataManagement.Api.Models.Mileage
             => AreCachedMileagesOutdated(Duration.FromDays(5));
         public (bool Outdated, Duration Difference) AreCachedMileagesOutdated(Duration threshold)
         {
-            var now = Clock.Now();
-
-            var diff = now - RetrievedAt;
+            var diff = Clock.Now() - RetrievedAt;
 
             // The result is outdated only when the age is strictly greater than the threshold.
             // Retrieved six days ago with the default gives (true, six days); exactly five days

@@ -42,15 +42,13 @@ namespace BeldeVel.DataManagement.Api.Models.Mileage
         {
             // The copy gets a new dictionary holding cloned values. Initial is rebuilt with false,
             // while Total keeps its own IsPredictive flag.
-            var result = new WorkingItemMileage(
+            return new WorkingItemMileage(
                 Id,
                 Name,
                 MileageRecord.From(Initial, false),
                 MileageRecord.From(Total, Total.IsPredictive),
                 SessionCars.ToDictionary(x => x.Key, x => x.Value.Clone())
             );
-
-            return result;
         }
         /// <summary>
         /// Initial and Total are combined in place. A session car whose key already exists is added

@@ -334,14 +334,14 @@ public static class NetworkFunctions
                 using (var output = LZ4Stream.Encode(networkStream))
                 {
                     var totalLength = sourceStream.Length;
-                    var bgBufLen = (int)Math.Max(Math.Min((totalLength / 10) / 2, int.MaxValue), 1);
-                    var buffer = new byte[bgBufLen];
+                    var bufferLength = (int)Math.Max(Math.Min((totalLength / 10) / 2, int.MaxValue), 1);
+                    var buffer = new byte[bufferLength];
                     var bytesRead = 0;
                     var totalRead = 0L;
 
                     do
                     {
-                        bytesRead = sourceStream.Read(buffer, 0, bgBufLen);
+                        bytesRead = sourceStream.Read(buffer, 0, bufferLength);
                         output.Write(buffer, 0, bytesRead);
 
                         if (reportProgress)
@@ -385,10 +385,10 @@ public static class NetworkFunctions
             {
                 if (e.Cancelled || e.Error != null)
                 {
-                    var progressArg = (UploadFileCompletedEventArgs)typeof(UploadFileCompletedEventArgs).GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new Type[] { typeof(byte[]), typeof(Exception), typeof(bool), typeof(object) }, null)
+                    var completedArgs = (UploadFileCompletedEventArgs)typeof(UploadFileCompletedEventArgs).GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new Type[] { typeof(byte[]), typeof(Exception), typeof(bool), typeof(object) }, null)
                                 .Invoke(new object[] { (byte[])null, e.Error, e.Cancelled, e.UserState });
 
-                    OnUploadFileCompleted(progressArg);
+                    OnUploadFileCompleted(completedArgs);
 
                     return;
                 }
@@ -434,9 +434,9 @@ public static class NetworkFunctions
 
                 long.TryParse(ResponseHeaders["Content-Length"], out var totalLength);
 
-                var bgBufLen = totalLength > 0 ? (int)Math.Max(Math.Min((totalLength / 10) / 2, int.MaxValue), 1) : Environment.SystemPageSize;
+                var bufferLength = totalLength > 0 ? (int)Math.Max(Math.Min((totalLength / 10) / 2, int.MaxValue), 1) : Environment.SystemPageSize;
 
-                var buffer = new byte[bgBufLen];
+                var buffer = new byte[bufferLength];
 
                 var totalReadBytes = 0L;
 
@@ -448,7 +448,7 @@ public static class NetworkFunctions
 
                         do
                         {
-                            bytesRead = input.Read(buffer, 0, bgBufLen);
+                            bytesRead = input.Read(buffer, 0, bufferLength);
                             fs.Write(buffer, 0, bytesRead);
 
                             totalReadBytes += (int)(bytesRead / 1.666);

@@ -30,13 +30,13 @@ public static class PropertyHelper
             }
             return d.ToString(CultureInfo.InvariantCulture);
         }
-        else if (obj is Instant instant1)
+        else if (obj is Instant instant)
         {
-            return InstantToStringInvariant(instant1);
+            return InstantToStringInvariant(instant);
         }
-        else if (obj is ZonedDateTime instant2)
+        else if (obj is ZonedDateTime zonedDateTime)
         {
-            return InstantToStringInvariant(instant2.ToInstant());
+            return InstantToStringInvariant(zonedDateTime.ToInstant());
         }
         else if (obj is bool)
         {
@@ -46,9 +46,9 @@ public static class PropertyHelper
         {
             return ((IDisplayQuantity)obj).BaseUnitValue.ToStringInvariant();
         }
-        else if (obj is DateTime x)
+        else if (obj is DateTime dateTime)
         {
-            return x.ToString("yyyy-MM-dd HH:mm:ss.ffffff", CultureInfo.InvariantCulture);
+            return dateTime.ToString("yyyy-MM-dd HH:mm:ss.ffffff", CultureInfo.InvariantCulture);
         }
         else if (obj is Enum)
         {

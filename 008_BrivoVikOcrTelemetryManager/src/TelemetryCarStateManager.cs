@@ -69,8 +69,8 @@ namespace BrivoVik.OcrTelemetryManager
 
         private void _telemetrySocket_HandleDataReceived(object sender, ReadOnlyMemory<byte> data)
         {
-            string e = Encoding.UTF8.GetString(data.ToArray());
-            string[] lines = e.Split(new[] { "\r\n" }, StringSplitOptions.None);
+            string text = Encoding.UTF8.GetString(data.ToArray());
+            string[] lines = text.Split(new[] { "\r\n" }, StringSplitOptions.None);
             foreach (var line in lines)
             {
                 JObject message = JObject.Parse(line);

@@ -64,8 +64,8 @@ public static class TimingFeed
             case "weather":
                 return new WeatherUIUpdateMessage
                 {
-                    SessionTime = Decimal(aFields[1]), DayTime = Decimal(aFields[2]), AirTemperature = Decimal(aFields[3]), TrackTemperature = Decimal(aFields[4]),
-                    AirPressure = Decimal(aFields[5]), Humidity = Decimal(aFields[6]), WindSpeed = Decimal(aFields[7]), WindDirection = Decimal(aFields[8])
+                    SessionTime = ParseDouble(aFields[1]), DayTime = ParseDouble(aFields[2]), AirTemperature = ParseDouble(aFields[3]), TrackTemperature = ParseDouble(aFields[4]),
+                    AirPressure = ParseDouble(aFields[5]), Humidity = ParseDouble(aFields[6]), WindSpeed = ParseDouble(aFields[7]), WindDirection = ParseDouble(aFields[8])
                 };
             default:
                 throw new FormatException($"Unknown timing feed line: {string.Join(" ", aFields)}");
@@ -74,5 +74,5 @@ public static class TimingFeed
 
     private static int Number(string aText) => int.Parse(aText, CultureInfo.InvariantCulture);
 
-    private static double Decimal(string aText) => double.Parse(aText, CultureInfo.InvariantCulture);
+    private static double ParseDouble(string aText) => double.Parse(aText, CultureInfo.InvariantCulture);
 }

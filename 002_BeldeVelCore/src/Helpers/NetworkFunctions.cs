@@ -386,7 +386,7 @@ public static class NetworkFunctions
                 if (e.Cancelled || e.Error != null)
                 {
                     var completedArgs = (UploadFileCompletedEventArgs)typeof(UploadFileCompletedEventArgs).GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new Type[] { typeof(byte[]), typeof(Exception), typeof(bool), typeof(object) }, null)
-                                .Invoke(new object[] { (byte[])null, e.Error, e.Cancelled, e.UserState });
+                                .Invoke(new object[] { null, e.Error, e.Cancelled, e.UserState });
 
                     OnUploadFileCompleted(completedArgs);
 
@@ -409,7 +409,7 @@ public static class NetworkFunctions
         private UploadFileCompletedEventArgs GetUploadFileCompletedEventArgs(Exception error, object userState)
         {
             return (UploadFileCompletedEventArgs)typeof(UploadFileCompletedEventArgs).GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new Type[] { typeof(byte[]), typeof(Exception), typeof(bool), typeof(object) }, null)
-                .Invoke(new object[] { (byte[])null, error, false, userState });
+                .Invoke(new object[] { null, error, false, userState });
         }
 
         /// <summary>

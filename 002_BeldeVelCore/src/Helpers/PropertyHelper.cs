@@ -38,13 +38,13 @@ public static class PropertyHelper
         {
             return InstantToStringInvariant(zonedDateTime.ToInstant());
         }
-        else if (obj is bool)
+        else if (obj is bool b)
         {
-            return ((bool)obj ? "1" : "0");
+            return (b ? "1" : "0");
         }
-        else if (obj is IDisplayQuantity)
+        else if (obj is IDisplayQuantity quantity)
         {
-            return ((IDisplayQuantity)obj).BaseUnitValue.ToStringInvariant();
+            return quantity.BaseUnitValue.ToStringInvariant();
         }
         else if (obj is DateTime dateTime)
         {
@@ -54,9 +54,9 @@ public static class PropertyHelper
         {
             return Convert.ToString(Convert.ChangeType(obj, Enum.GetUnderlyingType(obj.GetType())), CultureInfo.InvariantCulture);
         }
-        else if (obj is TimeSpan)
+        else if (obj is TimeSpan timeSpan)
         {
-            return ((TimeSpan)obj).ToString("c");
+            return timeSpan.ToString("c");
         }
         else
         {

@@ -66,12 +66,12 @@ class DmStore
     {
         var req = ctx.Request;
         var target = ctx.Features.Get<IHttpRequestFeature>()!.RawTarget.Split('?', 2);
-        var s = target[0].Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
-        var q = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        var segments = target[0].Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
+        var query = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         foreach (var pair in (target.Length > 1 ? target[1] : "").Split('&', StringSplitOptions.RemoveEmptyEntries))
         {
             var kv = pair.Split('=', 2);
-            q[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
+            query[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
         }
         var ms = new MemoryStream();
         await req.Body.CopyToAsync(ms);
@@ -79,16 +79,16 @@ class DmStore
         Reply reply;
         try
         {
-            if (s[0] == "_blob")
-                lock (_gate) reply = Blob(req.Method, s.ElementAtOrDefault(1) ?? "", raw);
+            if (segments[0] == "_blob")
+                lock (_gate) reply = Blob(req.Method, segments.ElementAtOrDefault(1) ?? "", raw);
             else if (User(req) is not string user)
                 reply = new(401);
             else
             {
                 string account = req.Headers["AccountId"].ToString();
-                if (account == "" && q.TryGetValue("accountId", out var a)) account = a;
+                if (account == "" && query.TryGetValue("accountId", out var a)) account = a;
                 var body = raw.Length == 0 ? [] : JToken.Parse(System.Text.Encoding.UTF8.GetString(raw)) as JObject ?? [];
-                lock (_gate) reply = Dispatch(req.Method, s, q, body, account, user, $"http://{req.Host}");
+                lock (_gate) reply = Dispatch(req.Method, segments, query, body, account, user, $"http://{req.Host}");
             }
         }
         catch (JsonException) { reply = new(400); }
@@ -118,10 +118,10 @@ class DmStore
         return _users.TryGetValue(who, out var id) ? id : _users[who] = Guid.NewGuid().ToString();
     }
 
-    Reply Dispatch(string method, string[] s, Dictionary<string, string> q, JObject body, string account, string user, string host)
+    Reply Dispatch(string method, string[] segments, Dictionary<string, string> query, JObject body, string account, string user, string host)
     {
-        string Q(string k) => q.TryGetValue(k, out var v) ? v : "";
-        switch (s)
+        string Q(string k) => query.TryGetValue(k, out var v) ? v : "";
+        switch (segments)
         {
             case ["Accounts", "GetAll"]:
                 return new(200, new JArray(_data.Keys.Where(k => k != "").Select(k =>
@@ -130,32 +130,32 @@ class DmStore
                 var options = Find(acc, "AccountOptions", acc);
                 if (options == null) Kind(acc, "AccountOptions").Add(options = NewEntity(acc));
                 if (method == "PUT") Apply(options, body);
-                return new(200, Out(options, q));
+                return new(200, Out(options, query));
             case ["Definitions", "ByType", var type]:
-                return new(200, new JArray(AllOf(account, "Definitions").Where(d => Str(d, "CustomPropertyDefinitionType") == type).Select(d => Out(d, q))));
+                return new(200, new JArray(AllOf(account, "Definitions").Where(d => Str(d, "CustomPropertyDefinitionType") == type).Select(d => Out(d, query))));
             case ["Definitions", "SetupForEventCar"]:
                 var setupDef = Find(account, "Definitions", Str(EventCar(account, Q("eventId"), Q("carId")), "SetupDefinitionId") ?? "");
-                return setupDef == null ? new(404) : new(200, Out(setupDef, q));
+                return setupDef == null ? new(404) : new(200, Out(setupDef, query));
             case ["Definitions", var defId] when method == "PUT":
                 return UpdateDefinition(Find(account, "Definitions", defId), body);
             case ["EventCars"] when method == "POST":
                 if (Find(account, "Events", Q("eventId")) == null || Find(account, "Cars", Q("carId")) == null) return new(404);
                 if (EventCar(account, Q("eventId"), Q("carId")) != null) return new(409);
-                return new(200, Out(Create(account, "EventCars", q, body), q));
+                return new(200, Out(Create(account, "EventCars", query, body), query));
             case ["EventCars", "Load"]:
                 var eventCar = EventCar(account, Q("eventId"), Q("carId"));
-                return eventCar == null ? new(404) : new(200, Out(eventCar, q));
+                return eventCar == null ? new(404) : new(200, Out(eventCar, query));
             case ["EventCarDrivers"] when method == "POST":
                 if (EventCar(account, Q("eventId"), Q("carId")) == null || Find(account, "Drivers", Q("driverId")) == null) return new(404);
-                if (Kind(account, "EventCarDrivers").Any(d => Linked(d, q.Where(p => p.Key != "accountId")))) return new(409);
-                return new(200, Out(Create(account, "EventCarDrivers", q, body), q));
+                if (Kind(account, "EventCarDrivers").Any(d => Linked(d, query.Where(p => p.Key != "accountId")))) return new(409);
+                return new(200, Out(Create(account, "EventCarDrivers", query, body), query));
             case ["Setups", "Bulk"]:
                 var eventIds = Q("eventIds").Split(',', StringSplitOptions.RemoveEmptyEntries);
                 var carIds = Q("carIds").Split(',', StringSplitOptions.RemoveEmptyEntries);
                 return new(200, new JObject
                 {
                     ["Setups"] = new JArray(Kind(account, "Setups").Where(x => eventIds.Contains(Str(x, "EventId")) && carIds.Contains(Str(x, "CarId"))
-                        && (Str(x, "Name") ?? "").Contains(Q("filter"), Ic)).Select(x => Out(x, q)))
+                        && (Str(x, "Name") ?? "").Contains(Q("filter"), Ic)).Select(x => Out(x, query)))
                 });
             case ["Setups", "JsonExport", var setupId]:
                 var setup = Find(account, "Setups", setupId);
@@ -170,7 +170,7 @@ class DmStore
                 // An update without ItemId names its lap by its StintLapNumber parameter: that lap of the run, else a new one.
                 var targets = updates.Select(u => u["ItemId"] is { Type: JTokenType.String } ? laps.FirstOrDefault(l => (string?)l["Id"] == (string?)u["ItemId"]) : []).ToList();
                 if (targets.Contains(null)) return new(400);
-                for (int i = 0; i < updates.Count; i++) Apply(targets[i]!.HasValues ? targets[i]! : LapByNumber(account, q, updates[i]), updates[i]);
+                for (int i = 0; i < updates.Count; i++) Apply(targets[i]!.HasValues ? targets[i]! : LapByNumber(account, query, updates[i]), updates[i]);
                 return new(200);
             case ["Laps", "GetBulkExpressions"]:
                 return new(200, new JObject
@@ -188,43 +188,43 @@ class DmStore
             case ["Mileage", var what]:
                 return Mileage(account, what, body);
         }
-        return Generic(method, s, q, body, account, user, host);
+        return Generic(method, segments, query, body, account, user, host);
     }
 
-    Reply Generic(string method, string[] s, Dictionary<string, string> q, JObject body, string account, string user, string host)
+    Reply Generic(string method, string[] segments, Dictionary<string, string> query, JObject body, string account, string user, string host)
     {
-        var list = Kind(account, s[0]);
-        var filters = q.Where(p => !NotFilters.Contains(p.Key, StringComparer.OrdinalIgnoreCase));
-        switch (s.Length, method)
+        var list = Kind(account, segments[0]);
+        var filters = query.Where(p => !NotFilters.Contains(p.Key, StringComparer.OrdinalIgnoreCase));
+        switch (segments.Length, method)
         {
-            case (1, "GET") when s[0].EndsWith("Datas") && filters.Any():
+            case (1, "GET") when segments[0].EndsWith("Datas") && filters.Any():
                 // A data record (EventDatas, SessionDatas, EventCarDatas...) is one per parent: made when first asked for.
-                return new(200, Out(list.FirstOrDefault(e => Linked(e, filters)) ?? Create(account, s[0], q, []), q));
+                return new(200, Out(list.FirstOrDefault(e => Linked(e, filters)) ?? Create(account, segments[0], query, []), query));
             case (1, "GET"):
-                return new(200, new JArray(list.Where(e => Linked(e, filters)).Select(e => Nest(account, s[0], e, q))));
+                return new(200, new JArray(list.Where(e => Linked(e, filters)).Select(e => Nest(account, segments[0], e, query))));
             case (1, "POST"):
-                return new(200, Out(Create(account, s[0], q, body), q));
-            case (2, "PUT") when s[1] == "UpdateOrder":
+                return new(200, Out(Create(account, segments[0], query, body), query));
+            case (2, "PUT") when segments[1] == "UpdateOrder":
                 var ids = (body["Ids"] as JArray ?? []).Select(x => (string?)x).ToList();
                 var ordered = list.OrderBy(e => ids.IndexOf((string?)e["Id"]) is var i && i >= 0 ? i : int.MaxValue).ToList();
                 list.Clear();
                 list.AddRange(ordered);
                 return new(200);
-            case (2, _) when s[1] == "Search":
+            case (2, _) when segments[1] == "Search":
                 var mode = body["AssociatedModelSearchMode"] is { Type: JTokenType.Integer } m ? Modes[(int)m] : (string?)body["AssociatedModelSearchMode"] ?? "Account";
                 var keys = mode == "EventCar" ? new[] { "EventId", "CarId" } : mode == "Account" ? [] : [mode + "Id"];
                 var wanted = keys.Select(k => new KeyValuePair<string, string>(k, (string?)body[k] ?? "")).ToList();
-                return new(200, new JArray(list.Where(e => Linked(e, wanted)).Select(e => Out(e, q))));
-            case (3, "GET") when s[1] is "ByName" or "ByNumber":
-                return new(200, new JArray(list.Where(e => Str(e, s[1][2..]) == s[2] && Linked(e, filters)).Select(e => Out(e, q))));
+                return new(200, new JArray(list.Where(e => Linked(e, wanted)).Select(e => Out(e, query))));
+            case (3, "GET") when segments[1] is "ByName" or "ByNumber":
+                return new(200, new JArray(list.Where(e => Str(e, segments[1][2..]) == segments[2] && Linked(e, filters)).Select(e => Out(e, query))));
         }
-        var entity = list.FirstOrDefault(x => (string?)x["Id"] == s[1]);
+        var entity = list.FirstOrDefault(x => (string?)x["Id"] == segments[1]);
         if (entity == null) return new(404);
-        if (s.Length == 2)
+        if (segments.Length == 2)
         {
             switch (method)
             {
-                case "GET": return new(200, Nest(account, s[0], entity, q));
+                case "GET": return new(200, Nest(account, segments[0], entity, query));
                 case "PUT": Apply(entity, body); return new(200);
                 case "DELETE":
                     list.Remove(entity);
@@ -233,16 +233,16 @@ class DmStore
             }
             return new(405);
         }
-        if (s[2] == "Attachments") return Attachments(method, entity, s[3..], q, body, account, user, host);
-        if (s[2] != "Collections") return new(404);
-        if (s.Length == 3)
+        if (segments[2] == "Attachments") return Attachments(method, entity, segments[3..], query, body, account, user, host);
+        if (segments[2] != "Collections") return new(404);
+        if (segments.Length == 3)
         {
             if (method != "PUT") return new(405);
-            Apply(entity, body, string.Equals(q.GetValueOrDefault("isClearCollection"), "True", Ic));
+            Apply(entity, body, string.Equals(query.GetValueOrDefault("isClearCollection"), "True", Ic));
             return new(200);
         }
-        var items = Coll(entity, s[3]);
-        if (s.Length == 4)
+        var items = Coll(entity, segments[3]);
+        if (segments.Length == 4)
         {
             switch (method)
             {
@@ -251,12 +251,12 @@ class DmStore
                     Apply(added, body);
                     items.Insert((int?)body["Index"] is int at && at >= 0 && at <= items.Count ? at : items.Count, added);
                     return new(200, added);
-                case "PUT" when q.TryGetValue("itemId", out var itemId):
+                case "PUT" when query.TryGetValue("itemId", out var itemId):
                     var updated = items.OfType<JObject>().FirstOrDefault(x => (string?)x["Id"] == itemId);
                     if (updated == null) return new(404);
                     Apply(updated, body);
                     return new(200);
-                case "PUT" when int.TryParse(q.GetValueOrDefault("index"), out var index) && index >= 0:
+                case "PUT" when int.TryParse(query.GetValueOrDefault("index"), out var index) && index >= 0:
                     while (items.Count <= index) items.Add(NewItem());
                     Apply((JObject)items[index], body);
                     return new(200);
@@ -270,12 +270,12 @@ class DmStore
             }
             return new(400);
         }
-        var item = items.OfType<JObject>().FirstOrDefault(x => (string?)x["Id"] == s[4]);
-        if (item == null || s.Length < 6 || s[5] != "Attachments") return new(404);
-        return Attachments(method, item, s[6..], q, body, account, user, host);
+        var item = items.OfType<JObject>().FirstOrDefault(x => (string?)x["Id"] == segments[4]);
+        if (item == null || segments.Length < 6 || segments[5] != "Attachments") return new(404);
+        return Attachments(method, item, segments[6..], query, body, account, user, host);
     }
 
-    Reply Attachments(string method, JObject owner, string[] rest, Dictionary<string, string> q, JObject body, string account, string user, string host)
+    Reply Attachments(string method, JObject owner, string[] rest, Dictionary<string, string> query, JObject body, string account, string user, string host)
     {
         var files = owner["AttachedFiles"] as JArray ?? (JArray)(owner["AttachedFiles"] = new JArray());
         JObject Model(JToken f) => new()
@@ -299,7 +299,7 @@ class DmStore
                 _files[id] = (att, null);
                 return new(200, new JObject { ["AttachedFileId"] = id, ["Url"] = $"{host}/_blob/{id}", ["AccountId"] = account, ["UserId"] = user, ["UseCompression"] = true });
             case (0, "GET"):
-                var wanted = q.GetValueOrDefault("attachmentsIds", "").Split(',');
+                var wanted = query.GetValueOrDefault("attachmentsIds", "").Split(',');
                 return new(200, new JArray(files.Where(f => wanted.Contains((string?)f["Id"])).Select(Model)));
             case (1, "GET"):
                 return new(200, new JArray(files.Where(f => (string?)f["Type"] == rest[0]).Select(Model)));
@@ -462,7 +462,7 @@ class DmStore
         }))
     };
 
-    JObject Create(string account, string kind, Dictionary<string, string> q, JObject body)
+    JObject Create(string account, string kind, Dictionary<string, string> query, JObject body)
     {
         var list = Kind(account, kind);
         var e = NewEntity(Guid.NewGuid().ToString());
@@ -473,8 +473,8 @@ class DmStore
             e["Parameters"] = copy["Parameters"]!.DeepClone();
             if ((bool?)body["CopyAll"] == true) e["Collections"] = copy["Collections"]!.DeepClone();
         }
-        if (q.TryGetValue("definitionId", out var definitionId)) e["DefinitionId"] = definitionId;
-        foreach (var (k, v) in q)
+        if (query.TryGetValue("definitionId", out var definitionId)) e["DefinitionId"] = definitionId;
+        foreach (var (k, v) in query)
             if (!NotFilters.Contains(k, StringComparer.OrdinalIgnoreCase)) Params(e)[char.ToUpperInvariant(k[0]) + k[1..]] = v;
         foreach (var p in body.Properties())
             if (p.Value.Type == JTokenType.String && !Control.Contains(p.Name)) Params(e)[p.Name] = p.Value;
@@ -533,9 +533,9 @@ class DmStore
 
     /// <summary>The entity with the children the client's models carry: a championship its Events, an event its Sessions and
     /// Cars (its event cars, each with its Drivers), a track configuration its sector and speed trap definitions.</summary>
-    JObject Nest(string account, string kind, JObject e, Dictionary<string, string> q)
+    JObject Nest(string account, string kind, JObject e, Dictionary<string, string> query)
     {
-        var o = Out(e, q);
+        var o = Out(e, query);
         foreach (var c in Children.Where(c => c.Parent == kind))
             o[c.Property] = new JArray(Kind(account, c.Kind).Where(x => kind == "EventCars"
                 ? Str(x, "EventId") == Str(e, "EventId") && Str(x, "CarId") == Str(e, "CarId")
@@ -543,11 +543,11 @@ class DmStore
         return o;
     }
 
-    JObject LapByNumber(string account, Dictionary<string, string> q, JObject update)
+    JObject LapByNumber(string account, Dictionary<string, string> query, JObject update)
     {
         var number = (update["ParameterUpdates"] as JArray ?? []).FirstOrDefault(u => (string?)u["Name"] == "StintLapNumber")?["Value"];
-        return LapsOf(account, q["runId"]).FirstOrDefault(l => number != null && Str(l, "StintLapNumber") == (string?)number)
-            ?? Create(account, "Laps", q, []);
+        return LapsOf(account, query["runId"]).FirstOrDefault(l => number != null && Str(l, "StintLapNumber") == (string?)number)
+            ?? Create(account, "Laps", query, []);
     }
 
     static IEnumerable<JObject> Links(JObject e) => (e["Associations"] as JObject)?.Properties().SelectMany(p => p.Value.OfType<JObject>()) ?? [];
@@ -593,10 +593,10 @@ class DmStore
         pairs.All(p => Str(e, p.Key) == p.Value)
         || Links(e).Any(a => pairs.All(p => Str(a, p.Key) == p.Value));
 
-    static JObject Out(JObject e, Dictionary<string, string> q)
+    static JObject Out(JObject e, Dictionary<string, string> query)
     {
         var o = (JObject)e.DeepClone();
-        if (q.TryGetValue("parametersToInclude", out var include) && include != "")
+        if (query.TryGetValue("parametersToInclude", out var include) && include != "")
             foreach (var p in Params(o).Properties().ToList())
                 if (!include.Split(',').Contains(p.Name, StringComparer.OrdinalIgnoreCase)) p.Remove();
         return o;

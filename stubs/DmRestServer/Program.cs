@@ -48,8 +48,8 @@ app.WaitForShutdown();
 
 class DmStore
 {
-    const StringComparison Ic = StringComparison.OrdinalIgnoreCase;
-    static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+    const StringComparison IgnoreCase = StringComparison.OrdinalIgnoreCase;
+    static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
     static readonly string[] NotFilters = ["accountId", "parametersToInclude", "definitionId", "index"];
     static readonly string[] Control = ["CopyFromId", "LastModifiedTimeMaxAllowedValue"];
     static readonly string[] Modes = ["Account", "Championship", "Event", "Car", "EventCar", "Session"];
@@ -155,7 +155,7 @@ class DmStore
                 return new(200, new JObject
                 {
                     ["Setups"] = new JArray(Kind(account, "Setups").Where(x => eventIds.Contains(Str(x, "EventId")) && carIds.Contains(Str(x, "CarId"))
-                        && (Str(x, "Name") ?? "").Contains(Q("filter"), Ic)).Select(x => Out(x, query)))
+                        && (Str(x, "Name") ?? "").Contains(Q("filter"), IgnoreCase)).Select(x => Out(x, query)))
                 });
             case ["Setups", "JsonExport", var setupId]:
                 var setup = Find(account, "Setups", setupId);
@@ -238,7 +238,7 @@ class DmStore
         if (segments.Length == 3)
         {
             if (method != "PUT") return new(405);
-            Apply(entity, body, string.Equals(query.GetValueOrDefault("isClearCollection"), "True", Ic));
+            Apply(entity, body, string.Equals(query.GetValueOrDefault("isClearCollection"), "True", IgnoreCase));
             return new(200);
         }
         var items = Coll(entity, segments[3]);
@@ -330,7 +330,7 @@ class DmStore
             using var decoded = LZ4Stream.Decode(new MemoryStream(raw));
             var plain = new MemoryStream();
             decoded.CopyTo(plain);
-            f.Att["Parameters"]!["FileSize"] = plain.Length.ToString(Inv);
+            f.Att["Parameters"]!["FileSize"] = plain.Length.ToString(Invariant);
         }
         catch (Exception) { return new(400); }
         f.Att["Parameters"]!["ServerAttachedFileState"] = "1";
@@ -359,7 +359,7 @@ class DmStore
     Reply Mileage(string account, string what, JObject body)
     {
         bool computed = _mileageQueued.Contains(account);
-        string now = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", Inv);
+        string now = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", Invariant);
         switch (what)
         {
             case "Compute":
@@ -440,7 +440,7 @@ class DmStore
         {
             var name = Str(node, "Name") ?? (string)node["Id"]!;
             var children = ExportNode(account, setup, (string)node["Id"]!);
-            o[name] = children.HasValues ? children : Params(setup).GetValue(Str(node, "ParameterName") ?? name, Ic)?.DeepClone() ?? JValue.CreateNull();
+            o[name] = children.HasValues ? children : Params(setup).GetValue(Str(node, "ParameterName") ?? name, IgnoreCase)?.DeepClone() ?? JValue.CreateNull();
         }
         return o;
     }
@@ -453,7 +453,7 @@ class DmStore
             try
             {
                 var v = new Expression((string?)x["Expression"] ?? "", Params(entity)).Parse();
-                r["Result"] = v is double d ? d.ToString("R", Inv) : JsonConvert.ToString((string)v);
+                r["Result"] = v is double d ? d.ToString("R", Invariant) : JsonConvert.ToString((string)v);
                 r["ReturnType"] = v is double ? "Double" : "String";
                 r["IsValid"] = true;
             }
@@ -583,10 +583,10 @@ class DmStore
     }
 
     static string? Str(JObject? e, string key) =>
-        e == null ? null : key.Equals("Id", Ic) ? (string?)e["Id"] : (string?)Params(e).GetValue(key, Ic);
+        e == null ? null : key.Equals("Id", IgnoreCase) ? (string?)e["Id"] : (string?)Params(e).GetValue(key, IgnoreCase);
 
     static double Num(JObject? e, string key) =>
-        double.TryParse(Str(e, key), NumberStyles.Float, Inv, out var d) ? d : 0;
+        double.TryParse(Str(e, key), NumberStyles.Float, Invariant, out var d) ? d : 0;
 
     /// <summary>True when the entity's parameters, or one of its associations, hold every key/value pair.</summary>
     static bool Linked(JObject e, IEnumerable<KeyValuePair<string, string>> pairs) =>

@@ -39,7 +39,7 @@ public static class NetworkFunctions
             new HttpClientHandler());
 #endif
 
-        GlobalHttpClient.Timeout = new TimeSpan(0, 1, 0); ;
+        GlobalHttpClient.Timeout = new TimeSpan(0, 1, 0);
         GlobalHttpClient.DefaultRequestHeaders.Add("accept", "*/*");
     }
 

@@ -418,7 +418,7 @@ public class OAuthAuthenticationManagerV2
     {
         using(_lockObject.EnterScope())
         {
-            for (port = 49215; port < 65535; port++)
+            for (port = 49215; port < IPEndPoint.MaxPort; port++)
             {
                 httpListener = new HttpListener();
                 httpListener.Prefixes.Add($"http://127.0.0.1:{port}/");

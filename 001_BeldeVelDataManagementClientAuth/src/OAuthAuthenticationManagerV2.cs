@@ -150,11 +150,11 @@ public class OAuthAuthenticationManagerV2
             // to validate the redirect, so the same object must be passed back.
             var state = await client.PrepareLoginAsync(cancellationToken:cts.Token).ConfigureAwait(false);
             
-            var res = true;
+            var promptAccepted = true;
             // Send runs the prompt synchronously on the caller's context. With no context, both
-            // the prompt and the waiting window are skipped, and res stays true.
-            sc?.Send(_ => res = PromptUserForAuthentication(), null);
-            if (!res)
+            // the prompt and the waiting window are skipped, and promptAccepted stays true.
+            sc?.Send(_ => promptAccepted = PromptUserForAuthentication(), null);
+            if (!promptAccepted)
             {
                 _logger.DebugExt("{2995B866-8307-4872-86D6-7745152DE8D3}", "User canceled authentication");
                 return false;

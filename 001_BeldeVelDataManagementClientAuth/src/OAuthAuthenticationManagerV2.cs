@@ -221,10 +221,10 @@ public class OAuthAuthenticationManagerV2
 
             // RawUrl is the path plus the query string of the redirect, which carries the
             // authorization response parameters.
-            var formData = context.Request.RawUrl;
+            var rawUrl = context.Request.RawUrl;
             var response = context.Response;
             // Validates the response against state and exchanges the code for tokens.
-            var result = await client.ProcessResponseAsync(formData!, state, cancellationToken: cts.Token).ConfigureAwait(false);
+            var result = await client.ProcessResponseAsync(rawUrl!, state, cancellationToken: cts.Token).ConfigureAwait(false);
             // The page is written after the token exchange, so the browser page reflects the
             // exchange's result.
             var buffer = Encoding.UTF8.GetBytes(result.IsError

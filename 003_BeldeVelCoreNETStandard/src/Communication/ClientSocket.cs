@@ -42,7 +42,7 @@ namespace BeldeVel.Core.NETStandard.Communication
         readonly bool _myTrimWhiteSpace;
         private readonly Encoding _socketEncoding = Encoding.UTF8;
         /// <summary>
-        /// Shared by every receive and zeroed after each one, so the NUL trimming in OnDataRecevied
+        /// Shared by every receive and zeroed after each one, so the NUL trimming in OnDataReceived
         /// strips the unused tail.
         /// </summary>
         private readonly byte[] _receiveBuffer = new byte[2000000];
@@ -54,12 +54,12 @@ namespace BeldeVel.Core.NETStandard.Communication
         /// <summary>
         /// Heartbeat period in milliseconds; zero or less disables the timer entirely.
         /// </summary>
-        private readonly int _myTimoutDuration;
+        private readonly int _myTimeoutDuration;
 
         private Timer? _myHeartbeatTimer;
 
         private AsyncCallback? _pfnCallBack;
-        private IAsyncResult? _myAsynResult;
+        private IAsyncResult? _myAsyncResult;
         private string _lastErrorMessage = string.Empty;
         /// <summary>
         /// Zero means no limit on reconnects after repeated identical server errors.
@@ -137,7 +137,7 @@ namespace BeldeVel.Core.NETStandard.Communication
         public ClientSocket(SocketConnectionInformation aSocketConnectionInformation, int aTimeoutDuration, bool aTrimWhiteSpace, Encoding anEncoding)
         {
             _mySocketConnectionInformation = aSocketConnectionInformation;
-            _myTimoutDuration = aTimeoutDuration;
+            _myTimeoutDuration = aTimeoutDuration;
             _myTrimWhiteSpace = aTrimWhiteSpace;
             _socketEncoding = anEncoding;
             _myErrorRetryAttempts = 0;
@@ -146,7 +146,7 @@ namespace BeldeVel.Core.NETStandard.Communication
         public ClientSocket(SocketConnectionInformation aSocketConnectionInformation, int aTimeoutDuration, bool aTrimWhiteSpace, Encoding anEncoding, int aErrorRetryAttempts)
         {
             _mySocketConnectionInformation = aSocketConnectionInformation;
-            _myTimoutDuration = aTimeoutDuration;
+            _myTimeoutDuration = aTimeoutDuration;
             _myTrimWhiteSpace = aTrimWhiteSpace;
             _socketEncoding = anEncoding;
             _myErrorRetryAttempts = aErrorRetryAttempts;
@@ -158,7 +158,7 @@ namespace BeldeVel.Core.NETStandard.Communication
 
         /// <summary>
         /// Runs on the timer thread when no data arrives within the timeout, and directly from
-        /// OnDataRecevied when the server closes the stream.
+        /// OnDataReceived when the server closes the stream.
         /// </summary>
         private void ConnectionTimeout(object? state)
         {
@@ -218,9 +218,9 @@ namespace BeldeVel.Core.NETStandard.Communication
                 {
                     // The one-shot timer (period -1) fires once per arming and is re-armed by
                     // ResetHeartbeatTimer after each read.
-                    if (_myTimoutDuration > 0)
+                    if (_myTimeoutDuration > 0)
                     {
-                        _myHeartbeatTimer = new Timer(ConnectionTimeout, null, _myTimoutDuration, -1);
+                        _myHeartbeatTimer = new Timer(ConnectionTimeout, null, _myTimeoutDuration, -1);
                     }
                 }
                 else
@@ -390,16 +390,16 @@ namespace BeldeVel.Core.NETStandard.Communication
         #region Data
 
         /// <summary>
-        /// Starts one asynchronous receive into the whole buffer; completion runs OnDataRecevied,
+        /// Starts one asynchronous receive into the whole buffer; completion runs OnDataReceived,
         /// which calls this again to continue the loop.
         /// </summary>
         private void WaitForData()
         {
-            _pfnCallBack ??= new AsyncCallback(OnDataRecevied);
+            _pfnCallBack ??= new AsyncCallback(OnDataReceived);
 
             try
             {
-                _myAsynResult = _myDataClientSocket.BeginReceive(_receiveBuffer, 0, _receiveBuffer.Length, SocketFlags.None, _pfnCallBack, _myDataClientSocket);
+                _myAsyncResult = _myDataClientSocket.BeginReceive(_receiveBuffer, 0, _receiveBuffer.Length, SocketFlags.None, _pfnCallBack, _myDataClientSocket);
             }
             catch (Exception ex)
             {
@@ -411,7 +411,7 @@ namespace BeldeVel.Core.NETStandard.Communication
         /// Completes a receive, raises HandleDataReceived, then re-arms the heartbeat and starts
         /// the next receive unless the connection was ended or timed out meanwhile.
         /// </summary>
-        private void OnDataRecevied(IAsyncResult asyn)
+        private void OnDataReceived(IAsyncResult asyn)
         {
             _myIsReceivingData = true;
             _logger.TraceExt("{A596DFD6-0CBE-405F-AE1A-92348B2195CC}", $"Entering OnDataRecevied {_myIsDisconnected} {_myIsConnectionTimedOut}");
@@ -563,9 +563,9 @@ namespace BeldeVel.Core.NETStandard.Communication
         /// </summary>
         private void ResetHeartbeatTimer()
         {
-            if (_myTimoutDuration > 0)
+            if (_myTimeoutDuration > 0)
             {
-                _myHeartbeatTimer.Change(_myTimoutDuration, -1);
+                _myHeartbeatTimer.Change(_myTimeoutDuration, -1);
             }
         }
 

@@ -254,16 +254,16 @@ namespace BeldeVel.Core.NETStandard.Communication
 
             // Passing false means that disposing the TLS stream also disposes the stream beneath
             // it. Server certificates are checked by ValidateServerCertificate.
-            var sllStream = new SslStream(GetTcpClientStream(), false, ValidateServerCertificate, null);
+            var sslStream = new SslStream(GetTcpClientStream(), false, ValidateServerCertificate, null);
             try
             {
                 using CancellationTokenSource? cts = new CancellationTokenSource(GetTimeoutSeconds());
                 // The certificate is checked against _targetHost, the real target rather than the
                 // proxy, and the handshake is cancelled after the timeout.
 #if NET
-                await sllStream.AuthenticateAsClientAsync(new SslClientAuthenticationOptions { TargetHost = _targetHost }, cts.Token).ConfigureAwait(false);
+                await sslStream.AuthenticateAsClientAsync(new SslClientAuthenticationOptions { TargetHost = _targetHost }, cts.Token).ConfigureAwait(false);
 #else
-                await sllStream.AuthenticateAsClientAsync(_targetHost).WaitAsync(cts.Token).ConfigureAwait(false);
+                await sslStream.AuthenticateAsClientAsync(_targetHost).WaitAsync(cts.Token).ConfigureAwait(false);
 #endif
 
                 _logger.TraceExt("{657D4950-4AEE-4FB0-ADD5-348A8775D0E3}", "TLS handshake completed");
@@ -271,7 +271,7 @@ namespace BeldeVel.Core.NETStandard.Communication
             catch (Exception e)
             {
                 _logger.Debug(e, "{0C4C7B44-7AE8-4F00-B966-607F32C341A9}", "Error authenticating SSL stream");
-                sllStream.Dispose();
+                sslStream.Dispose();
                 // CreateConnectionAsync sets this same status again, and TrySetConnectionStatus
                 // ignores the repeat, so only one event is raised.
                 await SetConnectionStatusAsync(eSocketConnectionStatus.ConnectionFailedToInitiate)
@@ -279,7 +279,7 @@ namespace BeldeVel.Core.NETStandard.Communication
                 return false;
             }
 
-            _tcpClientStream = sllStream;
+            _tcpClientStream = sslStream;
 
             return true;
         }

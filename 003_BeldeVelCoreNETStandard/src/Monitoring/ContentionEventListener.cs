@@ -23,10 +23,10 @@ namespace BeldeVel.Core.NETStandard.Monitoring
     {
       _recordMetrics = recordMetrics;
       _loggingSampleRateMs = loggingSampleRate;
-      _timer = new System.Threading.Timer(TimerElasped, null, _loggingSampleRateMs, Timeout.Infinite);
+      _timer = new System.Threading.Timer(TimerElapsed, null, _loggingSampleRateMs, Timeout.Infinite);
     }
 
-    public void TimerElasped(object state)
+    public void TimerElapsed(object state)
     {
       lock (_contentionDurationsNs)
       {

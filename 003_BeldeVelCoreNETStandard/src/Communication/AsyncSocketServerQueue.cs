@@ -13,7 +13,7 @@ public class AsyncSocketServerQueue
     private readonly Queue<Tuple<Guid, string>> _queue = new();
     private readonly object _lockObject = new object();
     private readonly System.Threading.Timer _timer;
-    private readonly int _timerInteval;
+    private readonly int _timerInterval;
     private readonly string _messageDelimiter;
     private readonly ServerSocket _serverSocket;
     private readonly Dictionary<Guid, StringReceiveBuffer> _stringReceiveBuffer = new ();
@@ -22,7 +22,7 @@ public class AsyncSocketServerQueue
 
     public AsyncSocketServerQueue(int timerInterval, ServerSocket serverSocket, string messageDelimiter)
     {
-        _timerInteval = timerInterval;
+        _timerInterval = timerInterval;
         // The timer fires once (period Infinite) and HandleTimerTick re-arms it, so ticks never
         // overlap and each interval starts when the previous tick ends.
         _timer = new System.Threading.Timer(HandleTimerTick, null, timerInterval, Timeout.Infinite);
@@ -99,7 +99,7 @@ public class AsyncSocketServerQueue
             AsyncQueueTimerTick?.Invoke(this, new AsyncQueueTimerTickEventArgs(item.Item1, item.Item2));
         }
 
-        _timer.Change(_timerInteval, Timeout.Infinite);
+        _timer.Change(_timerInterval, Timeout.Infinite);
     }
 }
 

@@ -200,7 +200,7 @@ public class ServerSocket : IDisposable
         
         long sendBytesPerMinute = 0;
         long receiveBytesPerMinute = 0;
-        string idWitMaxQueueSize = "";
+        string idWithMaxQueueSize = "";
         ulong maxQueueSizePerClient = 0;
         foreach (var connection in _connections.Values)
         {
@@ -210,12 +210,12 @@ public class ServerSocket : IDisposable
             if (results.maxRecordedSendQueueSizeInBytes > maxQueueSizePerClient)
             {
                  maxQueueSizePerClient = results.maxRecordedSendQueueSizeInBytes;
-                 idWitMaxQueueSize = connection.Id.ToString();
+                 idWithMaxQueueSize = connection.Id.ToString();
             }
         }
         
         _logger.DebugExt("{9494AF57-F764-4222-90C2-09FB9C493ECA}","Port {PortNumber}: Send: {SendCounter} bytes/min; Receive {ReceiveCounter} bytes/min", SocketOptions.PortNumber, sendBytesPerMinute, receiveBytesPerMinute);
-        _logger.DebugExt("{87DAC5F3-1132-457F-B44F-DA1FC64D42CA}","Max queue length observed {MaxQueueLength} for client {MaxQueueLengthClientId}", maxQueueSizePerClient, idWitMaxQueueSize);
+        _logger.DebugExt("{87DAC5F3-1132-457F-B44F-DA1FC64D42CA}","Max queue length observed {MaxQueueLength} for client {MaxQueueLengthClientId}", maxQueueSizePerClient, idWithMaxQueueSize);
 
         // Exchange reads and zeroes each counter in one atomic step, so an increment from another
         // thread lands in either this tick or the next and is never lost. For example, three

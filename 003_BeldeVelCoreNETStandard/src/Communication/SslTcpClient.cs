@@ -39,7 +39,7 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
     /// Heartbeat period in milliseconds; zero or less means no timer is created and
     /// ResetHeartbeatTimer does nothing.
     /// </summary>
-    private readonly int myTimoutDuration;
+    private readonly int myTimeoutDuration;
     /// <summary>
     /// Maximum number of reconnects after the same server error message repeats; zero or less means
     /// no cap.
@@ -47,7 +47,7 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
     private readonly int myErrorRetryAttempts;
     private Timer myHeartbeatTimer;
     private AsyncCallback pfnCallBack;
-    private IAsyncResult myAsynResult;
+    private IAsyncResult myAsyncResult;
     /// <summary>
     /// One receive buffer shared by every read; only one read is outstanding at a time, and each
     /// chunk is copied out before the next read is started.
@@ -71,7 +71,7 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
         int aErrorRetryAttempts)
     {
         mySocketConnectionInformation = aSocketConnectionInformation;
-        myTimoutDuration = aTimeoutDuration;
+        myTimeoutDuration = aTimeoutDuration;
         myErrorRetryAttempts = aErrorRetryAttempts;
     }
 
@@ -132,11 +132,11 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
         {
             if (myHeartbeatTimer == null)
             {
-                if (myTimoutDuration > 0)
+                if (myTimeoutDuration > 0)
                 {
                     // One-shot timer: the period of -1 turns off repeats, so it fires only if
-                    // nothing re-arms it within myTimoutDuration ms.
-                    myHeartbeatTimer = new Timer(ConnectionTimeout, null, myTimoutDuration, -1);
+                    // nothing re-arms it within myTimeoutDuration ms.
+                    myHeartbeatTimer = new Timer(ConnectionTimeout, null, myTimeoutDuration, -1);
                 }
             }
             else
@@ -340,7 +340,7 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
         pfnCallBack ??= OnDataReceived;
         try
         {
-            myAsynResult = mySslStream.BeginRead(receiveBuffer, 0, receiveBuffer.Length, pfnCallBack, null);
+            myAsyncResult = mySslStream.BeginRead(receiveBuffer, 0, receiveBuffer.Length, pfnCallBack, null);
         }
         catch (Exception e)
         {
@@ -448,14 +448,14 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
     }
 
     /// <summary>
-    /// Needs myHeartbeatTimer to exist whenever myTimoutDuration is positive; ConnectToSocket
+    /// Needs myHeartbeatTimer to exist whenever myTimeoutDuration is positive; ConnectToSocket
     /// creates it on its first successful connect.
     /// </summary>
     private void ResetHeartbeatTimer()
     {
-        if (myTimoutDuration > 0)
+        if (myTimeoutDuration > 0)
         {
-            myHeartbeatTimer.Change(myTimoutDuration, -1);
+            myHeartbeatTimer.Change(myTimeoutDuration, -1);
         }
     }
 

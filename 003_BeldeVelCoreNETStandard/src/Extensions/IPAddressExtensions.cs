@@ -8,21 +8,21 @@ public static class IPAddressExtensions
 {
    public static IPAddress GetBroadcastAddress(this IPAddress address, IPAddress subnetMask)
    {
-      byte[] ipAdressBytes = address.GetAddressBytes();
+      byte[] ipAddressBytes = address.GetAddressBytes();
       byte[] subnetMaskBytes = subnetMask.GetAddressBytes();
 
       // Address and mask must come from the same family (4 bytes for IPv4, 16 for IPv6), because
       // the loops below pair their bytes by index.
-      if (ipAdressBytes.Length != subnetMaskBytes.Length)
+      if (ipAddressBytes.Length != subnetMaskBytes.Length)
       {
          throw new ArgumentException("Lengths of IP address and subnet mask do not match.");
       }
 
-      byte[] broadcastAddress = new byte[ipAdressBytes.Length];
+      byte[] broadcastAddress = new byte[ipAddressBytes.Length];
 
       for (int i = 0; i < broadcastAddress.Length; i++)
       {
-         broadcastAddress[i] = (byte)(ipAdressBytes[i] | (subnetMaskBytes[i] ^ 255));
+         broadcastAddress[i] = (byte)(ipAddressBytes[i] | (subnetMaskBytes[i] ^ 255));
       }
 
       return new IPAddress(broadcastAddress);
@@ -30,19 +30,19 @@ public static class IPAddressExtensions
 
    public static IPAddress GetNetworkAddress(this IPAddress address, IPAddress subnetMask)
    {
-      byte[] ipAdressBytes = address.GetAddressBytes();
+      byte[] ipAddressBytes = address.GetAddressBytes();
       byte[] subnetMaskBytes = subnetMask.GetAddressBytes();
 
-      if (ipAdressBytes.Length != subnetMaskBytes.Length)
+      if (ipAddressBytes.Length != subnetMaskBytes.Length)
       {
          throw new ArgumentException("Lengths of IP address and subnet mask do not match.");
       }
 
-      byte[] broadcastAddress = new byte[ipAdressBytes.Length];
+      byte[] broadcastAddress = new byte[ipAddressBytes.Length];
 
       for (int i = 0; i < broadcastAddress.Length; i++)
       {
-         broadcastAddress[i] = (byte)(ipAdressBytes[i] & (subnetMaskBytes[i]));
+         broadcastAddress[i] = (byte)(ipAddressBytes[i] & (subnetMaskBytes[i]));
       }
 
       return new IPAddress(broadcastAddress);

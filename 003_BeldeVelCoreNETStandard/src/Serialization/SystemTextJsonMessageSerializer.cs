@@ -23,7 +23,7 @@ public interface IMessageSerializerOptions<T>
     public JsonSerializerOptions JsonSerializerOptions { get; }
     public ICustomSerializer<T> GetCustomSerializer(string discriminator);
 
-    public ICustomSerializer<T> GetCustomSerializer(Type justDaTing);
+    public ICustomSerializer<T> GetCustomSerializer(Type messageType);
 
     public Type GetMessageType(string discriminator);
 }
@@ -165,7 +165,7 @@ public class SystemTextJsonMessageSerializer<T> : IMessageSerializer<T>
     {
         try
         {
-            using (var document = DeerializeUtf8ByteArrayToGzipBase64(compressed))
+            using (var document = DeserializeGzipBase64ToJsonDocument(compressed))
             {
                 return this.DeserializeMessage(document);
             }
@@ -179,7 +179,7 @@ public class SystemTextJsonMessageSerializer<T> : IMessageSerializer<T>
     /// <summary>
     /// Uses the whole buffer regardless of Position. The bytes are decoded to a string and
     /// re-encoded as UTF-8 by the writer before compression, which gives the format
-    /// DeerializeUtf8ByteArrayToGzipBase64 reads.
+    /// DeserializeGzipBase64ToJsonDocument reads.
     /// </summary>
     public string SerializeUtf8StreamToGzipBase64(MemoryStream input)
     {
@@ -193,7 +193,7 @@ public class SystemTextJsonMessageSerializer<T> : IMessageSerializer<T>
         return Convert.ToBase64String(outputStream.ToArray());
     }
 
-    public JsonDocument DeerializeUtf8ByteArrayToGzipBase64(string s)
+    public JsonDocument DeserializeGzipBase64ToJsonDocument(string s)
     {
         using var inputStream = new MemoryStream(Convert.FromBase64String(s));
 

@@ -170,22 +170,22 @@ public static partial class ColourFunctionsNetStandard
         {
             if (aGreenValue < aRedValue)
             {
-                return Color.FromArgb(255, 0, 230, (int)0);
+                return Color.FromArgb(255, 0, 230, 0);
             }
             else
             {
-                return Color.FromArgb(255, 230, 0, (int)0);
+                return Color.FromArgb(255, 230, 0, 0);
             }
         }
         else if (aValue > upperBound)
         {
             if (aGreenValue > aRedValue)
             {
-                return Color.FromArgb(255, 0, 230, (int)0);
+                return Color.FromArgb(255, 0, 230, 0);
             }
             else
             {
-                return Color.FromArgb(255, 230, 0, (int)0);
+                return Color.FromArgb(255, 230, 0, 0);
             }
         }
 
@@ -201,11 +201,11 @@ public static partial class ColourFunctionsNetStandard
             colourOffset = 0 + (230 * (diffAboveMid / fullRange));
             if (aGreenValue < aRedValue)
             {
-                return Color.FromArgb(255, 230, (int)colourOffset, (int)0);
+                return Color.FromArgb(255, 230, (int)colourOffset, 0);
             }
             else
             {
-                return Color.FromArgb(255, (int)colourOffset, 230, (int)0);
+                return Color.FromArgb(255, (int)colourOffset, 230, 0);
             }
         }
         else
@@ -215,11 +215,11 @@ public static partial class ColourFunctionsNetStandard
             colourOffset = 0 + (230 * (diffBelowMid / fullRange));
             if (aGreenValue > aRedValue)
             {
-                return Color.FromArgb(255, 230, (int)colourOffset, (int)0);
+                return Color.FromArgb(255, 230, (int)colourOffset, 0);
             }
             else
             {
-                return Color.FromArgb(255, (int)colourOffset, 230, (int)0);
+                return Color.FromArgb(255, (int)colourOffset, 230, 0);
             }
         }
     }

@@ -15,7 +15,7 @@ public static class ExcelHelpers
             int modulo = (dividend - 1) % 26;
             char columnChar = Convert.ToChar(65 + modulo);
             columnName =  columnChar + columnName;
-            dividend = (int)((dividend - modulo) / 26);
+            dividend = (dividend - modulo) / 26;
         }
         return columnName;
     }

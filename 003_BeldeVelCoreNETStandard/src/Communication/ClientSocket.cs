@@ -411,7 +411,7 @@ namespace BeldeVel.Core.NETStandard.Communication
         /// Completes a receive, raises HandleDataReceived, then re-arms the heartbeat and starts
         /// the next receive unless the connection was ended or timed out meanwhile.
         /// </summary>
-        private void OnDataReceived(IAsyncResult asyn)
+        private void OnDataReceived(IAsyncResult asyncResult)
         {
             _myIsReceivingData = true;
             _logger.TraceExt("{A596DFD6-0CBE-405F-AE1A-92348B2195CC}", $"Entering OnDataRecevied {_myIsDisconnected} {_myIsConnectionTimedOut}");
@@ -423,7 +423,7 @@ namespace BeldeVel.Core.NETStandard.Communication
                 {
                     _logger.TraceExt("{977907FF-180A-402F-8568-557BFFA74253}", "Calling EndReceive");
 
-                    iRx = _myDataClientSocket.EndReceive(asyn);
+                    iRx = _myDataClientSocket.EndReceive(asyncResult);
 
                     _logger.TraceExt("{B2CB2B42-AD1C-41ED-853A-4140553D158A}", "Done calling EndReceive");
 
@@ -444,7 +444,7 @@ namespace BeldeVel.Core.NETStandard.Communication
                     _myIsReceivingData = false;
                     try
                     {
-                        (asyn.AsyncState as Socket)?.EndReceive(asyn);
+                        (asyncResult.AsyncState as Socket)?.EndReceive(asyncResult);
                     }
                     catch (Exception ex)
                     {

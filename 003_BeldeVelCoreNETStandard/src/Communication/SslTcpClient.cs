@@ -350,7 +350,7 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
 
     private bool myIsReceivingData;
 
-    private void OnDataReceived(IAsyncResult asyn)
+    private void OnDataReceived(IAsyncResult asyncResult)
     {
         // While this is true, ConnectionTimeout does not tear the connection down, so a timer that
         // fires during the callback does not close the stream under the handler.
@@ -362,7 +362,7 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
             // handler below.
             if (!(myIsDisconnected || myIsConnectionTimedOut))
             {
-                iRx = mySslStream.EndRead(asyn);
+                iRx = mySslStream.EndRead(asyncResult);
 
                 // connection closed by the other side
                 if (iRx <= 0)

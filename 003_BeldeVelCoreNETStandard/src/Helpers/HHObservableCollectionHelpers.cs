@@ -24,18 +24,18 @@ public static class HHObservableCollectionHelpers
     public static bool WouldIndexChange<TKey, TValue>(TKey key, int indexOfItem, IComparer<TKey> comparer,
         List<TValue> originalList, Func<TValue, TKey> getSortKey)
     {
-        var returnValue1 =
+        var belongsBeforePrevious =
             indexOfItem > 0 && comparer.Compare(key, getSortKey(originalList[indexOfItem - 1])) < 0;
 
-        if (returnValue1)
+        if (belongsBeforePrevious)
         {
             return true;
         }
 
-        var returnValue2 = indexOfItem < originalList.Count - 1 &&
+        var belongsAfterNext = indexOfItem < originalList.Count - 1 &&
                            comparer.Compare(key, getSortKey(originalList[indexOfItem + 1])) > 0;
 
-        if (returnValue2)
+        if (belongsAfterNext)
         {
             return true;
         }
@@ -46,8 +46,8 @@ public static class HHObservableCollectionHelpers
     public static bool WouldKeyChange<TKey>(TKey key, int indexOfItem, IComparer<TKey> comparer,
         List<TKey> keys)
     {
-        var result = keys[indexOfItem];
-        return comparer.Compare(result, key) != 0;
+        var currentKey = keys[indexOfItem];
+        return comparer.Compare(currentKey, key) != 0;
     }
 
     public static void UpdateSortKey<TKey>(TKey key, int indexOfItem, List<TKey> keys) {

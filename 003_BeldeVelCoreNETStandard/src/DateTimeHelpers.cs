@@ -57,8 +57,7 @@ namespace BeldeVel.Core.NETStandard.Src
         {
             if (string.IsNullOrEmpty(aTimeZone)) aTimeZone = "UTC";
             var timeZone = DateTimeZoneProviders.Tzdb[aTimeZone];
-            var zoned = aDateTime.InZone(timeZone);
-            return zoned;
+            return aDateTime.InZone(timeZone);
         }
 
         public static ZonedDateTime ConvertLocalDateTimeToZonedDateTime(this LocalDateTime aDateTime, string aTimeZone)

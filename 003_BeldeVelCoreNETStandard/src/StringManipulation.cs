@@ -126,8 +126,7 @@ public static class StringManipulation
         else
             value = string.Empty;
 
-        var output = defaultName + value;
-        return output;
+        return defaultName + value;
     }
 
 

@@ -37,8 +37,7 @@ namespace BeldeVel.Core.NETStandard.FileSyncing
             {
                 // TrimEnd removes every trailing slash, so exactly one '/' separates the root from
                 // the manifest name.
-                var dirInfo = await client.DownloadStringTaskAsync(_remoteRepositoryStartingDirectory.TrimEnd('/') + "/" + "dirInfo.json");
-                return dirInfo;
+                return await client.DownloadStringTaskAsync(_remoteRepositoryStartingDirectory.TrimEnd('/') + "/" + "dirInfo.json");
             }
         }
     }

@@ -38,8 +38,7 @@ public static partial class ColourFunctionsNetStandard
         var r = c.R.ToString("X2");
         var g = c.G.ToString("X2");
         var b = c.B.ToString("X2");
-        string html = $"#{r}{g}{b}";
-        return html;
+        return $"#{r}{g}{b}";
     }
 
     public static Color GetColourFromHTMLString(string aString)

@@ -18,16 +18,12 @@ public static class NDInterpolation
 #region double Interpolate(ReadOnlySpan<double> point, ReadOnlySpan<double[]> axes, ReadOnlySpan<double> values, bool extrapolate)
     /// <summary>
     /// Interpolation is always on here, and the single extrapolate flag applies to every dimension,
-    /// passed on as one-element spans over locals.
+    /// passed on as one-element spans.
     /// </summary>
     public static double Interpolate(ReadOnlySpan<double> point, ReadOnlySpan<double[]> axes, ReadOnlySpan<double> values, bool extrapolate = false)
     {
-        ReadOnlySpan<double> p = point;
-        ReadOnlySpan<double[]> a = axes;
-        ReadOnlySpan<double> v = values;
-        ReadOnlySpan<bool> i = [true];
-        bool e = extrapolate;
-        return Interpolate(p, a, v, i, new ReadOnlySpan<bool>(new[] { e }));
+        ReadOnlySpan<bool> interpolate = [true];
+        return Interpolate(point, axes, values, interpolate, new ReadOnlySpan<bool>(new[] { extrapolate }));
     }
 #endregion
 
@@ -38,13 +34,7 @@ public static class NDInterpolation
     /// </summary>
     public static double Interpolate(ReadOnlySpan<double> point, ReadOnlySpan<double[]> axes, ReadOnlySpan<double> values, bool interpolate, bool extrapolate)
     {
-        ReadOnlySpan<double> p = point;
-        ReadOnlySpan<double[]> a = axes;
-        ReadOnlySpan<double> v = values;
-        bool i = interpolate;
-        ReadOnlySpan<bool> ii = new ReadOnlySpan<bool>(new[] { i });
-        bool e = extrapolate;
-        return Interpolate(p, a, v, ii, new ReadOnlySpan<bool>(new[] { e }));
+        return Interpolate(point, axes, values, new ReadOnlySpan<bool>(new[] { interpolate }), new ReadOnlySpan<bool>(new[] { extrapolate }));
     }
 #endregion
 

@@ -58,7 +58,7 @@ namespace BeldeVel.Core.NETStandard.Communication
 
         private Timer? _myHeartbeatTimer;
 
-        private AsyncCallback? _pfnCallBack;
+        private AsyncCallback? _receiveCallback;
         private IAsyncResult? _myAsyncResult;
         private string _lastErrorMessage = string.Empty;
         /// <summary>
@@ -395,11 +395,11 @@ namespace BeldeVel.Core.NETStandard.Communication
         /// </summary>
         private void WaitForData()
         {
-            _pfnCallBack ??= new AsyncCallback(OnDataReceived);
+            _receiveCallback ??= new AsyncCallback(OnDataReceived);
 
             try
             {
-                _myAsyncResult = _myDataClientSocket.BeginReceive(_receiveBuffer, 0, _receiveBuffer.Length, SocketFlags.None, _pfnCallBack, _myDataClientSocket);
+                _myAsyncResult = _myDataClientSocket.BeginReceive(_receiveBuffer, 0, _receiveBuffer.Length, SocketFlags.None, _receiveCallback, _myDataClientSocket);
             }
             catch (Exception ex)
             {

@@ -46,7 +46,7 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
     /// </summary>
     private readonly int myErrorRetryAttempts;
     private Timer myHeartbeatTimer;
-    private AsyncCallback pfnCallBack;
+    private AsyncCallback receiveCallback;
     private IAsyncResult myAsyncResult;
     /// <summary>
     /// One receive buffer shared by every read; only one read is outstanding at a time, and each
@@ -337,10 +337,10 @@ public class SslTcpClient : IClientSocket, IClientSocketBase
     /// </summary>
     private void WaitForData()
     {
-        pfnCallBack ??= OnDataReceived;
+        receiveCallback ??= OnDataReceived;
         try
         {
-            myAsyncResult = mySslStream.BeginRead(receiveBuffer, 0, receiveBuffer.Length, pfnCallBack, null);
+            myAsyncResult = mySslStream.BeginRead(receiveBuffer, 0, receiveBuffer.Length, receiveCallback, null);
         }
         catch (Exception e)
         {

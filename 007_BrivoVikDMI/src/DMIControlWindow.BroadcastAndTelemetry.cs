@@ -7,6 +7,7 @@ using BeldeVel.Core.Helpers;
 using BeldeVel.Core.NETStandard.Extensions;
 using BeldeVel.Core.NETStandard.Helpers;
 using BeldeVel.Core.NETStandard.Logging;
+using BeldeVel.DataManagement.DMI.Definitions;
 using BeldeVel.DataManagement.DMI.Definitions.Messages;
 using BeldeVel.ProjectFramework.Definitions;
 using BrivoVik.Core.Definitions.UIUpdate.Implementations.Messages;
@@ -91,7 +92,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
         var sessionStintOffset = correlationItem?.StintOffset ?? 0;
         if (correlationItem != null && correlationItem.IgnoreRunNumber)
         {
-            return -999;
+            return DmiConstants.IGNORE_OUTING_USE_TOTAL_LAPS;
         }
         
         var result = stintNumberFromMsg + carStintOffset + sessionStintOffset;
@@ -328,11 +329,11 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
                 {
                     if (_telemetryParametersSet.LapNumberResetEveryOuting)
                     {
-                        stintNumber = -998;
+                        stintNumber = DmiConstants.IGNORE_OUTING_USE_OUTING_LAPS;
                     }
                     else
                     {
-                        stintNumber = -999;
+                        stintNumber = DmiConstants.IGNORE_OUTING_USE_TOTAL_LAPS;
                     }
                 }
                 else

@@ -185,7 +185,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
 
             if (oldRow!.Values.TryGetValue("LapIndicator", out double oldLap))
             {
-                var newLap = ((CarTelemetryRow)newRow).Values["LapIndicator"];
+                var newLap = newRow.Values["LapIndicator"];
                 if (oldLap != newLap)
                 {
                     if (_telemetryParametersSet.IsTelemetryModeEnabled)
@@ -417,7 +417,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             
             var stintNumber = GetFinalStintNumber(pitMessage.PitStopIndex - 1, carCorrelationItem.StintOffset, false);
             var lapStintOffset = GetFinalLapStintOffset(pitMessage.StintLapNumberOfPitIn, carCorrelationItem.StintLapOffset);
-            var telemetryRow = (CarTelemetryRow)_cars.FirstOrDefault(x => x.CarId == pitMessage.ItemID);
+            var telemetryRow = _cars.FirstOrDefault(x => x.CarId == pitMessage.ItemID);
             if (telemetryRow == null)
             {
                 return;
@@ -469,7 +469,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             
             var stintNumber = GetFinalStintNumber(lapMessage.StintNumber, carCorrelationItem.StintOffset, false);
             var lapStintOffset = GetFinalLapStintOffset(lapMessage.StintLapNumber, carCorrelationItem.StintLapOffset);
-            var telemetryRow = (CarTelemetryRow)_cars.FirstOrDefault(x => x.CarId == lapMessage.ItemID);
+            var telemetryRow = _cars.FirstOrDefault(x => x.CarId == lapMessage.ItemID);
             if (telemetryRow == null)
             {
                 return;

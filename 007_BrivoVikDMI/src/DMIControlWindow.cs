@@ -361,7 +361,7 @@ namespace BrivoVik.DMI
         private void Dgv_SessionCorrelation_CurrentCellDirtyStateChanged(object sender, EventArgs e)
         {
             var grid = sender as DataGridView ?? dgv_SessionCorrelation;
-            if (grid.CurrentCell as DataGridViewCheckBoxCell != null)
+            if (grid.CurrentCell is DataGridViewCheckBoxCell)
                 grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
         }
 

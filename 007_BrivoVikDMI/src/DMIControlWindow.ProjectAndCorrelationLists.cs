@@ -76,16 +76,16 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
     {
         foreach (KeyValuePair<string, string> keyValuePair in aDictionary)
         {
-            XmlElement tXMLSectors = parentXMLElement.OwnerDocument!.CreateElement("KeyValue");
+            XmlElement tXMLKeyValue = parentXMLElement.OwnerDocument!.CreateElement("KeyValue");
             XmlAttribute tKeyAttrib = parentXMLElement.OwnerDocument.CreateAttribute("Key");
             tKeyAttrib.Value = keyValuePair.Key;
 
             XmlAttribute tValueAttrib = parentXMLElement.OwnerDocument.CreateAttribute("Value");
             tValueAttrib.Value = keyValuePair.Value;
-            tXMLSectors.Attributes.Append(tKeyAttrib);
-            tXMLSectors.Attributes.Append(tValueAttrib);
+            tXMLKeyValue.Attributes.Append(tKeyAttrib);
+            tXMLKeyValue.Attributes.Append(tValueAttrib);
 
-            parentXMLElement.AppendChild(tXMLSectors);
+            parentXMLElement.AppendChild(tXMLKeyValue);
         }
     }
     

@@ -134,9 +134,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
     
     private int GetFinalLapStintOffset(int stintLapNumberFromMsg, int carStintLapOffset)
     {
-        var result = stintLapNumberFromMsg + carStintLapOffset;
-        
-        return result;
+        return stintLapNumberFromMsg + carStintLapOffset;
     }
 
     private Dictionary<string, CarState> GetCarStates(bool isBulkUpdate)
@@ -288,8 +286,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
                     if (!_telemetryChannelsToBlockInDm.Contains(key) && key != "OutingNumber" &&
                         key != "LapIndicator")
                     {
-                        var val = PropertyHelper.ToStringInvariant(aPreviousRow.Values[key]);
-                        updateProperties.Add(new UpdateProperty(key, val));
+                        updateProperties.Add(new UpdateProperty(key, PropertyHelper.ToStringInvariant(aPreviousRow.Values[key])));
                     }
                 }
 

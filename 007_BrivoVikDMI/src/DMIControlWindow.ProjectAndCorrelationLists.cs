@@ -221,8 +221,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
         }
         else
         {
-			ChampionshipInfo tChampionshipInfo = _selectedChampionship;
-			cmb_Events.DataSource = tChampionshipInfo.Events;
+			cmb_Events.DataSource = _selectedChampionship.Events;
         }
 
         RefreshSessionComboBox();
@@ -238,8 +237,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
         }
         else
         {
-			EventInfo tEventInfo = _selectedEvent;
-			cmb_Sessions.DataSource = tEventInfo.Sessions;
+			cmb_Sessions.DataSource = _selectedEvent.Sessions;
         }
 
         RefreshCarCorrelationList();

@@ -115,7 +115,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
         return result;
     }
     
-    private int GetFinalLapStintOffsetForSending(int stintLapNumberFromMsg, int carStintLapOffset, int? totalLapNumberFromMsg)
+    private int GetFinalStintLapNumberForSending(int stintLapNumberFromMsg, int carStintLapOffset, int? totalLapNumberFromMsg)
     {
         if (_sendTimingInfoStateManager.DMIMode == eDMIMode.Automatic)
         {
@@ -132,7 +132,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
         return stintLapNumberFromMsg + carStintLapOffset;
     }
     
-    private int GetFinalLapStintOffset(int stintLapNumberFromMsg, int carStintLapOffset)
+    private int GetFinalStintLapNumber(int stintLapNumberFromMsg, int carStintLapOffset)
     {
         return stintLapNumberFromMsg + carStintLapOffset;
     }
@@ -321,7 +321,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
                     }
                 }
 
-                var lapStintOffset = GetFinalLapStintOffset(stintLapNumber, carCorrelationItem.StintLapOffset);
+                var finalStintLapNumber = GetFinalStintLapNumber(stintLapNumber, carCorrelationItem.StintLapOffset);
                 if (_telemetryParametersSet.IgnoreOutingNumber)
                 {
                     if (_telemetryParametersSet.LapNumberResetEveryOuting)
@@ -336,13 +336,13 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
                 else
                 {
                     stintNumber = stintNumber + 1;
-                    lapStintOffset = lapStintOffset + 1;
+                    finalStintLapNumber = finalStintLapNumber + 1;
                 }
 
                 var lapMessage = new HhtUpdateLapMessage(championship.AccountId, championship.ChampionshipId,
                     eventInfo.EventId,
                     session.SessionId, carCorrelationItem.DataManagementCarId, null, stintNumber,
-                    lapStintOffset,
+                    finalStintLapNumber,
                     carCorrelationItem.ReadFuelFromTelemetry, updateProperties);
 
                 EnqueueMessageForBroadcast(lapMessage);
@@ -413,7 +413,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             }
             
             var stintNumber = GetFinalStintNumber(pitMessage.PitStopIndex - 1, carCorrelationItem.StintOffset, false);
-            var lapStintOffset = GetFinalLapStintOffset(pitMessage.StintLapNumberOfPitIn, carCorrelationItem.StintLapOffset);
+            var finalStintLapNumber = GetFinalStintLapNumber(pitMessage.StintLapNumberOfPitIn, carCorrelationItem.StintLapOffset);
             var telemetryRow = _cars.FirstOrDefault(x => x.CarId == pitMessage.ItemID);
             if (telemetryRow == null)
             {
@@ -435,7 +435,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             var lapMessage = new HhtUpdateLapMessage(championship.AccountId, championship.ChampionshipId,
                 eventInfo.EventId,
                 session.SessionId, carCorrelationItem.DataManagementCarId, null, stintNumber,
-                lapStintOffset,
+                finalStintLapNumber,
                 carCorrelationItem.ReadFuelFromTelemetry, updateProperties);
 
             EnqueueMessageForBroadcast(lapMessage);
@@ -465,7 +465,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             }
             
             var stintNumber = GetFinalStintNumber(lapMessage.StintNumber, carCorrelationItem.StintOffset, false);
-            var lapStintOffset = GetFinalLapStintOffset(lapMessage.StintLapNumber, carCorrelationItem.StintLapOffset);
+            var finalStintLapNumber = GetFinalStintLapNumber(lapMessage.StintLapNumber, carCorrelationItem.StintLapOffset);
             var telemetryRow = _cars.FirstOrDefault(x => x.CarId == lapMessage.ItemID);
             if (telemetryRow == null)
             {
@@ -494,7 +494,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
                     var lapMessageFuel = new HhtUpdateLapMessage(championship.AccountId, championship.ChampionshipId,
                         eventInfo.EventId,
                         session.SessionId, carCorrelationItem.DataManagementCarId, null, stintNumber,
-                        lapStintOffset,
+                        finalStintLapNumber,
                         carCorrelationItem.ReadFuelFromTelemetry, updateProperties);
                     
                     EnqueueMessageForBroadcast(lapMessageFuel);
@@ -528,7 +528,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
                     var lapMessageWaiting = new HhtUpdateLapMessage(championship.AccountId,
                         championship.ChampionshipId, eventInfo.EventId,
                         session.SessionId, carCorrelationItem.DataManagementCarId, null, stintNumber,
-                        lapStintOffset,
+                        finalStintLapNumber,
                         carCorrelationItem.ReadFuelFromTelemetry, updateProperties);
                         
                     EnqueueMessageForBroadcast(lapMessageWaiting);
@@ -538,7 +538,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             else
             {
                 _waitingInformation[lapMessage.ItemID].WaitingLapInformation = new WaitingLapInformation(stintNumber,
-                    lapMessage.LapNumber, lapStintOffset, lapMessage.LapID);
+                    lapMessage.LapNumber, finalStintLapNumber, lapMessage.LapID);
             }
         }
         

@@ -248,11 +248,11 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
                 (_sendTimingInfoStateManager.SendTimingInfo || _telemetryParametersSet.IsTelemetryModeEnabled);
         }
         
-        private void SendTelemetryDataImmediately(CarTelemetryRow aPreviousRow)
+        private void SendTelemetryDataImmediately(CarTelemetryRow aTelemetryRow)
         {
             if (InvokeRequired)
             {
-                Invoke(new SendTelemetryDataImmediatelyDelegate(SendTelemetryDataImmediately), aPreviousRow);
+                Invoke(new SendTelemetryDataImmediatelyDelegate(SendTelemetryDataImmediately), aTelemetryRow);
                 return;
             }
             
@@ -265,7 +265,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             var session = _selectedSession;
             var eventInfo = _selectedEvent;
             
-            var carCorrelationItem = _carCorrelationList.FirstOrDefault(x => x.BrivoVikCarId == aPreviousRow.CarId);
+            var carCorrelationItem = _carCorrelationList.FirstOrDefault(x => x.BrivoVikCarId == aTelemetryRow.CarId);
             if (carCorrelationItem == null)
             {
                 return;
@@ -274,19 +274,19 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             var updateProperties = new List<UpdateProperty>();
             if (_telemetryParametersSet.IsTelemetryModeEnabled)
             {
-                if (!aPreviousRow.Values.ContainsKey("OutingNumber") &&
+                if (!aTelemetryRow.Values.ContainsKey("OutingNumber") &&
                     !_telemetryParametersSet.IgnoreOutingNumber ||
-                    !aPreviousRow.Values.ContainsKey("LapIndicator"))
+                    !aTelemetryRow.Values.ContainsKey("LapIndicator"))
                 {
                     return;
                 }
 
-                foreach (var key in aPreviousRow.Values.Keys)
+                foreach (var key in aTelemetryRow.Values.Keys)
                 {
                     if (!_telemetryChannelsToBlockInDm.Contains(key) && key != "OutingNumber" &&
                         key != "LapIndicator")
                     {
-                        updateProperties.Add(new UpdateProperty(key, PropertyHelper.ToStringInvariant(aPreviousRow.Values[key])));
+                        updateProperties.Add(new UpdateProperty(key, PropertyHelper.ToStringInvariant(aTelemetryRow.Values[key])));
                     }
                 }
 
@@ -296,13 +296,13 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
                 var stintNumber = 0;
                 if (!_telemetryParametersSet.IgnoreOutingNumber)
                 {
-                    stintNumber = GetFinalStintNumber((int)aPreviousRow.Values["OutingNumber"],
+                    stintNumber = GetFinalStintNumber((int)aTelemetryRow.Values["OutingNumber"],
                         carCorrelationItem.StintOffset, false);
                 }
 
                 carCorrelationItem.CurrentStintNumber = stintNumber;
 
-                var stintLapNumber = (int)aPreviousRow.Values["LapIndicator"];
+                var stintLapNumber = (int)aTelemetryRow.Values["LapIndicator"];
                 if (!carCorrelationItem.OutingStartingLaps.ContainsKey(stintNumber) ||
                     carCorrelationItem.OutingStartingLaps[stintNumber] > stintLapNumber)
                 {
@@ -349,16 +349,16 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
                 return;
             }
 
-            foreach (var key in aPreviousRow.Values.Keys)
+            foreach (var key in aTelemetryRow.Values.Keys)
             {
                 if (!_telemetryChannelsToBlockInDm.Contains(key))
                 {
                     updateProperties.Add(new UpdateProperty(key,
-                        PropertyHelper.ToStringInvariant(aPreviousRow.Values[key])));
+                        PropertyHelper.ToStringInvariant(aTelemetryRow.Values[key])));
                 }
             }
 
-            var savedInformation = _waitingInformation[aPreviousRow.CarId];
+            var savedInformation = _waitingInformation[aTelemetryRow.CarId];
             var message = new HhtUpdateLapMessage(championship.AccountId, championship.ChampionshipId,
                 eventInfo.EventId,
                 session.SessionId, carCorrelationItem.DataManagementCarId, null,

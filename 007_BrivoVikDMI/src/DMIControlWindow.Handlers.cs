@@ -23,7 +23,7 @@ public partial class DMIControlWindow
 {
     private static readonly ExtendedLogger _logger = LogManager.LogFactory.GetCurrentClassLogger<ExtendedLogger>();
 
-    private delegate void SendTelemetryDataImmediatelyDelegate(CarTelemetryRow aPreviousRow);
+    private delegate void SendTelemetryDataImmediatelyDelegate(CarTelemetryRow aTelemetryRow);
 
     private delegate void TelemetryHandlePitInMessageDelegate(PitstopUIUpdateMessage aPitMessage);
 

@@ -442,20 +442,20 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
 
         foreach (SessionInfo tSessionInfo in tSessionInfos)
         {
-            SessionNameCorrelationItem tSessionName = new SessionNameCorrelationItem(tSessionInfo);
+            SessionNameCorrelationItem tSessionNameCorrelationItem = new SessionNameCorrelationItem(tSessionInfo);
 
-            if (_sessionNamesCorrelationPersistenceDictionary.ContainsKey(tSessionName.DataManagementSessionId))
+            if (_sessionNamesCorrelationPersistenceDictionary.ContainsKey(tSessionNameCorrelationItem.DataManagementSessionId))
             {
-                tSessionName.BrivoVikSessionName = _sessionNamesCorrelationPersistenceDictionary[tSessionName.DataManagementSessionId].BrivoVikSessionName;
-                tSessionName.StintOffset = _sessionNamesCorrelationPersistenceDictionary[tSessionName.DataManagementSessionId].StintOffset;
-                tSessionName.IgnoreRunNumber = _sessionNamesCorrelationPersistenceDictionary[tSessionName.DataManagementSessionId].IgnoreRunNumber;
+                tSessionNameCorrelationItem.BrivoVikSessionName = _sessionNamesCorrelationPersistenceDictionary[tSessionNameCorrelationItem.DataManagementSessionId].BrivoVikSessionName;
+                tSessionNameCorrelationItem.StintOffset = _sessionNamesCorrelationPersistenceDictionary[tSessionNameCorrelationItem.DataManagementSessionId].StintOffset;
+                tSessionNameCorrelationItem.IgnoreRunNumber = _sessionNamesCorrelationPersistenceDictionary[tSessionNameCorrelationItem.DataManagementSessionId].IgnoreRunNumber;
             }
             else
             {
-                tSessionName.BrivoVikSessionName = tSessionName.DataManagementSessionName;
+                tSessionNameCorrelationItem.BrivoVikSessionName = tSessionNameCorrelationItem.DataManagementSessionName;
             }
 
-            _sessionNameCorrelationList.Add(tSessionName);
+            _sessionNameCorrelationList.Add(tSessionNameCorrelationItem);
         }
     }
 

@@ -298,9 +298,9 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
             return;
         }
 
-        CarCorrelationItem tCar = dgv_CarCorrelation.SelectedCells[0].OwningRow.DataBoundItem as CarCorrelationItem;
+        CarCorrelationItem tCarCorrelationItem = dgv_CarCorrelation.SelectedCells[0].OwningRow.DataBoundItem as CarCorrelationItem;
 
-        if (tCar == null)
+        if (tCarCorrelationItem == null)
         {
             return;
         }
@@ -309,7 +309,7 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
 
         List<DriverInfo> tDrivers = tCachedChampionshipInfo?.Events
                              .FirstOrDefault(x => x.EventId == tEventInfo.EventId)?.Cars
-                             .FirstOrDefault(x => x.CarId == tCar.DataManagementCarId)?.Drivers;
+                             .FirstOrDefault(x => x.CarId == tCarCorrelationItem.DataManagementCarId)?.Drivers;
 
         if (tDrivers == null)
         {

@@ -343,11 +343,11 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
 
         if (string.IsNullOrEmpty(tSessionInfo.TrackConfigurationId))
         {
-            tTrackConfigurationInfo = tEventInfo.Track?.TrackConfigurations?.Single(x => x.TrackConfigurationId == tEventInfo.DefaultTrackConfigurationId);
+            tTrackConfigurationInfo = tEventInfo.Track?.TrackConfigurations?.SingleOrDefault(x => x.TrackConfigurationId == tEventInfo.DefaultTrackConfigurationId);
         }
         else
         {
-            tTrackConfigurationInfo = tEventInfo.Track?.TrackConfigurations?.Single(x => x.TrackConfigurationId == tSessionInfo.TrackConfigurationId);
+            tTrackConfigurationInfo = tEventInfo.Track?.TrackConfigurations?.SingleOrDefault(x => x.TrackConfigurationId == tSessionInfo.TrackConfigurationId);
         }
 
         if (tTrackConfigurationInfo == null)
@@ -388,11 +388,11 @@ public partial class DMIControlWindow : UserControl, IUIUpdateControl, IWorkshee
 
         if (string.IsNullOrEmpty(tSessionInfo.TrackConfigurationId))
         {
-            tTrackConfigurationInfo = tEventInfo.Track?.TrackConfigurations?.Single(x => x.TrackConfigurationId == tEventInfo.DefaultTrackConfigurationId);
+            tTrackConfigurationInfo = tEventInfo.Track?.TrackConfigurations?.SingleOrDefault(x => x.TrackConfigurationId == tEventInfo.DefaultTrackConfigurationId);
         }
         else
         {
-            tTrackConfigurationInfo = tEventInfo.Track?.TrackConfigurations?.Single(x => x.TrackConfigurationId == tSessionInfo.TrackConfigurationId);
+            tTrackConfigurationInfo = tEventInfo.Track?.TrackConfigurations?.SingleOrDefault(x => x.TrackConfigurationId == tSessionInfo.TrackConfigurationId);
         }
 
         if (tTrackConfigurationInfo == null)

@@ -219,6 +219,15 @@ public class LocalModeTests : IDisposable
         saved = h.Save();
         Assert.Contains("<KeyValue Key=\"dr-3\" Value=\"Christer Lund\" />", saved);
         Assert.Contains("<DataManagementCarId>car-12</DataManagementCarId><BrivoVikCarId>12B</BrivoVikCarId>", saved);
+
+        // A session whose track configuration is not in the track's list leaves the sector and speed-trap lists empty.
+        h.OnUi(() =>
+        {
+            ((SessionInfo)Find(h, "cmb_Sessions").SelectedItem).TrackConfigurationId = "tc-missing";
+            foreach (var refresh in new[] { "RefreshSectorCorrelationList", "RefreshSpeedTrapCorrelationList" })
+                typeof(DMIControlWindow).GetMethod(refresh, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(h.Control, null);
+        });
+        Assert.Equal(0, h.OnUi(() => h.Field<HHBindingList<SectorCorrelationItem>>("_sectorCorrelationList").Count + h.Field<HHBindingList<SpeedTrapCorrelationItem>>("_speedTrapCorrelationList").Count));
     }
 
     static ComboBox Find(Harness h, string name) => h.Find<ComboBox>(name);

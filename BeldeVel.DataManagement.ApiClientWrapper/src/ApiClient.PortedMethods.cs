@@ -826,8 +826,9 @@ public partial class ApiClient : IDisposable, IApiClient
         }
         catch (OperationCanceledException)
         {
-            // Clean up partial file if cancelled
+            // Clean up partial file if cancelled, and let the caller know it was not downloaded
             File.Delete(destinationFilePath);
+            throw;
         }
     }
     #endregion

@@ -415,6 +415,10 @@ public class ApiClientJobsTests(DmRestServerFixture server) : IClassFixture<DmRe
         Assert.Equal((Path.GetFileName(file), "2"), (attachment.FileName, attachment.ServerAttachedFileState));
         await _api.DownloadFile(attachment, file + ".copy");
         Assert.Equal(File.ReadAllText(file), File.ReadAllText(file + ".copy"));
+        // A cancelled download fails and leaves no file behind.
+        File.Delete(file + ".copy");
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => _api.DownloadCompressedFile(attachment, file + ".copy", new CancellationToken(true)));
+        Assert.False(File.Exists(file + ".copy"));
         Assert.True(await _api.DeleteCarModelAttachment(_acct, model.Id, attachment.Id));
         Assert.Empty(Ok(await _api.GetCarModelAttachmentsById(_acct, model.Id, [attachment.Id])));
 

@@ -249,7 +249,8 @@ public class SocketTests
         {
             var results = new ConcurrentQueue<ClientSocketRequestResult>();
             var sender = new ClientSocketRequestSender(new SocketConnectionInformation("127.0.0.1", port, false), 5000, "\n", "HB");
-            var nowhere = new ClientSocketRequestSender(new SocketConnectionInformation("127.0.0.1", FreePort(), false), 2000, "\n", "HB");
+            // Built on a pool thread, which has no synchronization context.
+            var nowhere = await Task.Run(() => new ClientSocketRequestSender(new SocketConnectionInformation("127.0.0.1", FreePort(), false), 2000, "\n", "HB"));
             await sender.Send(Encoding.UTF8.GetBytes("ping"), results.Enqueue);
             await Until(() => results.Count == 1);
             await Task.Delay(300);

@@ -1,6 +1,7 @@
 /*
  * Sends one delimited request over a new client socket and reports one outcome through a callback
- * posted to the synchronization context captured at construction. Send ends any earlier request,
+ * posted to the synchronization context captured at construction, or to the thread pool when
+ * there is none. Send ends any earlier request,
  * connects, and writes the payload with the delimiter appended. Replies come into the data
  * handler, which splits the byte stream into delimited messages, skips heartbeat messages and
  * treats the first other message as the reply. The outcome paths call Cancel, which unhooks the
@@ -18,7 +19,7 @@ namespace BeldeVel.Core.NETStandard.Communication
     {
         /// <summary>
         /// Every result is posted through this context, so the callback runs on the context that
-        /// was current when the sender was built.
+        /// was current when the sender was built, or on the thread pool when none was.
         /// </summary>
         private readonly SynchronizationContext _syncContext;
         private ClientSocketAsync _socket;
@@ -40,7 +41,7 @@ namespace BeldeVel.Core.NETStandard.Communication
 
         public ClientSocketRequestSender(SocketConnectionInformation aSocketConnectionInformation, int aTimeoutDuration, string delimiter, string heartbeatMessage)
         {
-            _syncContext = SynchronizationContext.Current;
+            _syncContext = SynchronizationContext.Current ?? new SynchronizationContext();
             _delimiter = System.Text.Encoding.UTF8.GetBytes(delimiter);
             _heartbeatMessage = System.Text.Encoding.UTF8.GetBytes(heartbeatMessage);
             _socketConnectionInformation = aSocketConnectionInformation;

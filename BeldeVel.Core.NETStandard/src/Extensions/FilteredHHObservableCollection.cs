@@ -143,14 +143,16 @@ public class FilteredHHObservableCollection<T> : IDisposable, IReadOnlyHHObserva
                 else
                 {
                     int itemIndex = 0;
+                    // The view position matching NewStartingIndex: the accepted items before it.
+                    int viewStartingIndex = _originalList.Take(e.NewStartingIndex).Count(_filterMatcher);
                     foreach (T item in e.NewItems)
                     {
                         // Items failing the matcher are skipped and do not advance itemIndex, so
-                        // accepted items are placed one after another from the view position
-                        // matching NewStartingIndex, clamped to the view's count.
+                        // accepted items are placed one after another from viewStartingIndex,
+                        // clamped to the view's count.
                         if (_filterMatcher(item))
                         {
-                            int index = _originalList.Take(e.NewStartingIndex).Count(_filterMatcher) + itemIndex;
+                            int index = viewStartingIndex + itemIndex;
                             if (index > _filteredList.Count)
                                 index = _filteredList.Count;
 

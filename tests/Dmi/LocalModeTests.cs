@@ -147,6 +147,8 @@ public class LocalModeTests : IDisposable
 
         public static T Field<T>(DMIControlWindow control, string name) => (T)typeof(DMIControlWindow).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
 
+        public void Call(string name, params object[] args) => typeof(DMIControlWindow).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Control, args);
+
         public void WaitForSession() => WaitFor(() => OnUi(() => Find<ComboBox>("cmb_Sessions").SelectedItem != null), "the DM session");
 
         public SessionInfo Session => OnUi(() => (SessionInfo)Find<ComboBox>("cmb_Sessions").SelectedItem);
@@ -225,7 +227,7 @@ public class LocalModeTests : IDisposable
         {
             ((SessionInfo)Find(h, "cmb_Sessions").SelectedItem).TrackConfigurationId = "tc-missing";
             foreach (var refresh in new[] { "RefreshSectorCorrelationList", "RefreshSpeedTrapCorrelationList" })
-                typeof(DMIControlWindow).GetMethod(refresh, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(h.Control, null);
+                h.Call(refresh);
         });
         Assert.Equal(0, h.OnUi(() => h.Field<HHBindingList<SectorCorrelationItem>>("_sectorCorrelationList").Count + h.Field<HHBindingList<SpeedTrapCorrelationItem>>("_speedTrapCorrelationList").Count));
     }
@@ -307,7 +309,7 @@ public class LocalModeTests : IDisposable
         {
             var values = h.Manager.TelemetryRows.Single(x => x.CarId == "7").Values;
             (values["LapIndicator"], values["WaterTemp"]) = (lap, waterTemp);
-            typeof(DMIControlWindow).GetMethod("_telemetryCarStateManager_CarTelemetryRowUpdated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(h.Control, [null, new CarTelemetryRowUpdatedEventArgs("7")]);
+            h.Call("_telemetryCarStateManager_CarTelemetryRowUpdated", null, new CarTelemetryRowUpdatedEventArgs("7"));
         });
         Update(2, 85);
         Update(2, 90);
@@ -340,7 +342,7 @@ public class LocalModeTests : IDisposable
         Assert.Equal(eDMIConnectionStatus.Connected, h.OnUi(() => light.ConnectionStatus));
 
         // The grid shows each car's latest values, a column per channel.
-        h.OnUi(() => typeof(DMIControlWindow).GetMethod("_telemetryGridUpdateTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(h.Control, [null, EventArgs.Empty]));
+        h.OnUi(() => h.Call("_telemetryGridUpdateTimer_Tick", null, EventArgs.Empty));
         var grid = h.Find<DataGridView>("dgv_Telemetry");
         Assert.Equal(("7", 83.0), h.OnUi(() => ((string)grid.Rows[0].Cells[0].Value, (double)grid.Rows[0].Cells["WaterTemp"].Value)));
 

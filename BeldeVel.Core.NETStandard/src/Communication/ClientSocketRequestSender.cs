@@ -1,12 +1,11 @@
 /*
  * Sends one delimited request over a new client socket and reports one outcome through a callback
  * posted to the synchronization context captured at construction, or to the thread pool when
- * there is none. Send ends any earlier request,
- * connects, and writes the payload with the delimiter appended. Replies come into the data
- * handler, which splits the byte stream into delimited messages, skips heartbeat messages and
- * treats the first other message as the reply. The outcome paths call Cancel, which unhooks the
- * handlers, closes the socket and clears the receive buffer, so that socket's later events are no
- * longer handled.
+ * there is none. Send ends any earlier request, connects, and writes the payload with the
+ * delimiter appended. Replies come into the data handler, which splits the byte stream into
+ * delimited messages, skips heartbeat messages and treats the first other message as the reply.
+ * The outcome paths call Cancel, which unhooks the handlers, closes the socket and clears the
+ * receive buffer, so that socket's later events are no longer handled.
  */
 using BeldeVel.Core.NETStandard.Async;
 using System;
